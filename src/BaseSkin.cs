@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class BaseSkin : HeroSkin
+{
+    #region Private methods
+    void Awake () 
+    {
+        IsBaseSkin = true;
+    }
+    #endregion
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Classifies a tile as normal, ability or other, with underlying values 0 to 2.
+/// </summary>
+public enum ETILE_TYPE
+{
+  NORMAL,
+  ABILITY,
+  OTHER
+}

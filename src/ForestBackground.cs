@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[AddComponentMenu("Scripts/LevelBackground/ForestBackground")]
+public class ForestBackground : LevelBackground{
+	protected override void LoadingComplete(){
+		GetComponent<Animation>().Play("Forest StartEffect");
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Inbox Menu Controller.
+/// </summary>
+public class InboxMenu : MonoBehaviour
+{
+	
+}

@@ -1,0 +1,70 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class Red : WalkerEnemy
+{
+	private void Awake()
+	{
+		base.Awake();
+		EnemyType = EENEMY_TYPE.RED;
+		BehaviorsData.HasMovementSound = true;
+		OriginalLife = 4;
+		ShadowSize = 1f;
+		shadow.transform.localScale = new Vector3(ShadowSize, ShadowSize, 1f);
+	}
+
+	public static Red CreateNewInstance()
+	{
+		GameObject gameObject = Resources.Load("RuntimePrefabs/Enemies/RedEnemy", typeof(GameObject)) as GameObject;
+		Red component = UnityEngine.Object.Instantiate(gameObject).GetComponent<Red>();
+		component.transform.position = new Vector2(20f, 15f);
+		component.IsClone = false;
+		return component;
+	}
+
+	public static Red GetNewInstance()
+	{
+		Red red = (Red)UnityEngine.Object.Instantiate(PoolManager.Instance.EnemyPrefabsList[EENEMY_TYPE.RED]);
+		if (red == null)
+		{
+			PoolManager.Instance.EnemyPrefabsList.Add(EENEMY_TYPE.RED, CreateNewInstance());
+			red = (Red)UnityEngine.Object.Instantiate(PoolManager.Instance.EnemyPrefabsList[EENEMY_TYPE.RED]);
+		}
+		red.IsClone = true;
+		red.gameObject.SetActive(true);
+		return red;
+	}
+
+	public override void PopulatePool()
+	{
+		base.PopulatePool();
+		PoolManager.Instance.PopulateEnemyPool(EENEMY_TYPE.PURPLE, 20);
+		PoolManager.Instance.PopulateEnemyPool(EENEMY_TYPE.BLUE, 20);
+		PoolManager.Instance.PopulateEnemyPool(EENEMY_TYPE.GREEN, 20);
+	}
+
+	public override bool CanEvolve()
+	{
+		return false;
+	}
+
+	protected override void SplashScreen()
+	{
+		base.SplashScreen();
+		SmashTime_SoundManager.GetInstance().Play(ESOUND.FX_ENEMY_RED_MOUTH, ESOUND_TYPE.FX);
+	}
+
+	protected override void AppearSound()
+	{
+		base.AppearSound();
+		SmashTime_SoundManager.GetInstance().Play(ESOUND.FX_ENEMY_RED_APPEAR, ESOUND_TYPE.FX);
+	}
+
+	protected override List<EnemySpawn> GetNextEnemies(bool forceNextSpawn)
+	{
+		List<EnemySpawn> nextEnemies = base.GetNextEnemies(forceNextSpawn);
+		nextEnemies[0].EnemyType = EnemyData.DEVOLUTION_ENEMY_TYPES[EENEMY_TYPE.RED][RemainingLives - 1];
+		return nextEnemies;
+	}
+}

@@ -1,0 +1,10 @@
+public class WorminiBouncini
+{
+	private void Start()
+	{
+	}
+
+	private void Update()
+	{
+	}
+}
