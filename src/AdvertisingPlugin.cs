@@ -20,6 +20,7 @@ public class AdvertisingPlugin : BasePlugin
 
     private bool _pluginsInitialized = false;
     private string _zoneID;
+    protected string _gameVersion;
     private static AdvertisingPlugin _instance;
 
     /// <summary>
@@ -37,6 +38,10 @@ public class AdvertisingPlugin : BasePlugin
 
             return _instance;
         }
+    }
+
+    protected virtual void Awake()
+    {
     }
 
     private void Start()

@@ -69,7 +69,7 @@ public class BlirghMap : BossMap
 
             transform.parent.position = MenuManager.Instance.mapMenu.Levels[tMaxLevel - 1].transform.position + _BOSS_POS;
 
-            _bossAnimatedUI.AnimatedUIExit(withCallback: false);
+            _bossAnimatedUI.AnimatedUIExit(invokeClicks: false);
         }
         else
         {

@@ -530,7 +530,7 @@ public class MainNotification : MonoBehaviour
 	{
 		if(heroBack.gameObject.activeInHierarchy && heroBack.CurrentAnimation != AnimatedUI.EANIMATION_TYPE.CLICKED)
 			heroBack.AnimatedUIExit();
-		if(heroButton.gameObject.activeInHierarchy && heroButton.CurrentAnimation == AnimatedUI.EANIMATION_TYPE.IDLE)
+		if(heroButton.gameObject.activeInHierarchy && heroButton.CurrentAnimation == AnimatedUI.EANIMATION_TYPE.NONE)
 			heroButton.AnimatedUIExit();
 		dorraviaAnchorAnimUi.AnimatedUIExit();
 		heroBallon.AnimatedUIExit();

@@ -335,7 +335,7 @@ public class MenuManager : MonoBehaviour, ILoadable
 	{
 		if( Application.internetReachability == NetworkReachability.NotReachable )
 		{
-			MainNotification.Instance.ActivateTextNotification( 10018, 103, auto: true );
+			MainNotification.Instance.ActivateTextNotification( 10018, 103 );
 			return;
 		}
 

@@ -24,7 +24,7 @@ public class PauseMenu : MonoBehaviour
 
 	public void Restart()
   {
-    if (dorravia.CurrentAnimation != AnimatedUI.AnimationState.UNKNOWN)
+    if (dorravia.CurrentAnimation != AnimatedUI.EANIMATION_TYPE.NONE)
     {
       return;
     }
@@ -44,7 +44,7 @@ public class PauseMenu : MonoBehaviour
 
   public void Play()
   {
-    if (dorravia.CurrentAnimation != AnimatedUI.AnimationState.UNKNOWN)
+    if (dorravia.CurrentAnimation != AnimatedUI.EANIMATION_TYPE.NONE)
     {
       return;
     }

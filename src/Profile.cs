@@ -5,6 +5,7 @@ using UnityEngine;
 public class Profile {
 
     string				m_name;
+	string				m_imageURL;
 	List<tk2dSprite>	m_imagesUpdate;
 	List<tk2dTextMesh>	m_textsUpdate;
 
@@ -14,7 +15,7 @@ public class Profile {
 	public string		ID { get; private set; }
 	public string		Gender { get; private set; }
 	public string		Birthday { get; private set; }
-	public string		ImageURL { get { return GetImageUrl (); } set { if (ImageURL == null) ImageURL = value; } }
+	public string		ImageURL { get { return GetImageUrl () ?? m_imageURL; } set { if (ImageURL == null) m_imageURL = value; } }
 	public bool			FacebookLike { get; private set; }
 	public bool			TwitterFollow { get; private set; }
 	public string		Email { get; private set; }

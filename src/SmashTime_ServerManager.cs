@@ -266,7 +266,7 @@ public class SmashTime_ServerManager : ServerManager
 		
 		// Score
 		
-		SmashTime_Profile profileSave = PlayerData.UserProfile;
+		SmashTime_Profile profileSave = (SmashTime_Profile)PlayerData.UserProfile;
 		
 		BScores scoresSave = new BScores();
 		
@@ -308,7 +308,7 @@ public class SmashTime_ServerManager : ServerManager
 		for (int i = 0; i < countHeroes; ++i)
 		{
 			EHERO_TYPE type = (EHERO_TYPE)i;
-			if (!PlayerData.IsHeroUnlocked(type)) continue;
+			if (!PlayerData.HeroUnlocked(type)) continue;
 			
 			BHero heroSave = new BHero();
 			heroSave.playerID = player.playerID;
@@ -375,7 +375,7 @@ public class SmashTime_ServerManager : ServerManager
 			_leaderboards[levelTable].Heroes.Add(PlayerData.UserProfile.ID, hero);
 		}
 		
-		SmashTime_Profile profile = PlayerData.UserProfile;
+		SmashTime_Profile profile = (SmashTime_Profile)PlayerData.UserProfile;
 		BPlayerProfile player = new BPlayerProfile();
 		
 		player.playerID = profile.ID;

@@ -28,7 +28,7 @@ public class SoundManager : MonoBehaviour
 		_currentMusic = null;
 		_effectParameters = new Dictionary<SoundClip, KeyValuePair<string, float>>();
 
-		SystemManager.Instance.mainCamera.gameObject.AddComponent<FMOD_Listener>();
+		SystemManager.Instance.mainCamera.gameObject.AddComponent<FMODUnity.StudioListener>();
 	}
 
 	public void Mute()

@@ -706,7 +706,7 @@ public class Storyboard : MonoBehaviour
                     case ESTEP_ENTERACTION.SPAWN_N_WAVES:
                     {
                         // Spawn the next 'N' waves to show on screen (ignoring waves timers)
-                        _level.ActivateWaves(currentStep.wavesToSpawn);
+                        _level.ActivateWaves(currentStep.wavesToSpawn, true);
                         break;
                     }
                     case ESTEP_ENTERACTION.SHOW_BALLOON:
