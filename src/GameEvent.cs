@@ -35,6 +35,7 @@ public class GameEvent {
 	public string			BannerName { get; private set; }
 	public List<EHERO_TYPE>		AllowedHeroes { get; private set; }
 	public List<EWORLD_TYPE>	AllowedBackgrounds { get; private set; }
+	public int				PriorityOrder { get; private set; }
 
 	public int GetTypeAt(int index) {
 		if (index < 0 || index >= _prizes.Count) 
@@ -95,5 +96,7 @@ public class GameEvent {
 
 	public GameEvent(BGameEvent gameEvent) 
 		: this(gameEvent.eventID, gameEvent.timeStart, gameEvent.timeEnd, gameEvent.timeNow, gameEvent.cost, 
-			 gameEvent.title, gameEvent.subtitle, gameEvent.prizes, gameEvent.bannerName, gameEvent.allowedHeroes, gameEvent.allowedBackgrounds) {}
+			 gameEvent.title, gameEvent.subtitle, gameEvent.prizes, gameEvent.bannerName, gameEvent.allowedHeroes, gameEvent.allowedBackgrounds) {
+		PriorityOrder = gameEvent.priorityOrder;
+	}
 }

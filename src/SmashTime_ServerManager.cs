@@ -4,21 +4,7 @@ using System.Collections.Generic;
 
 public class SmashTime_ServerManager : ServerManager
 {
-	public static event System.Action<Leaderboard> EventLeaderboardLoaded = delegate {};
-	public static event System.Action<SmashTime_Profile> EventProfileLoaded = delegate {};
-	public static event System.Action<SmashTime_Profile> EventUserProfileLoaded = delegate {};
 	public static event System.Action EventMessagesLoaded = delegate() {};
-	public static event System.Action EventHeroesLoaded = delegate() {};
-	public static event System.Action EventPlayerSynched = delegate() {};
-	public static event System.Action EventGameEventsLoaded = delegate() {};
-	public static event System.Action EventGameEventScoresLoaded = delegate() {};
-	public static event System.Action EventEndedEventsLoaded = delegate() {};
-	public static event System.Action<int, GameEventScore> EventRankLoaded = delegate {};
-	public static event System.Action<bool, int> EventPrizeCollected = delegate {};
-	public static event System.Action<int, EREWARD_TYPE, int, string> EventCodeValidated = delegate {};
-	public static event System.Action EventDiscountsLoaded = delegate() {};
-	public static event System.Action EventBannersLoaded = delegate() {};
-	public static event System.Action<string> EventDownloadedTexture = delegate {};
 	public static event System.Action EventErrorTexture = delegate() {};
 	
 	public static event System.Action EventGameEventsError = delegate() {};
@@ -57,11 +43,11 @@ public class SmashTime_ServerManager : ServerManager
 	private BSmashTimeUtils ServerSmashTimeUtils {get {return _serverSmashTimeUtils;}}
 
 	public Message[] Messages {get {return _messages.ToArray();}}
-	public HeroServerData[] Heroes {get {return _heroes.ToArray();}}
-	public GameEvent[] GameEvents {get {return _gameEvents.ToArray();}}
-	public GameEvent[] EndedEvents { get { return _endedEvents.ToArray(); } }
-	public KeyValuePair<string, string>[] DiscountLinks { get { return _discountLinks.ToArray(); } }
-	public List<KeyValuePair<string, string>> BannerLinks { get { return _bannerLinks; } }
+	public override HeroServerData[] Heroes {get {return _heroes.ToArray();}}
+	public override GameEvent[] GameEvents {get {return _gameEvents.ToArray();}}
+	public override GameEvent[] EndedEvents { get { return _endedEvents.ToArray(); } }
+	public override KeyValuePair<string, string>[] DiscountLinks { get { return _discountLinks.ToArray(); } }
+	public override List<KeyValuePair<string, string>> BannerLinks { get { return _bannerLinks; } }
 
 	protected void Awake()
 	{
@@ -93,7 +79,7 @@ public class SmashTime_ServerManager : ServerManager
 		SocialNetworkPlugin.EventConnected -= SyncPlayerData;
 	}
 	
-	public static SmashTime_ServerManager GetInstance() {return (SmashTime_ServerManager)_instance;}
+	public static SmashTime_ServerManager GetInstance() {return (SmashTime_ServerManager)Instance;}
 	
 	private void OnCarrierNameReturned(string carrier)
 	{
@@ -108,14 +94,14 @@ public class SmashTime_ServerManager : ServerManager
 		EventMessagesLoaded();
 	}
 	
-	public void UpdateMessages(List<Message> messages)
+	public override void UpdateMessages(List<Message> messages)
 	{
 		_messages = messages;
 		
 		EventMessagesLoaded();
 	}
 	
-	public void CreateMessage(string senderID,
+	public override void CreateMessage(string senderID,
 		string title,
 		string text,
 		EMESSAGE_TYPE type,
@@ -176,7 +162,7 @@ public class SmashTime_ServerManager : ServerManager
 		ServerPlayerProfiles.Load(options, Profiles_Callback);
 	}
 	
-	public void DownloadImage(string url, tk2dBaseSprite container, bool keepClipping = false)
+	public override void DownloadImage(string url, tk2dBaseSprite container, bool keepClipping = false)
 	{
 		StartCoroutine(DownloadTexture(url, container, keepClipping));
 	}
@@ -201,22 +187,22 @@ public class SmashTime_ServerManager : ServerManager
 		ServerGameEvents.List(GameEvents_Callback);
 	}
 
-	public void RequestEndedEvents()
+	public override void RequestEndedEvents()
 	{
 		ServerGameEvents.ListEnded(EndedEvents_Callback);
 	}
 
-	public void RequestRank(int eventId)
+	public override void RequestRank(int eventId)
 	{
 		ServerGameEvents.LoadScores(eventId, Rank_Callback, true, true);
 	}
 	
-	public void RequestGameEventScores(int eventId)
+	public override void RequestGameEventScores(int eventId)
 	{		
 		ServerGameEvents.LoadScores(eventId, GameEventScores_Callback, false, false);
 	}
 	
-	public void RequestDiscounts()
+	public override void RequestDiscounts()
 	{
 		ServerSmashTimeUtils.Discounts(Discounts_Callback);
 	}
@@ -226,7 +212,7 @@ public class SmashTime_ServerManager : ServerManager
 		ServerSmashTimeUtils.GetBanners(Banners_Callback);
 	}
 
-	public SmashTime_Profile GetProfile(string profileID)
+	public override SmashTime_Profile GetProfile(string profileID)
 	{
 		if (_profiles.ContainsKey(profileID))
 			return _profiles[profileID];
@@ -236,7 +222,7 @@ public class SmashTime_ServerManager : ServerManager
 		return null;
 	}
 	
-	public List<GameEventScore> GetGameEventScores(int eventId)
+	public override List<GameEventScore> GetGameEventScores(int eventId)
 	{
 		if (_gameEventScores.ContainsKey(eventId))
 			return _gameEventScores[eventId];
@@ -262,7 +248,7 @@ public class SmashTime_ServerManager : ServerManager
 		if (PlayerData.UserProfile == null) 
 			return;
 		
-		AddProfile(PlayerData.UserProfile);
+		AddProfile((SmashTime_Profile)PlayerData.UserProfile);
 		
 		// Score
 		
@@ -278,6 +264,7 @@ public class SmashTime_ServerManager : ServerManager
 		player.playerName = profileSave.Name;
 		player.playerGender = profileSave.Gender;
 		player.playerBirthday = profileSave.Birthday;
+		player.playerFaceURL = profileSave.ImageURL;
 		player.facebookLike = profileSave.FacebookLike || PlayerData.FacebookLike;
 		player.twitterFollow = profileSave.TwitterFollow || PlayerData.TwitterFollow;
 		player.email = profileSave.Email;
@@ -313,6 +300,7 @@ public class SmashTime_ServerManager : ServerManager
 			BHero heroSave = new BHero();
 			heroSave.playerID = player.playerID;
 			heroSave.type = i;
+			heroSave.level = PlayerData.GetHeroLevel(type);
 			heroSave.skins = new List<int>();
 
 			int countSkins = 0;
@@ -343,12 +331,12 @@ public class SmashTime_ServerManager : ServerManager
 		ServerPlayerProfiles.Sync(scoresSave, heroServerSave, SyncProfile_Callback);
 	}
 	
-	public void DownloadImage(SmashTime_Profile profile)
+	public override void DownloadImage(Profile profile)
 	{
 		StartCoroutine(DownloadTexture(profile));
 	}
 	
-	public void SaveScore(int levelID, int score, int stars, EHERO_TYPE hero)
+	public override void SaveScore(int levelID, int score, int stars, EHERO_TYPE hero)
 	{
 		string levelTable = "Level " + levelID;
 		score = score < 0 ? 0 : score;
@@ -382,6 +370,7 @@ public class SmashTime_ServerManager : ServerManager
 		player.playerName = profile.Name;
 		player.playerGender = profile.Gender;
 		player.playerBirthday = profile.Birthday;
+		player.playerFaceURL = profile.ImageURL;
 		player.email = profile.Email;
 		player.maxLevel = PlayerData.MaxLevel;
 		
@@ -399,20 +388,20 @@ public class SmashTime_ServerManager : ServerManager
 		ServerLeaderboards.Save(playerScore, Scores_Callback);
 	}
 	
-	public void SaveEventScore(int eventId, int score)
+	public override void SaveEventScore(int eventId, int score)
 	{
 		score = score < 0 ? 0 : score;
 		ServerGameEvents.SingleSave(eventId, score, PlayerData.CurrentHero, GameEventScores_Callback);
 	}
 
-	public void CollectPrize(int eventId)
+	public override void CollectPrize(int eventId)
 	{
 		if (PlayerData.UserProfile == null)
 			return;
 		ServerGameEvents.Collect(eventId, CollectPrize_Callback);
 	}
 
-	public Leaderboard GetLeaderboard(int levelID)
+	public override Leaderboard GetLeaderboard(int levelID)
 	{
 		string levelTable = "Level " + levelID;
 		if (!_leaderboards.ContainsKey(levelTable))
@@ -421,7 +410,7 @@ public class SmashTime_ServerManager : ServerManager
 		return _leaderboards[levelTable];
 	}
 	
-	public Leaderboard GetLeaderboardSync(int levelID)
+	public override Leaderboard GetLeaderboardSync(int levelID)
 	{
 		string levelTable = "Level " + levelID;
 		
@@ -449,12 +438,12 @@ public class SmashTime_ServerManager : ServerManager
 		RequestGameEvents();
 	}
 		
-	public void ValidateCode(string code)
+	public override void ValidateCode(string code)
 	{
 		ServerCodes.Validate(code, ValidateCode_Callback);
 	}
 	
-	private IEnumerator DownloadTexture(SmashTime_Profile profile)
+	private IEnumerator DownloadTexture(Profile profile)
 	{
 		while(Application.internetReachability == NetworkReachability.NotReachable)
 		{
@@ -667,6 +656,7 @@ public class SmashTime_ServerManager : ServerManager
 		for (int i = 0; i < heroes.Count; ++i)
 		{
 			PlayerData.SetUnlockedSkin((EHERO_TYPE)heroes[i].type, 0);
+			PlayerData.SetHeroLevel((EHERO_TYPE)heroes[i].type, heroes[i].level);
 			
 			for (int j = 0; j < heroes[i].skins.Count; ++j)
 			{
@@ -682,6 +672,8 @@ public class SmashTime_ServerManager : ServerManager
 		
 		List<string> ids = new List<string>(PlayerData.UserProfile.Friends);
 		ids.Add(PlayerData.UserProfile.ID);
+		RequestHeroes(ids.ToArray());
+		RequestLevelFriends();
 		
 		//Events
 		RequestGameEvents();
@@ -790,7 +782,7 @@ public class SmashTime_ServerManager : ServerManager
 		EventMessagesLoaded();
 	}
 	
-	private void Heroes_Callback(List<BHero> heroes, BResponse response)
+	protected override void Heroes_Callback(List<BHero> heroes, BResponse response)
 	{
 		if (!response.success)
 		{
