@@ -475,7 +475,7 @@ public class Arena : MonoBehaviour {
             Wave[] tempWaves = arenaWave.GetComponentsInChildren<Wave>();
 			
 			for (int j = 0; j < tempWaves.Length; j++) {
-                if (!PopulateAnimalPools && tempWaves[j].elementType == ELEMENT_TYPE.ANIMAL) {
+                if (!PopulateAnimalPools && tempWaves[j].elementType == EWAVE_ELEMENT_TYPE.ANIMAL) {
                     PopulateAnimalPools = true;
                 }
 
@@ -504,7 +504,7 @@ public class Arena : MonoBehaviour {
 						break;
 				}
 			}
-			if (!PopulateAnimalPools && wave.elementType == ELEMENT_TYPE.ANIMAL) {
+			if (!PopulateAnimalPools && wave.elementType == EWAVE_ELEMENT_TYPE.ANIMAL) {
                 PopulateAnimalPools = true;
             }
 			_allGroupWaves.Add(wave);

@@ -144,7 +144,7 @@ public class DorraviaMapTips : MonoBehaviour
         else
             currDorravia += _DORRAVIA_SIZE_POSITION;
 
-        Vector3 viewportPoint = SystemManager.Instance.mainCamera.WorldToViewportPoint(currDorravia);
+        Vector3 viewportPoint = SystemManager.Instance.mainCamera.ScreenCamera.WorldToViewportPoint(currDorravia);
         // Viewport x and y run from 0 to 1 on screen, and z > 0 means the point is in front of the
         // camera.
         if (viewportPoint.x > 0 && viewportPoint.x < 1 && viewportPoint.y > 0 && viewportPoint.y < 1 && viewportPoint.z > 0)

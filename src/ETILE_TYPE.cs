@@ -5,5 +5,7 @@ public enum ETILE_TYPE
 {
   NORMAL,
   ABILITY,
-  OTHER
+  OTHER,
+  // the name the board tiles use for a NORMAL (prize) tile
+  DEFAULT = NORMAL
 }

@@ -1,5 +1,5 @@
 /// <summary>
-/// Lists the six themed worlds; underlying values follow declaration order, GREEN_FIELD being 0.
+/// Lists the themed worlds; underlying values follow declaration order, GREEN_FIELD being 0.
 /// </summary>
 public enum EWORLD_TYPE
 {
@@ -8,5 +8,7 @@ public enum EWORLD_TYPE
   FOREST,
   HALLOWEEN,
   CASTLE,
-  CHRISTMAS
+  CHRISTMAS,
+  RAIN_FOREST,
+  VILLAGE
 }

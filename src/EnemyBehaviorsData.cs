@@ -229,7 +229,7 @@ public class EnemyBehaviorsData
 		if (targetAnimal.IsAbductionTarget ||
 			!_enemy.CanEvolve() ||
 			DoNotEvolve ||
-			(EnemyData.FAMILY_TYPE[_enemy.EnemyType] == EENEMY_BASE_FAMILY.TYPE_NORMAL && PlayerData.CurrentLevel != 0 &&
+			(EnemyData.FAMILY_TYPE[_enemy.EnemyType] == EENEMY_FAMILY_TYPE.WALKER && PlayerData.CurrentLevel != 0 &&
 			 PlayerData.CurrentLevel < WalkerEnemy.WALKER_ENEMY_INTRO_LEVEL[EnemyData.EVOLUTION_ENEMY_TYPE[_enemy.EnemyType]]) ||
 			(Behaviors.ContainsKey(EENEMY_BEHAVIOR.TARGET_HERO) && ((TargetHeroBehavior) Behaviors[EENEMY_BEHAVIOR.TARGET_HERO]).InAttackHeroArea()) ||
 			!(_enemy.CurrentState.IsEvolvingPossible() && Behaviors.ContainsKey(EENEMY_BEHAVIOR.EAT_ANIMAL) && ((EatAnimalBehavior)Behaviors[EENEMY_BEHAVIOR.EAT_ANIMAL]).InEatAnimalArea()))

@@ -53,7 +53,8 @@ public enum EHERO_STATE
     GAME_OVER,
     VICTORY,
     STORYBOARD,
-    MENU
+    MENU,
+    WAIT_DIE
 }
 
 public enum EENEMY_ANIMATIONS
@@ -110,7 +111,8 @@ public enum EENEMY_BEHAVIOR
     JUMP_FROM_HOLE,
     BOUNCE_ATTACK_HERO,
     WORM_HEAD_JUMP,
-    EAT_ANIMAL
+    EAT_ANIMAL,
+    NONE
 }
 
 public enum EENEMY_BEHAVIOR_TRIGGERS
@@ -231,7 +233,8 @@ public enum EREWARD_TYPE
 public enum EGAME_MODE
 {
     ARENA,
-    LEVEL
+    LEVEL,
+    TUTORIAL
 }
 
 public enum EARENA_PHASE
@@ -307,7 +310,10 @@ public enum EARENA_STATE
     PLAYING,
     PAUSE,
     HERO_CAUGHT,
-    GAME_OVER
+    GAME_OVER,
+    NONE,
+    INITIALIZING,
+    RESULTS
 }
 
 public enum EARENA_TIMER_EVENT
@@ -320,7 +326,8 @@ public enum EARENA_TIMER_EVENT
 public enum EGOLDEN_BOUNCINI_BONUS_TYPE
 {
     LAST_5_SECONDS,
-    STREAK_5_COMBOS
+    STREAK_5_COMBOS,
+    FEVER
 }
 
 public enum EHERO_UNLOCK_TYPE
@@ -339,7 +346,10 @@ public enum ELEVEL_STATE
     SUCCESS,
     HERO_CAUGHT,
     MISSION_FAIL,
-    GAME_OVER
+    GAME_OVER,
+    PREPLAY,
+    INITIALIZING,
+    RESULTS
 }
 
 

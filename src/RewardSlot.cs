@@ -115,7 +115,7 @@ public class RewardSlot : MonoBehaviour {
 	/// <summary>
 	/// The type of the prize.
 	/// </summary>
-	Common.EREWARD_TYPE _type;
+	EREWARD_TYPE _type;
 
 	/// <summary>
 	/// Index of current prize.
@@ -156,8 +156,8 @@ public class RewardSlot : MonoBehaviour {
 	/// </summary>
 	private void OnEnable()
 	{
-		if (_infoSet && _type == Common.EREWARD_TYPE.HERO || _type == Common.EREWARD_TYPE.SKIN) {
-			BundleLoader.Instance.UnloadSkins((Common.EHERO_TYPE)_quantity, false);
+		if (_infoSet && _type == EREWARD_TYPE.HERO || _type == EREWARD_TYPE.SKIN) {
+			BundleLoader.Instance.UnloadSkins((EHERO_TYPE)_quantity, false);
 		}
 	}
 
@@ -171,8 +171,8 @@ public class RewardSlot : MonoBehaviour {
 		StopAllCoroutines();
 		SystemManager.SetColors(prizes[_currentPrize].gameObject, Color.white, false);
 		check.gameObject.SetActive(false);
-		if (_type == Common.EREWARD_TYPE.HERO || _type == Common.EREWARD_TYPE.SKIN) {
-			BundleLoader.Instance.UnloadSkins((Common.EHERO_TYPE)_quantity, false);
+		if (_type == EREWARD_TYPE.HERO || _type == EREWARD_TYPE.SKIN) {
+			BundleLoader.Instance.UnloadSkins((EHERO_TYPE)_quantity, false);
 		}
 		_isAnimating = false;
 	}
@@ -219,7 +219,7 @@ public class RewardSlot : MonoBehaviour {
 	/// <param name="quantity">Quantity.</param>
 	/// <param name="isRedeemed">If set to <c>true</c> is redeemed.</param>
 	/// <param name="isCurrent">If set to <c>true</c> is current.</param>
-	public void SetInfo(Common.EREWARD_TYPE type, int day, int quantity, bool isRedeemed, bool isCurrent, int skinIndex = -1) 
+	public void SetInfo(EREWARD_TYPE type, int day, int quantity, bool isRedeemed, bool isCurrent, int skinIndex = -1) 
 	{
 		// Parameters setup
 		_type = type;
@@ -270,26 +270,26 @@ public class RewardSlot : MonoBehaviour {
 		Dictionary<string, string> attrDic = new Dictionary<string, string>();
 		Dictionary<string, double> metricsDic = new Dictionary<string, double>();
 		switch (_type) {
-		case Common.EREWARD_TYPE.COIN:
+		case EREWARD_TYPE.COIN:
 			yield return new WaitForSeconds(_PRIZE_COPY_DELAY);
 			MainHUD.Instance.CopiesAnimation(EPRIZE_TYPE.COIN, transform.position - Vector3.forward, _quantity, _TOTAL_ANIMATION_TIME, _COIN_ANIMATION_TIME, true);
 			PlayerData.Coins += _quantity;
 			metricsDic.Add("m_coins_won", _quantity);
 			break;
-		case Common.EREWARD_TYPE.CRYSTAL:
+		case EREWARD_TYPE.CRYSTAL:
 			yield return new WaitForSeconds(_PRIZE_COPY_DELAY);
 			MainHUD.Instance.CopiesAnimation(EPRIZE_TYPE.CRYSTAL, transform.position - Vector3.forward, _quantity, _TOTAL_ANIMATION_TIME, _CRYSTAL_ANIMATION_TIME, true);
 			PlayerData.Crystals += _quantity;
 			metricsDic.Add("m_gems_won", _quantity);
 			break;
-		case Common.EREWARD_TYPE.HERO:
-			PlayerData.UnlockHero((Common.EHERO_TYPE)_quantity);
-			attrDic.Add("a_hero_bought", ((Common.EHERO_TYPE)_quantity).ToString());
+		case EREWARD_TYPE.HERO:
+			PlayerData.UnlockHero((EHERO_TYPE)_quantity);
+			attrDic.Add("a_hero_bought", ((EHERO_TYPE)_quantity).ToString());
 			SmashTime_SoundManager.GetInstance().Play(ESOUND.FX_UI_UNLOCK_HERO, ESOUND_TYPE.FX);
 			break;
-		case Common.EREWARD_TYPE.SKIN:
-			PlayerData.SetUnlockedSkin((Common.EHERO_TYPE)_quantity, _skinIndex);
-			attrDic.Add("a_hero_selected", ((Common.EHERO_TYPE)_quantity).ToString());
+		case EREWARD_TYPE.SKIN:
+			PlayerData.SetUnlockedSkin((EHERO_TYPE)_quantity, _skinIndex);
+			attrDic.Add("a_hero_selected", ((EHERO_TYPE)_quantity).ToString());
 			metricsDic.Add("m_skin_bought", _skinIndex);
 			SmashTime_SoundManager.GetInstance().Play(ESOUND.FX_UI_UNLOCK_HERO, ESOUND_TYPE.FX);
 			break;

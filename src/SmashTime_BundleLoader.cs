@@ -158,7 +158,7 @@ public class SmashTime_BundleLoader : BundleLoader
 		}
 	}
 	
-	public IEnumerator LoadCollection(string bundleName, string assetName = "")
+	public override IEnumerator LoadCollection(string bundleName, string assetName = "")
 	{
 		if (ForceLocalLoad)
 			yield break;
@@ -367,7 +367,7 @@ public class SmashTime_BundleLoader : BundleLoader
 		}
 	}
 	
-	public IEnumerator LoadCollections(string bundleName, string[] assetNames)
+	public override IEnumerator LoadCollections(string bundleName, string[] assetNames)
 	{
 		if (ForceLocalLoad)
 			yield break;
@@ -607,7 +607,7 @@ public class SmashTime_BundleLoader : BundleLoader
 		yield return StartCoroutine( UnloadCollections(new string[]{name, name + _BACKGROUND_ASSETS}, forceUnload) );
 	}
 	
-	public IEnumerator UnloadEnemy(EENEMY_TYPE enemyType, bool forceUnload = false)
+	public override IEnumerator UnloadEnemy(EENEMY_TYPE enemyType, bool forceUnload = false)
 	{
 		if (ForceLocalLoad)
 			yield break;
@@ -619,7 +619,7 @@ public class SmashTime_BundleLoader : BundleLoader
 		yield return StartCoroutine( UnloadCollection(name, forceUnload) );
 	}
 	
-	public IEnumerator UnloadHero(EHERO_TYPE heroType, int skin = 0, bool forceUnload = false)
+	public override IEnumerator UnloadHero(EHERO_TYPE heroType, int skin = 0, bool forceUnload = false)
 	{
 		if (ForceLocalLoad)
 			yield break;
@@ -636,19 +636,19 @@ public class SmashTime_BundleLoader : BundleLoader
 		yield return StartCoroutine( UnloadCollection(name, forceUnload) );
 	}
 	
-	public void UnloadHeroSkins(EHERO_TYPE heroType, bool forceUnload = false)
+	public override IEnumerator UnloadHeroSkins(EHERO_TYPE heroType, bool forceUnload = false)
 	{
 		if (ForceLocalLoad)
-			return;
+			yield break;
 		
-		if(!_HERO_BUNDLES.ContainsKey(heroType)) return;
+		if(!_HERO_BUNDLES.ContainsKey(heroType)) yield break;
 		
 		string name = _HERO_BUNDLES[heroType] + "Skins";
 		
 		StartCoroutine( UnloadCollections(new string[]{name, name + "Sad"}, forceUnload) );
 	}
 	
-	public IEnumerator UnloadBanners(bool forceUnload = false)
+	public override IEnumerator UnloadBanners(bool forceUnload = false)
 	{
 		if (ForceLocalLoad)
 			yield break;
@@ -656,7 +656,7 @@ public class SmashTime_BundleLoader : BundleLoader
 		yield return StartCoroutine( UnloadCollection(_BUNDLE_BANNERS, forceUnload) );
 	}
 	
-	public IEnumerator LoadLevel(string prefabName)
+	public override IEnumerator LoadLevel(string prefabName)
 	{
 		if (ForceLocalLoad)
 			yield break;
@@ -790,7 +790,7 @@ public class SmashTime_BundleLoader : BundleLoader
 		yield return StartCoroutine(LoadLevel(level.ToString()));
 	}
 	
-	public IEnumerator LoadLevelsInfo()
+	public override IEnumerator LoadLevelsInfo()
 	{
 		if (ForceLocalLoad)
 			yield break;
@@ -959,12 +959,12 @@ public class SmashTime_BundleLoader : BundleLoader
 		yield return null;
 	}
 
-	public void LoadBackground(EWORLD_TYPE worldType)
+	public override IEnumerator LoadBackground(EWORLD_TYPE worldType)
 	{
 		if (ForceLocalLoad)
-			return;
+			yield break;
 		
-		if(!_WORLD_BG_BUNDLES.ContainsKey(worldType)) return;
+		if(!_WORLD_BG_BUNDLES.ContainsKey(worldType)) yield break;
 		
 		string assetName = _WORLD_BG_BUNDLES[worldType];
 
@@ -972,7 +972,7 @@ public class SmashTime_BundleLoader : BundleLoader
 		StartCoroutine( LoadCollection(_BUNDLE_BACKGROUNDS, assetName + _BACKGROUND_ASSETS ) );
 	}
 	
-	public IEnumerator LoadEnemy(EENEMY_TYPE enemyType)
+	public override IEnumerator LoadEnemy(EENEMY_TYPE enemyType)
 	{
 		if (ForceLocalLoad)
 			yield break;
@@ -984,7 +984,7 @@ public class SmashTime_BundleLoader : BundleLoader
 		yield return StartCoroutine( LoadCollection(_BUNDLE_ENEMIES, assetName) );
 	}
 	
-	public IEnumerator LoadHero(EHERO_TYPE heroType, int skin = 0)
+	public override IEnumerator LoadHero(EHERO_TYPE heroType, int skin = 0)
 	{
 		if (ForceLocalLoad)
 			yield break;
@@ -1002,12 +1002,12 @@ public class SmashTime_BundleLoader : BundleLoader
 	}
 	
 	//This method has to be called seperately from LoadHero since the Hero skinning system works differently
-	public void LoadHeroSkins(EHERO_TYPE heroType)
+	public override IEnumerator LoadHeroSkins(EHERO_TYPE heroType)
 	{
 		if (ForceLocalLoad)
-			return;
+			yield break;
 		
-		if(!_HERO_BUNDLES.ContainsKey(heroType)) return;
+		if(!_HERO_BUNDLES.ContainsKey(heroType)) yield break;
 		
 		//Load skin neutral atlas and skin (sad) atlas
 		string assetName = _HERO_BUNDLES[heroType] + "Skins";
@@ -1016,10 +1016,10 @@ public class SmashTime_BundleLoader : BundleLoader
 		StartCoroutine( LoadCollection(_BUNDLE_HEROSKINS, assetName + "Sad") );
 	}
 	
-	public void LoadBanners()
+	public override IEnumerator LoadBanners()
 	{
 		if (ForceLocalLoad)
-			return;
+			yield break;
 		
 		StartCoroutine( LoadCollection(_BUNDLE_BANNERS) );
 	}

@@ -30,7 +30,7 @@ public class SmashTime_SystemManager : SystemManager
         set
         {
             _uiCamera = value;
-            uiCamera  = _uiCamera.ScreenCamera;
+            uiCamera  = _uiCamera;
         }
     }
 
@@ -73,7 +73,7 @@ public class SmashTime_SystemManager : SystemManager
         }
     }
 
-    public void ShakeMainCamera(float startZoom, float time)
+    public override void ShakeMainCamera(float startZoom, float time)
     {
         if (_shakeCoroutine != null)
         {

@@ -22,6 +22,7 @@
 // The serialized fields a file leaves out are filled as Unity leaves them (see SerializedState): "", empty
 // arrays/lists, new [Serializable] objects, blank placeholder children for GameObject/component references.
 //
+// <path>.xml, .txt or .bytes is a TextAsset.
 // A path with no file is missing art: a blank placeholder of the asked type comes back (GameObject: an empty
 // object named after the path; a component type: an object carrying it; ScriptableObject, Texture2D, ...: a new
 // instance). Assets and placeholders are cached (each Load returns the same object) and lie outside the scenes:
@@ -84,7 +85,13 @@ namespace UnityEngine
 			if (s_cache.TryGetValue(path, out Object asset)) return asset;
 			s_cache[path] = null;
 			string file = Path.Combine(EngineHost.ResourcesPath, path + ".json");
-			if (!File.Exists(file)) return null;
+			if (!File.Exists(file))
+			{
+				foreach (string ext in new[] { ".xml", ".txt", ".bytes" })
+					if (File.Exists(file = Path.Combine(EngineHost.ResourcesPath, path + ext)))
+						return s_cache[path] = new TextAsset { name = Path.GetFileName(path), m_bytes = File.ReadAllBytes(file) };
+				return null;
+			}
 			try
 			{
 				var options = new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true };
