@@ -2,19 +2,34 @@
 // engine): the bridge to Java on the device. No Java runs here: calls do nothing and return the
 // type's default (false, 0, null), except that a Java object result is an inert AndroidJavaObject
 // of its own, as a device would hand one back, so call chains go on doing nothing.
+// One plugin answers, as the device would: the carrier-name class replies to "FetchCarrierName" by a
+// message to the object that "start" registered, with the emulator's operator name, "Android".
 using System;
 
 namespace UnityEngine
 {
 	public class AndroidJavaObject : IDisposable
 	{
-		public AndroidJavaObject(string className, params object[] args) { }
+		readonly string m_className;
+		static string s_carrierObject;
 
-		static T Default<T>() => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject("java.lang.Object") : default;
+		public AndroidJavaObject(string className, params object[] args) { m_className = className; }
 
-		public void Call(string methodName, params object[] args) { }
+		bool IsCarrier => m_className.EndsWith(".CarrierName");
+
+		T Default<T>() => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(IsCarrier ? m_className : "java.lang.Object") : default;
+
+		public void Call(string methodName, params object[] args)
+		{
+			string target = s_carrierObject;
+			if (IsCarrier && methodName == "FetchCarrierName")
+				EngineHost.NextFrame(() => EngineHost.FindObjectByName(target)?.SendMessage((string)args[0], "Android"));
+		}
 		public ReturnType Call<ReturnType>(string methodName, params object[] args) => Default<ReturnType>();
-		public void CallStatic(string methodName, params object[] args) { }
+		public void CallStatic(string methodName, params object[] args)
+		{
+			if (IsCarrier && methodName == "start") s_carrierObject = (string)args[0];
+		}
 		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) => Default<ReturnType>();
 		public FieldType GetStatic<FieldType>(string fieldName) => Default<FieldType>();
 		public IntPtr GetRawClass() => IntPtr.Zero;

@@ -1,0 +1,35 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+// The game-server stand-in (stubs/GameServer) on a free loopback port, with the game's hosts mapped to it.
+public sealed class GameServerProcess : IDisposable
+{
+	readonly Process _process;
+
+	public GameServerProcess()
+	{
+		string root = AppContext.BaseDirectory;
+		while (!File.Exists(Path.Combine(root, "Game.slnx"))) root = Path.GetDirectoryName(root);
+		string dll = Path.Combine(root, "stubs", "GameServer", "bin", "Debug", "net10.0", "GameServer.dll");
+		var info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
+		info.ArgumentList.Add(dll);
+		info.ArgumentList.Add("0");
+		info.Environment["GAME_RESOURCES"] = Path.Combine(root, "Resources");
+		_process = Process.Start(info);
+		string line;
+		while ((line = _process.StandardOutput.ReadLine()) != null && !line.StartsWith("listening on ")) { }
+		Url = line?.Substring("listening on ".Length) ?? throw new InvalidOperationException("game server did not start");
+		string host = new Uri(Url).Authority;
+		Environment.SetEnvironmentVariable("GAME_HOSTS", "game-server.example=" + host + ",images.example=" + host + ",bundles.example=" + host);
+	}
+
+	public string Url { get; }
+
+	public void Dispose()
+	{
+		Environment.SetEnvironmentVariable("GAME_HOSTS", null);
+		try { _process.Kill(true); } catch (InvalidOperationException) { }
+		_process.Dispose();
+	}
+}
