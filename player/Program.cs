@@ -1,0 +1,237 @@
+// The start: does the engine's part for the game in src/ and no more. It gives the engine stand-in the scene
+// list (build index = ESCENE value), answers sceneLoaded by creating the scene's root objects, loads scene 0
+// and runs frames as typed commands on standard input ask, one a line:
+//   frames N                      run N frames (each FrameStep of simulated time)
+//   click <object name or path>   tap the object's tk2dUIItem
+//   send <object name|type> <method> [arg]   SendMessage, as a button does
+//   touch x y | swipe x1 y1 x2 y2 a tap or swipe at screen points (it happens in the next frames)
+//   offline | online              network off / on
+//   print <object name|type>      the object's components and their fields
+//   data | prefs                  PlayerData figures | PlayerPrefs
+//   quit
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Object = UnityEngine.Object;
+
+static class Program
+{
+	const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+	// Objects of the scene being loaded are made under this inactive object, set up as the scene file would
+	// have them, and then moved to the scene root, where they wake (Awake, OnEnable).
+	static Transform s_stage;
+
+	static void Main()
+	{
+		EngineHost.SetScenes("FMODLoader", "Startup", "Loading", "Menu", "Level", "Arena");
+		SceneManager.sceneLoaded += (scene, mode) => BuildScene(scene.buildIndex);
+		SceneManager.LoadScene(0);
+		Console.WriteLine("commands: frames N | click OBJ | send OBJ METHOD [ARG] | touch X Y | swipe X1 Y1 X2 Y2 | offline | online | print OBJ | data | prefs | quit");
+		string line;
+		while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
+		{
+			string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			if (w.Length == 0) continue;
+			if (w[0] == "quit") break;
+			try { Command(w, line.Trim()); }
+			catch (Exception e) { Console.WriteLine("error: " + e.Message); }
+		}
+		EngineHost.SavePrefs();
+	}
+
+	static void Command(string[] w, string line)
+	{
+		switch (w[0])
+		{
+			case "frames":
+				int n = w.Length > 1 ? int.Parse(w[1]) : 1;
+				for (int i = 0; i < n && !EngineHost.QuitRequested; i++) EngineHost.Frame();
+				Console.WriteLine("frame " + Time.frameCount + ", time " + Time.time.ToString("0.00") + ", scene " + SceneManager.GetActiveScene().name);
+				break;
+			case "click":
+				tk2dUIItem item = Find(line.Substring(6).Trim())?.GetComponent<tk2dUIItem>();
+				Console.WriteLine(item == null ? "no tk2dUIItem there" : item.SimulateClick() ? "clicked" : "not clickable now");
+				break;
+			case "send":
+				GameObject target = Find(w[1]);
+				if (target == null) Console.WriteLine("no object " + w[1]);
+				else if (w.Length > 3) target.SendMessage(w[2], Arg(string.Join(" ", w.Skip(3))));
+				else target.SendMessage(w[2]);
+				break;
+			case "touch":
+				EngineHost.SimulateTouch(new Vector2(float.Parse(w[1], CultureInfo.InvariantCulture), float.Parse(w[2], CultureInfo.InvariantCulture)));
+				break;
+			case "swipe":
+				float[] p = w.Skip(1).Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToArray();
+				EngineHost.SimulateSwipe(new Vector2(p[0], p[1]), new Vector2(p[2], p[3]), 5);
+				break;
+			case "offline": EngineHost.Offline = true; break;
+			case "online": EngineHost.Offline = false; break;
+			case "print": Print(line.Substring(6).Trim()); break;
+			case "data": Data(); break;
+			case "prefs":
+				var prefs = (IDictionary<string, object>)typeof(PlayerPrefs).GetProperty("Prefs", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+				foreach (var pair in prefs.OrderBy(x => x.Key)) Console.WriteLine(pair.Key + " = " + pair.Value);
+				break;
+			default: Console.WriteLine("unknown command " + w[0]); break;
+		}
+	}
+
+	// An object by name or path, else the first active object carrying a component of that type.
+	static GameObject Find(string name)
+	{
+		GameObject go = EngineHost.FindObjectByName(name);
+		if (go != null) return go;
+		Type type = typeof(Loader).Assembly.GetType(name) ?? typeof(tk2dUIItem).Assembly.GetType(name);
+		return type != null && typeof(Component).IsAssignableFrom(type) ? (Object.FindObjectOfType(type) as Component)?.gameObject : null;
+	}
+
+	static object Arg(string s)
+	{
+		if (int.TryParse(s, out int i)) return i;
+		if (float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out float f)) return f;
+		if (bool.TryParse(s, out bool b)) return b;
+		return s;
+	}
+
+	static void Print(string name)
+	{
+		GameObject go = Find(name);
+		if (go == null) { Console.WriteLine("no object " + name); return; }
+		Console.WriteLine(go.name + (go.activeInHierarchy ? "" : " (inactive)") + ", position " + go.transform.position);
+		foreach (Component c in go.GetComponents<Component>())
+		{
+			if (c is Transform) continue;
+			Console.WriteLine("  " + c.GetType().Name);
+			for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(Fields))
+					Console.WriteLine("    " + f.Name.Replace("k__BackingField", "").Trim('<', '>') + " = " + Show(f.GetValue(c)));
+		}
+		foreach (Transform child in go.transform) Console.WriteLine("  child " + child.name + (child.gameObject.activeSelf ? "" : " (inactive)"));
+	}
+
+	static string Show(object v)
+	{
+		if (v is Object o) return o == null ? "null" : o.name;
+		if (v == null) return "null";
+		if (v is string s) return "\"" + s + "\"";
+		if (v is IEnumerable list) return "[" + string.Join(", ", list.Cast<object>().Take(10).Select(Show)) + "]";
+		return v.ToString();
+	}
+
+	static void Data()
+	{
+		EHERO_TYPE hero = PlayerData.CurrentHero;
+		Console.WriteLine("MaxLevel " + PlayerData.MaxLevel + ", CurrentLevel " + PlayerData.CurrentLevel + ", TotalStars " + PlayerData.TotalStars);
+		Console.WriteLine("Coins " + PlayerData.Coins + ", Crystals " + PlayerData.Crystals + ", Hero " + hero + " energy " + PlayerData.GetHeroEnergy(hero) + "/" + PlayerData.GetHeroMaxEnergy(hero));
+		Console.WriteLine("FirstMapVisit " + PlayerData.FirstMapVisit + ", ABValue " + PlayerData.ABValue + ", Cracked " + PlayerData.Cracked);
+		for (int level = 1; level <= PlayerData.MaxLevel; level++)
+			Console.WriteLine("level " + level + ": score " + PlayerData.GetScore(level) + ", stars " + PlayerData.GetStars(level));
+	}
+
+	// ------------------------------------------------------------------ scenes
+
+	static void BuildScene(int index)
+	{
+		var stage = new GameObject("(stage)");
+		stage.SetActive(false);
+		s_stage = stage.transform;
+		switch ((ESCENE)index)
+		{
+			case ESCENE.STARTUP: Startup(); break;
+			case ESCENE.LOADING: Loading(); break;
+			case ESCENE.MENU: Menu(); break;
+			case ESCENE.LEVEL: Game(typeof(LevelManager), typeof(LevelUIManager), typeof(LevelHUD)); break;
+			case ESCENE.ARENA: Game(typeof(ArenaManager), typeof(ArenaUIManager), typeof(ArenaHUD)); break;
+			default: EngineHost.CreateSceneObject("FMODLoader", typeof(FMODLoader)); break;
+		}
+		Object.DestroyImmediate(stage);
+	}
+
+	static GameObject Make(string name, params Type[] types) => EngineHost.CreateSceneObject(s_stage, name, types);
+
+	static GameObject Child(Component parent, string name, params Type[] types) => EngineHost.CreateSceneObject(parent.transform, name, types);
+
+	static void Wake(params Component[] roots)
+	{
+		foreach (Component c in roots) c.transform.parent = null;
+	}
+
+	// Replaces the placeholder that a serialized field got with the scene's own object.
+	static void Use<T>(ref T field, T real) where T : Component
+	{
+		Object.DestroyImmediate(field.gameObject);
+		field = real;
+	}
+
+	static void Startup()
+	{
+		var logo = Make("Logo", typeof(AnimatedUI), typeof(StartupLogo)).GetComponent<AnimatedUI>();
+		logo.exitAnimation = AnimatedUI.EEXIT_ANIMATION.INVOKE_METHOD;
+		logo.exitTime = 2f;
+		logo.exitObject = logo.gameObject;
+		logo.exitMethodName = "StartLoading";
+		Wake(logo);
+	}
+
+	static void Loading()
+	{
+		var screen = Make("Loading Screen", typeof(LoadingScreen)).GetComponent<LoadingScreen>();
+		screen.warningScreen.SetActive(false);
+		Wake(screen);
+	}
+
+	static void Menu()
+	{
+		var map = Make("Map Menu", typeof(MapMenu)).GetComponent<MapMenu>();
+		map.minLimit = Vector2.zero;
+		map.maxLimit = new Vector2(64f, 0f);
+		map.playerFace.gameObject.AddComponent<tk2dSprite>();
+		map.whiteScreen.gameObject.AddComponent<AnimatedUI>();
+		map.sectionObjects = new GameObject[5];
+		map.zoneLevels = new List<GameObject>();
+		for (int i = 0; i < 5; i++)
+		{
+			(map.sectionObjects[i] = Child(map, "Section " + i)).SetActive(false);
+			map.zoneLevels.Add(Child(map, "Zone " + i + " Levels"));
+			map.zoneLevels[i].SetActive(false);
+		}
+		// The level nodes, 7 to a map of 15 units.
+		for (int level = 1; level <= 31; level++)
+		{
+			GameObject node = Child(map.levelsContainer.transform, "Level " + level, typeof(MeshRenderer), typeof(BoxCollider2D), typeof(LevelMap));
+			node.transform.localPosition = new Vector3((level - 1) * 15f / 7f, level % 2 == 0 ? 1.5f : -1.5f, 0f);
+			LevelMap levelMap = node.GetComponent<LevelMap>();
+			levelMap.stars = new Renderer[3];
+			for (int i = 0; i < 3; i++) levelMap.stars[i] = Child(node.transform, "Star " + i, typeof(MeshRenderer)).GetComponent<Renderer>();
+			tk2dUIItem item = node.GetComponent<tk2dUIItem>();
+			item.sendMessageTarget = node;
+			item.SendMessageOnDownMethodName = "OnDown";
+			item.SendMessageOnClickMethodName = "Clicked";
+		}
+		var menu = Make("Menu Manager", typeof(MenuManager)).GetComponent<MenuManager>();
+		Use(ref menu.mapMenu, map);
+		Wake(menu, map);
+	}
+
+	// A LEVEL or ARENA scene: pools and element managers, the cup, the game manager, the UI manager with its HUD
+	// and end menus (hidden until the game shows them).
+	static void Game(Type manager, Type uiManager, Type hudType)
+	{
+		var roots = new List<Component>();
+		foreach (Type type in new[] { typeof(PoolManager), typeof(EnemyManager), typeof(AnimalManager), manager })
+			roots.Add(Make(type.Name, type).transform);
+		roots.Insert(3, Make("Dorravia", typeof(MeshRenderer), typeof(tk2dSpriteAnimator), typeof(AnimatedUI), typeof(Dorravia)).transform);
+		var ui = Make(uiManager.Name, uiManager).GetComponent<GameUIManager>();
+		Use(ref ui.hud, (GameHUD)Child(ui, "HUD", hudType).GetComponent(hudType));
+		foreach (AnimatedMenu menu in ui.GetComponentsInChildren<AnimatedMenu>(true)) menu.gameObject.SetActive(false);
+		roots.Add(ui);
+		Wake(roots.ToArray());
+	}
+}
