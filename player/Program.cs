@@ -1,8 +1,8 @@
 // The start: does the engine's part for the game in src/ and no more. It gives the engine stand-in the scene
 // list (build index = ESCENE value), answers sceneLoaded by creating the scene's root objects, loads scene 0
-// and runs frames as typed commands on standard input ask, one a line:
+// and runs frames. Typed commands on standard input, one a line:
 //   frames N                      run N frames (each FrameStep of simulated time)
-//   click <object name or path>   tap the object's tk2dUIItem
+//   click <object name or path>   tap the object's tk2dUIItem (NAME#2: the second object of that name)
 //   send <object name|type> <method> [arg]   SendMessage, as a button does
 //   touch x y | swipe x1 y1 x2 y2 a tap or swipe at screen points (it happens in the next frames)
 //   offline | online              network off / on
@@ -29,9 +29,7 @@ static class Program
 
 	static void Main()
 	{
-		EngineHost.SetScenes("FMODLoader", "Startup", "Loading", "Menu", "Level", "Arena");
-		SceneManager.sceneLoaded += (scene, mode) => BuildScene(scene.buildIndex);
-		SceneManager.LoadScene(0);
+		Boot();
 		Console.WriteLine("commands: frames N | click OBJ | send OBJ METHOD [ARG] | touch X Y | swipe X1 Y1 X2 Y2 | offline | online | print OBJ | data | prefs | quit");
 		string line;
 		while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
@@ -45,7 +43,15 @@ static class Program
 		EngineHost.SavePrefs();
 	}
 
-	static void Command(string[] w, string line)
+	// The engine's start: the scene list, scene building, scene 0. (The tests start the game here too.)
+	internal static void Boot()
+	{
+		EngineHost.SetScenes("FMODLoader", "Startup", "Loading", "Menu", "Level", "Arena");
+		SceneManager.sceneLoaded += (scene, mode) => BuildScene(scene.buildIndex);
+		SceneManager.LoadScene(0);
+	}
+
+	internal static void Command(string[] w, string line)
 	{
 		switch (w[0])
 		{
@@ -83,13 +89,28 @@ static class Program
 		}
 	}
 
-	// An object by name or path, else the first active object carrying a component of that type.
+	// An object by name or path ("NAME#2": the second of that name), active ones first; else the first active
+	// object that carries a component of that type.
 	static GameObject Find(string name)
 	{
-		GameObject go = EngineHost.FindObjectByName(name);
+		int hash = name.LastIndexOf('#'), index = 1;
+		if (hash > 0 && int.TryParse(name.Substring(hash + 1), out index)) name = name.Substring(0, hash);
+		var found = new List<GameObject>();
+		foreach (GameObject root in EngineHost.RootObjects()) Search(root.transform, name.Split('/'), 0, found);
+		GameObject go = found.OrderBy(x => !x.activeInHierarchy).ElementAtOrDefault(index - 1);
 		if (go != null) return go;
 		Type type = typeof(Loader).Assembly.GetType(name) ?? typeof(tk2dUIItem).Assembly.GetType(name);
 		return type != null && typeof(Component).IsAssignableFrom(type) ? (Object.FindObjectOfType(type) as Component)?.gameObject : null;
+	}
+
+	// Objects with that name anywhere, or at that path "Root/Child/..." from a root.
+	static void Search(Transform t, string[] path, int i, List<GameObject> found)
+	{
+		bool match = t.name == path[i];
+		if (match && i == path.Length - 1) found.Add(t.gameObject);
+		foreach (Transform child in t)
+			if (path.Length == 1) Search(child, path, 0, found);
+			else if (match && i + 1 < path.Length) Search(child, path, i + 1, found);
 	}
 
 	static object Arg(string s)
@@ -163,6 +184,34 @@ static class Program
 		foreach (Component c in roots) c.transform.parent = null;
 	}
 
+	// n children "name i" carrying T (and the other types).
+	static T[] Children<T>(Component parent, string name, int n, params Type[] more) where T : Component =>
+		Enumerable.Range(0, n).Select(i => Child(parent, name + " " + i, more.Append(typeof(T)).ToArray()).GetComponent<T>()).ToArray();
+
+	// The components the object lacks.
+	static void Add(GameObject go, params Type[] types)
+	{
+		foreach (Type type in types)
+			if (go.GetComponent(type) == null) go.AddComponent(type);
+	}
+
+	// A leaderboard's four rank tabs, with their materials.
+	static void Tabs(LeaderboardContainer board)
+	{
+		board.tabButtons = Children<AnimatedUI>(board, "Tab", 4, typeof(BoxCollider2D)).ToList();
+		board.materialList = Enumerable.Range(0, 4).Select(i => new Material(Shader.Find("Diffuse"))).ToList();
+		board.playerArea.kineticObject ??= Child(board.playerArea, "Players").transform;
+	}
+
+	// What the object's tk2dUIItem sends to the object when pressed (and clicked).
+	static void Press(Component c, string down, string click = "")
+	{
+		tk2dUIItem item = c.GetComponent<tk2dUIItem>();
+		item.sendMessageTarget = c.gameObject;
+		item.SendMessageOnDownMethodName = down;
+		item.SendMessageOnClickMethodName = click;
+	}
+
 	// Replaces the placeholder that a serialized field got with the scene's own object.
 	static void Use<T>(ref T field, T real) where T : Component
 	{
@@ -192,6 +241,7 @@ static class Program
 		var map = Make("Map Menu", typeof(MapMenu)).GetComponent<MapMenu>();
 		map.minLimit = Vector2.zero;
 		map.maxLimit = new Vector2(64f, 0f);
+		Press(map, "StartProcessing");
 		map.playerFace.gameObject.AddComponent<tk2dSprite>();
 		map.whiteScreen.gameObject.AddComponent<AnimatedUI>();
 		map.sectionObjects = new GameObject[5];
@@ -208,15 +258,12 @@ static class Program
 			GameObject node = Child(map.levelsContainer.transform, "Level " + level, typeof(MeshRenderer), typeof(BoxCollider2D), typeof(LevelMap));
 			node.transform.localPosition = new Vector3((level - 1) * 15f / 7f, level % 2 == 0 ? 1.5f : -1.5f, 0f);
 			LevelMap levelMap = node.GetComponent<LevelMap>();
-			levelMap.stars = new Renderer[3];
-			for (int i = 0; i < 3; i++) levelMap.stars[i] = Child(node.transform, "Star " + i, typeof(MeshRenderer)).GetComponent<Renderer>();
-			tk2dUIItem item = node.GetComponent<tk2dUIItem>();
-			item.sendMessageTarget = node;
-			item.SendMessageOnDownMethodName = "OnDown";
-			item.SendMessageOnClickMethodName = "Clicked";
+			levelMap.stars = Children<MeshRenderer>(node.transform, "Star", 3);
+			Press(levelMap, "OnDown", "Clicked");
 		}
 		var menu = Make("Menu Manager", typeof(MenuManager)).GetComponent<MenuManager>();
 		Use(ref menu.mapMenu, map);
+		menu.discountsMenu.gameObject.SetActive(false);
 		Wake(menu, map);
 	}
 
@@ -227,11 +274,37 @@ static class Program
 		var roots = new List<Component>();
 		foreach (Type type in new[] { typeof(PoolManager), typeof(EnemyManager), typeof(AnimalManager), manager })
 			roots.Add(Make(type.Name, type).transform);
-		roots.Insert(3, Make("Dorravia", typeof(MeshRenderer), typeof(tk2dSpriteAnimator), typeof(AnimatedUI), typeof(Dorravia)).transform);
+		var cup = Make("Dorravia", typeof(MeshRenderer), typeof(tk2dSpriteAnimator), typeof(AnimatedUI), typeof(Dorravia)).GetComponent<Dorravia>();
+		cup.cupRing.AddComponent<MeshRenderer>();
+		cup.dorraviaShadow.AddComponent<MeshRenderer>();
+		roots.Insert(3, cup);
 		var ui = Make(uiManager.Name, uiManager).GetComponent<GameUIManager>();
 		Use(ref ui.hud, (GameHUD)Child(ui, "HUD", hudType).GetComponent(hudType));
+		if (ui is LevelUIManager level) LevelUI(level, (LevelHUD)ui.hud);
 		foreach (AnimatedMenu menu in ui.GetComponentsInChildren<AnimatedMenu>(true)) menu.gameObject.SetActive(false);
 		roots.Add(ui);
 		Wake(roots.ToArray());
+	}
+
+	// The level HUD's missions and stars, the win menu's chests, stars and leaderboard, the game over menu's prize.
+	static void LevelUI(LevelUIManager ui, LevelHUD hud)
+	{
+		hud.missionsContainer.elements = Children<MissionObjective>(hud.missionsContainer, "Mission", 2).ToList();
+		hud.starsHUD.stars = Children<Animation>(hud.starsHUD, "Star", 3, typeof(tk2dClippedSprite));
+		hud.bossHUD.gameObject.SetActive(false);
+		WinMenu win = ui.winMenu;
+		win.prizes = Children<PrizeSlot>(win, "Prize", 3, typeof(AnimatedUI));
+		foreach (PrizeSlot prize in win.prizes)
+			foreach (GameObject art in new[] { prize.lights.gameObject, prize.coinPrize, prize.crystalPrize, prize.energyPrize })
+				Add(art, typeof(MeshFilter), typeof(tk2dSprite), typeof(AnimatedUI));
+		win.stars = Enumerable.Range(0, 3).Select(i =>
+		{
+			GameObject star = Child(win, "Star " + i);
+			Add(Child(star.transform, "Animation", typeof(StarAnimation)).GetComponent<StarAnimation>().lights.gameObject, typeof(MeshFilter), typeof(tk2dSprite));
+			return Child(star.transform, "Sprite", typeof(tk2dSprite)).GetComponent<tk2dSprite>();
+		}).ToArray();
+		Tabs(win.leaderboard);
+		Add(ui.gameOverMenu.box.gameObject, typeof(BoxCollider2D));
+		ui.gameOverMenu.prizesIcons = Enumerable.Range(0, 3).Select(i => Child(ui.gameOverMenu, "Prize Icon " + i)).ToArray();
 	}
 }

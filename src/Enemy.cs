@@ -122,7 +122,9 @@ public class Enemy : MonoBehaviour
 		for (int i = 0; i < BehaviorsData.BehaviorsList.Count; ++i) {
 			BehaviorsData.BehaviorsList[i].Update(deltaTime);
 		}
-		if (CurrentState.StateType == EENEMY_STATE.IDLE) CheckBehaviors();
+		// A start with nothing left to do (no start behaviour) ends in idle, where the next one is chosen.
+		if (CurrentState.StateType == EENEMY_STATE.START && BehaviorsData.ActiveBehaviors.Count == 0) ChangeState(EENEMY_STATE.IDLE);
+		else if (CurrentState.StateType == EENEMY_STATE.IDLE) CheckBehaviors();
 	}
 
 	public void ChangeState(EENEMY_STATE newState)
@@ -263,6 +265,8 @@ public class Enemy : MonoBehaviour
 	public void EnteredField()
 	{
 		HasEnteredField = true;
+		if (GameManager.Instance.GameMode == EGAME_MODE.LEVEL && !BehaviorsData.IsSuccessor)
+			LevelManager.GetInstance().EnemiesLeft--;
 		AppearSound();
 		if (CurrentAnimation == _WALK_ANIMATION) SetWalkingSound(true);
 	}

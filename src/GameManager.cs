@@ -274,6 +274,8 @@ public abstract class GameManager : MonoBehaviour
 			AddScore(CurrentScoreMultiplier);
 		}
 
+		Hero.Shoot(enemy);
+
 		if (EventSmashedEnemy != null)
 		{
 			EventSmashedEnemy(enemy);

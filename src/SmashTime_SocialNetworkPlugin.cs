@@ -1,11 +1,14 @@
 /*
  * The game's social network plugin: keeps the signed-in user's profile as PlayerData.UserProfile
- * (a SmashTime_Profile, as SmashTime_ServerManager expects) and its friends' ids.
+ * (a SmashTime_Profile, as SmashTime_ServerManager expects) with its friends' ids.
  */
 using System.Collections.Generic;
 
 public class SmashTime_SocialNetworkPlugin : SocialNetworkPlugin
 {
+	// The friends request may answer before or after the profile is kept.
+	private List<string> _friendIDs = new List<string>();
+
 	public static SmashTime_SocialNetworkPlugin GetInstance()
 	{
 		return (SmashTime_SocialNetworkPlugin)Instance;
@@ -19,14 +22,16 @@ public class SmashTime_SocialNetworkPlugin : SocialNetworkPlugin
 
 	protected override void PostUpdatePlayerProfile(Profile profile)
 	{
-		PlayerData.UserProfile = new SmashTime_Profile(profile.ID, profile.Name, profile.Gender, profile.Birthday, profile.ImageURL, profile.FacebookLike, profile.TwitterFollow, profile.Email);
+		PlayerData.UserProfile = new SmashTime_Profile(profile.ID, profile.Name, profile.Gender, profile.Birthday, profile.ImageURL, profile.FacebookLike, profile.TwitterFollow, profile.Email) { Friends = _friendIDs };
 
 		base.PostUpdatePlayerProfile(profile);
 	}
 
 	protected override void PostFriendsCallback(List<Profile> profiles)
 	{
-		PlayerData.UserProfile.Friends = profiles.ConvertAll(friend => friend.ID);
+		_friendIDs = profiles.ConvertAll(friend => friend.ID);
+		if (PlayerData.UserProfile != null)
+			PlayerData.UserProfile.Friends = _friendIDs;
 
 		base.PostFriendsCallback(profiles);
 	}

@@ -17,6 +17,16 @@ public abstract class GameTest : IDisposable
 		EngineHost.Reset();
 	}
 
+	// The game as the player starts it (scene 0 on), run for the given frames.
+	protected static void Boot(int frames)
+	{
+		Program.Boot();
+		EngineHost.Frames(frames);
+	}
+
+	// A typed player command ("click Play", "frames 30", ...).
+	protected static void Do(string line) => Program.Command(line.Split(' ', StringSplitOptions.RemoveEmptyEntries), line);
+
 	public void Dispose()
 	{
 		EngineHost.Reset();
