@@ -3,7 +3,8 @@
 // and runs frames. Typed commands on standard input, one a line:
 //   frames N                      run N frames (each FrameStep of simulated time)
 //   click <object name or path>   tap the object's tk2dUIItem (NAME#2: the second object of that name)
-//   send <object name|type> <method> [arg]   SendMessage, as a button does
+//   send <object name|type> <method> [arg]   SendMessage, as a button does ("a name" with spaces in quotes)
+//   type TEXT                     type into the text input that has the focus
 //   touch x y | swipe x1 y1 x2 y2 a tap or swipe at screen points (it happens in the next frames)
 //   offline | online              network off / on
 //   print <object name|type>      the object's components and their fields
@@ -15,6 +16,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Object = UnityEngine.Object;
@@ -30,11 +32,12 @@ static class Program
 	static void Main()
 	{
 		Boot();
-		Console.WriteLine("commands: frames N | click OBJ | send OBJ METHOD [ARG] | touch X Y | swipe X1 Y1 X2 Y2 | offline | online | print OBJ | data | prefs | quit");
+		Console.WriteLine("commands: frames N | click OBJ | send OBJ METHOD [ARG] | type TEXT | touch X Y | swipe X1 Y1 X2 Y2 | offline | online | print OBJ | data | prefs | quit");
 		string line;
 		while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
 		{
-			string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			// Words; a name with spaces may be given in double quotes.
+			string[] w = Regex.Matches(line, "\"([^\"]*)\"|\\S+").Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Value).ToArray();
 			if (w.Length == 0) continue;
 			if (w[0] == "quit") break;
 			try { Command(w, line.Trim()); }
@@ -61,7 +64,7 @@ static class Program
 				Console.WriteLine("frame " + Time.frameCount + ", time " + Time.time.ToString("0.00") + ", scene " + SceneManager.GetActiveScene().name);
 				break;
 			case "click":
-				tk2dUIItem item = Find(line.Substring(6).Trim())?.GetComponent<tk2dUIItem>();
+				tk2dUIItem item = Find(line.Substring(5).Trim())?.GetComponent<tk2dUIItem>();
 				Console.WriteLine(item == null ? "no tk2dUIItem there" : item.SimulateClick() ? "clicked" : "not clickable now");
 				break;
 			case "send":
@@ -77,9 +80,13 @@ static class Program
 				float[] p = w.Skip(1).Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToArray();
 				EngineHost.SimulateSwipe(new Vector2(p[0], p[1]), new Vector2(p[2], p[3]), 5);
 				break;
+			case "type":
+				foreach (tk2dUITextInput input in Object.FindObjectsOfType<tk2dUITextInput>())
+					if (input.IsFocus) input.Text += line.Substring(5);
+				break;
 			case "offline": EngineHost.Offline = true; break;
 			case "online": EngineHost.Offline = false; break;
-			case "print": Print(line.Substring(6).Trim()); break;
+			case "print": Print(line.Substring(5).Trim()); break;
 			case "data": Data(); break;
 			case "prefs":
 				var prefs = (IDictionary<string, object>)typeof(PlayerPrefs).GetProperty("Prefs", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
@@ -263,8 +270,23 @@ static class Program
 		}
 		var menu = Make("Menu Manager", typeof(MenuManager)).GetComponent<MenuManager>();
 		Use(ref menu.mapMenu, map);
-		menu.discountsMenu.gameObject.SetActive(false);
-		Wake(menu, map);
+		// The partners' discounts (a list of slots that open their links) and the promo code panel.
+		var discounts = Make("Discounts Menu", typeof(Animation), typeof(KineticSlider), typeof(DiscountsMenu)).GetComponent<DiscountsMenu>();
+		Transform list = Child(discounts, "List").transform;
+		discounts.defaultDiscount.transform.parent = list;
+		discounts.GetComponent<KineticSlider>().kineticObject = list;
+		Add(discounts.defaultDiscount.gameObject, typeof(tk2dUIItem), typeof(AnimatedUI));
+		Add(discounts.defaultDiscount.image.gameObject, typeof(MeshRenderer), typeof(MeshFilter));
+		Use(ref menu.discountsMenu, discounts);
+		discounts.gameObject.SetActive(false);
+		var codes = Make("Codes Menu", typeof(CodesMenu)).GetComponent<CodesMenu>();
+		Add(codes.textInput.emptyDisplayLabel.gameObject, typeof(MeshRenderer));
+		Add(codes.image.gameObject, typeof(MeshRenderer), typeof(MeshFilter));
+		Add(codes.confirmButton, typeof(MeshFilter), typeof(AnimatedUI));
+		Add(codes.blackBackground, typeof(AnimatedUI));
+		codes.redeemScreen.SetActive(false);
+		codes.failedScreen.SetActive(false);
+		Wake(menu, map, discounts, codes);
 	}
 
 	// A LEVEL or ARENA scene: pools and element managers, the cup, the game manager, the UI manager with its HUD
@@ -281,9 +303,45 @@ static class Program
 		var ui = Make(uiManager.Name, uiManager).GetComponent<GameUIManager>();
 		Use(ref ui.hud, (GameHUD)Child(ui, "HUD", hudType).GetComponent(hudType));
 		if (ui is LevelUIManager level) LevelUI(level, (LevelHUD)ui.hud);
-		foreach (AnimatedMenu menu in ui.GetComponentsInChildren<AnimatedMenu>(true)) menu.gameObject.SetActive(false);
+		else ArenaUI((ArenaUIManager)ui, (ArenaHUD)ui.hud);
+		foreach (AnimatedMenu menu in ui.GetComponentsInChildren<AnimatedMenu>(true))
+		{
+			Add(menu.gameObject, typeof(Animation));
+			menu.gameObject.SetActive(false);
+		}
 		roots.Add(ui);
 		Wake(roots.ToArray());
+	}
+
+	// The arena HUD's timer screens and next player's face; the end menu's killed counters (one per enemy colour)
+	// and its collect and double-coins buttons.
+	static void ArenaUI(ArenaUIManager ui, ArenaHUD hud)
+	{
+		TimerHUD timer = hud.timerHUD;
+		Add(timer.whiteScreen.gameObject, typeof(MeshRenderer));
+		Add(hud.nextPlayerHUD.picture.gameObject, typeof(tk2dSprite));
+		ArenaEndMenu end = ui.endMenu;
+		end.enemiesHit = Enumerable.Range(0, 4).Select(i =>
+		{
+			GameObject counter = Child(end, "Killed " + i);
+			Child(counter.transform, "Icon", typeof(tk2dSprite));
+			Child(counter.transform, "Count", typeof(tk2dTextMesh));
+			return counter;
+		}).ToList();
+		Button(end.collectButton, end, "CollectCoins");
+		Button(end.videoButton, end, "WatchVideoDouble");
+	}
+
+	// A button that sends the method to the target when clicked.
+	static void Button(GameObject button, Component target, string method)
+	{
+		Add(button, typeof(BoxCollider2D), typeof(tk2dUIItem), typeof(AnimatedUI));
+		AnimatedUI animated = button.GetComponent<AnimatedUI>();
+		animated.exitAnimation = AnimatedUI.EEXIT_ANIMATION.INVOKE_METHOD;
+		animated.exitClickable = true;
+		animated.exitTime = 0.2f;
+		animated.exitObject = target.gameObject;
+		animated.exitMethodName = method;
 	}
 
 	// The level HUD's missions and stars, the win menu's chests, stars and leaderboard, the game over menu's prize.

@@ -979,7 +979,7 @@ public class Arena : MonoBehaviour {
 	}
 
 	public void SpawnGoldenBouncini(EGOLDEN_BOUNCINI_BONUS_TYPE bonusType) {
-		if (bonusType == EGOLDEN_BOUNCINI_BONUS_TYPE.FEVER) {
+		if (bonusType == EGOLDEN_BOUNCINI_BONUS_TYPE.LAST_5_SECONDS) {
 			SpawnedFinalGoldenBouncini = true;
 		}
 		ArenaWave gBouncini = _availablePatternWaves[EARENA_WAVE_TYPE.GOLDEN_BOUNCINI][UnityEngine.Random.Range(0, _availablePatternWaves[EARENA_WAVE_TYPE.GOLDEN_BOUNCINI].Count)];

@@ -1,8 +1,10 @@
 /*
  * The game's social network plugin: keeps the signed-in user's profile as PlayerData.UserProfile
- * (a SmashTime_Profile, as SmashTime_ServerManager expects) with its friends' ids.
+ * (a SmashTime_Profile, as SmashTime_ServerManager expects) with its friends' ids. Until the player
+ * has collected the sign-in reward, signing in goes through the social popup.
  */
 using System.Collections.Generic;
+using UnityEngine;
 
 public class SmashTime_SocialNetworkPlugin : SocialNetworkPlugin
 {
@@ -14,10 +16,18 @@ public class SmashTime_SocialNetworkPlugin : SocialNetworkPlugin
 		return (SmashTime_SocialNetworkPlugin)Instance;
 	}
 
+	public override void Connect()
+	{
+		if (Connected || PlayerData.IsSocialRegistered)
+			base.Connect();
+		else
+			Instantiate(Resources.Load(ResourceData.SOCIAL_POPUP_PREFAB));
+	}
+
 	// The social popup's connect button.
 	public void SocialPopUpForceConnect()
 	{
-		Connect();
+		base.Connect();
 	}
 
 	protected override void PostUpdatePlayerProfile(Profile profile)

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.CompilerServices;
 
 // The game-server stand-in (stubs/GameServer) on a free loopback port, with the game's hosts mapped to it.
 public sealed class GameServerProcess : IDisposable
@@ -9,8 +10,7 @@ public sealed class GameServerProcess : IDisposable
 
 	public GameServerProcess()
 	{
-		string root = AppContext.BaseDirectory;
-		while (!File.Exists(Path.Combine(root, "Game.slnx"))) root = Path.GetDirectoryName(root);
+		string root = Path.GetDirectoryName(Path.GetDirectoryName(Source()));
 		string dll = Path.Combine(root, "stubs", "GameServer", "bin", "Debug", "net10.0", "GameServer.dll");
 		var info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
 		info.ArgumentList.Add(dll);
@@ -25,6 +25,9 @@ public sealed class GameServerProcess : IDisposable
 	}
 
 	public string Url { get; }
+
+	// This file's path at build time (tests/ of the checkout), also when the build's output lies elsewhere.
+	static string Source([CallerFilePath] string path = null) => path;
 
 	public void Dispose()
 	{

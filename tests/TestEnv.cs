@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -10,11 +12,37 @@ public abstract class GameTest : IDisposable
 {
 	protected readonly string DataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 
+	// The checkout: the folder above this file's.
+	public static readonly string Root = Path.GetDirectoryName(Path.GetDirectoryName(Source()));
+
+	static string Source([CallerFilePath] string path = null) => path;
+
 	protected GameTest()
 	{
 		Directory.CreateDirectory(DataDir);
+		Environment.SetEnvironmentVariable("GAME_RESOURCES", Path.Combine(Root, "Resources"));
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+		Restart();
+	}
+
+	// As a new start of the game's process: the engine cleared, PlayerPrefs read back from the save folder,
+	// and the game's static fields set anew by their initializers (Unity reloads the scripts at each start).
+	protected static void NewRun()
+	{
+		EngineHost.SavePrefs();
+		Restart();
+	}
+
+	static void Restart()
+	{
 		EngineHost.Reset();
+		foreach (Type type in typeof(PlayerData).Assembly.GetTypes())
+		{
+			if (type.ContainsGenericParameters) continue;
+			foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+			type.TypeInitializer?.Invoke(null, null);
+		}
 	}
 
 	// The game as the player starts it (scene 0 on), run for the given frames.

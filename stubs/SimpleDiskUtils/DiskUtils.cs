@@ -1,5 +1,6 @@
 // Stand-in for the Simple Disk Utils plugin (SimpleDiskUtils.DiskUtils): the real free space, in MB, of
-// the drive that holds Application.persistentDataPath (internal and external storage are the same here).
+// the drive that holds Application.persistentDataPath (internal and external storage are the same here),
+// or the figure that the setting GAME_FREE_DISK_MB gives (a full disk can be played that way).
 using System;
 using System.IO;
 using UnityEngine;
@@ -10,6 +11,8 @@ namespace SimpleDiskUtils
 	{
 		public static int CheckFreeSpace(bool isExternalStorage)
 		{
+			if (int.TryParse(Environment.GetEnvironmentVariable("GAME_FREE_DISK_MB"), out int setting))
+				return setting;
 			string path = Path.GetFullPath(Application.persistentDataPath) + Path.DirectorySeparatorChar;
 			DriveInfo drive = null;
 			int rootLength = 0;

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.AssetBundle and AssetBundleRequest (Unity engine): a downloaded bundle
 // (see WWW.assetBundle) whose assets are served from Resources/AssetBundles/<bundle name>/, loaded
-// with Resources.Load. An asset is loaded at once; its request reports done on the next frame.
+// with Resources.Load (null when the bundle has no such asset). An asset is loaded at once; its request
+// reports done on the next frame.
 using System;
 using System.IO;
 using System.Linq;
@@ -16,7 +17,8 @@ namespace UnityEngine
 
 		string Folder => "AssetBundles/" + name + "/";
 
-		public T LoadAsset<T>(string name) where T : Object => Resources.Load<T>(Folder + name);
+		public T LoadAsset<T>(string name) where T : Object =>
+			File.Exists(Path.Combine(EngineHost.ResourcesPath, Folder + name + ".json")) ? Resources.Load<T>(Folder + name) : null;
 
 		public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object => new AssetBundleRequest(LoadAsset<T>(name));
 

@@ -112,5 +112,7 @@ public class tk2dUITextInput : MonoBehaviour
 		}
 	}
 
+	public bool IsFocus => _focused;
+
 	public void SetFocus(bool focus) => _focused = focus;
 }

@@ -1,0 +1,25 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// J1: the start through the player's scene list: a first run goes to level 1, a run with a saved score to the map.
+public class BootTests : GameTest
+{
+	[Fact]
+	public void FirstRunPlaysLevelOneAndASavedScoreOpensTheMap()
+	{
+		Boot(200);
+		Assert.Equal("Level", SceneManager.GetActiveScene().name);
+		Assert.NotNull(LevelManager.GetInstance());
+		Assert.Equal(1, PlayerData.CurrentLevel);
+
+		PlayerData.SetScore(1, 100, 1, PlayerData.INITIAL_HERO);
+		NewRun();
+		Boot(300);
+
+		Assert.Empty(EngineHost.Exceptions);
+		Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+		Assert.NotNull(Object.FindObjectOfType<MapMenu>());
+		Assert.Empty(EngineHost.Exceptions);
+	}
+}
