@@ -6,6 +6,7 @@
 //   send <object name|type> <method> [arg]   SendMessage, as a button does ("a name" with spaces in quotes)
 //   type TEXT                     type into the text input that has the focus
 //   touch x y | swipe x1 y1 x2 y2 a tap or swipe at screen points (it happens in the next frames)
+//   back                          Android's back button
 //   offline | online              network off / on
 //   print <object name|type>      the object's components and their fields
 //   data | prefs                  PlayerData figures | PlayerPrefs
@@ -32,7 +33,7 @@ static class Program
 	static void Main()
 	{
 		Boot();
-		Console.WriteLine("commands: frames N | click OBJ | send OBJ METHOD [ARG] | type TEXT | touch X Y | swipe X1 Y1 X2 Y2 | offline | online | print OBJ | data | prefs | quit");
+		Console.WriteLine("commands: frames N | click OBJ | send OBJ METHOD [ARG] | type TEXT | touch X Y | swipe X1 Y1 X2 Y2 | back | offline | online | print OBJ | data | prefs | quit");
 		string line;
 		while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
 		{
@@ -84,6 +85,7 @@ static class Program
 				foreach (tk2dUITextInput input in Object.FindObjectsOfType<tk2dUITextInput>())
 					if (input.IsFocus) input.Text += line.Substring(5);
 				break;
+			case "back": EngineHost.SimulateKey(KeyCode.Escape); break;
 			case "offline": EngineHost.Offline = true; break;
 			case "online": EngineHost.Offline = false; break;
 			case "print": Print(line.Substring(5).Trim()); break;
@@ -268,6 +270,13 @@ static class Program
 			levelMap.stars = Children<MeshRenderer>(node.transform, "Star", 3);
 			Press(levelMap, "OnDown", "Clicked");
 		}
+		// The heroes menu: a button per hero (copies of the hidden template) and the buy panel, its energies and buy button.
+		HeroesMenu heroes = map.heroesMenu;
+		Press(heroes.heroButton, "", "Clicked");
+		heroes.heroButton.gameObject.SetActive(false);
+		heroes.energies = Children<MeshRenderer>(Child(heroes.buyMenu.transform, "Energies").transform, "Energy", 5);
+		Send(Child(heroes.buyMenu.transform, "Buy Hero", typeof(BoxCollider2D), typeof(tk2dUIItem)), heroes, "BuyHero");
+		heroes.buyMenu.SetActive(false);
 		var menu = Make("Menu Manager", typeof(MenuManager)).GetComponent<MenuManager>();
 		Use(ref menu.mapMenu, map);
 		// The partners' discounts (a list of slots that open their links) and the promo code panel.
@@ -286,7 +295,49 @@ static class Program
 		Add(codes.blackBackground, typeof(AnimatedUI));
 		codes.redeemScreen.SetActive(false);
 		codes.failedScreen.SetActive(false);
+		Options(map);
+		// The tips mascot: tapped, it tells a tip; it keeps to the spot nearest the camera.
+		var tips = Child(map, "Tips", typeof(tk2dSpriteAnimator), typeof(DorraviaMapTips)).GetComponent<DorraviaMapTips>();
+		Add(tips.dorravia, typeof(BoxCollider2D), typeof(tk2dUIItem));
+		Send(tips.dorravia, tips, "ToggleTip");
+		tips.mapPositions = Enumerable.Range(0, 3).Select(i => Child(map.levelsContainer.transform, "Tip Spot " + i)).ToList();
+		for (int i = 0; i < 3; i++) tips.mapPositions[i].transform.localPosition = new Vector3(i * 30f + 5f, -3f, 0f);
 		Wake(menu, map, discounts, codes);
+	}
+
+	// The map's options button, the fan of buttons it opens (each sends its method to the menu), the video ad
+	// button and the credits.
+	static void Options(MapMenu map)
+	{
+		var options = Child(map, "Options", typeof(BoxCollider2D), typeof(tk2dUIItem), typeof(OptionsMenu)).GetComponent<OptionsMenu>();
+		Press(options, "", "OptionsClick");
+		string[] names = { "Music", "Effects", "Vibrate", "Language", "Social", "Achievements", "Feedback", "Credits" };
+		var sprites = new tk2dSprite[names.Length];
+		options.animationButtons = names.Select((name, i) =>
+		{
+			GameObject button = Child(options, name, typeof(Animator), typeof(BoxCollider2D), typeof(tk2dUIItem), typeof(tk2dSprite));
+			Send(button, options, name + "Click");
+			sprites[i] = button.GetComponent<tk2dSprite>();
+			button.SetActive(false);
+			return button.GetComponent<Animator>();
+		}).ToArray();
+		Use(ref options.music, sprites[0]);
+		Use(ref options.effects, sprites[1]);
+		Use(ref options.vibrate, sprites[2]);
+		Use(ref options.flag, sprites[3]);
+		Use(ref options.social, sprites[4]);
+		Send(Child(options, "Video Ad", typeof(BoxCollider2D), typeof(tk2dUIItem)), options, "VideoAdClicked");
+		var credits = Child(options, "Credits Menu", typeof(Animation), typeof(CreditsMenu)).GetComponent<CreditsMenu>();
+		credits.kineticObject = credits.text.transform;
+		Use(ref options.creditsMenu, credits);
+	}
+
+	// A button that sends its click to another object.
+	static void Send(GameObject button, Component target, string method)
+	{
+		tk2dUIItem item = button.GetComponent<tk2dUIItem>();
+		item.sendMessageTarget = target.gameObject;
+		item.SendMessageOnClickMethodName = method;
 	}
 
 	// A LEVEL or ARENA scene: pools and element managers, the cup, the game manager, the UI manager with its HUD
@@ -336,12 +387,9 @@ static class Program
 	static void Button(GameObject button, Component target, string method)
 	{
 		Add(button, typeof(BoxCollider2D), typeof(tk2dUIItem), typeof(AnimatedUI));
-		AnimatedUI animated = button.GetComponent<AnimatedUI>();
-		animated.exitAnimation = AnimatedUI.EEXIT_ANIMATION.INVOKE_METHOD;
-		animated.exitClickable = true;
-		animated.exitTime = 0.2f;
-		animated.exitObject = target.gameObject;
-		animated.exitMethodName = method;
+		tk2dUIItem item = button.GetComponent<tk2dUIItem>();
+		item.sendMessageTarget = target.gameObject;
+		item.SendMessageOnClickMethodName = method;
 	}
 
 	// The level HUD's missions and stars, the win menu's chests, stars and leaderboard, the game over menu's prize.
@@ -364,5 +412,13 @@ static class Program
 		Tabs(win.leaderboard);
 		Add(ui.gameOverMenu.box.gameObject, typeof(BoxCollider2D));
 		ui.gameOverMenu.prizesIcons = Enumerable.Range(0, 3).Select(i => Child(ui.gameOverMenu, "Prize Icon " + i)).ToArray();
+		ContinueMenu cont = ui.continueMenu;
+		cont.missingtexts = Children<tk2dTextMesh>(cont, "Missing", 4, typeof(MeshRenderer));
+		cont.missingIcons = Children<tk2dSprite>(cont, "Missing Icon", 4, typeof(MeshRenderer));
+		foreach (MissionGoalUI goal in new[] { cont.firstMission, cont.secondMission })
+		{
+			Add(goal.gameObject, typeof(AnimatedUI));
+			Add(goal.score.gameObject, typeof(tk2dTextMesh));
+		}
 	}
 }

@@ -1,13 +1,13 @@
 /*
  * The GameManager of the LEVEL scene. It has PoolManager load the level prefab, keeps the level's
  * state (LevelState) and runs the level to its end:
- *   StartGame: reset, START, PREPLAY, then COUNTDOWN (the UI counts down and calls Play) or, when
- *   a storyboard prevents the countdown, INITIALIZING; then PLAYING. While playing, the Level
- *   spawns its waves. When its enemies are all gone it calls GameOver (score below the first
- *   star), then LevelSucceeded: SUCCESS if every mission is met, else MISSION_FAIL, where a bought
- *   Continue plays on (PLAYING) and NotContinue ends in GAME_OVER. A caught hero (HERO_CAUGHT) is
- *   saved (COUNTDOWN, PLAYING) or not (GAME_OVER); a smashed animal is GAME_OVER. The stars are
- *   those of the level's star scores that the final score reaches.
+ *   StartGame: reset, START, the level's reset, PREPLAY, then COUNTDOWN (the UI counts down and
+ *   calls Play) or, when a storyboard prevents the countdown, INITIALIZING; then PLAYING. While
+ *   playing, the Level spawns its waves. When its enemies are all gone it calls GameOver (score
+ *   below the first star), then LevelSucceeded: SUCCESS if every mission is met, else MISSION_FAIL,
+ *   where a bought Continue plays on (PLAYING) and NotContinue ends in GAME_OVER. A caught hero
+ *   (HERO_CAUGHT) is saved (COUNTDOWN, PLAYING) or not (GAME_OVER); a smashed animal is GAME_OVER.
+ *   The stars are those of the level's star scores that the final score reaches.
  */
 using UnityEngine;
 using System;
@@ -120,8 +120,6 @@ public class LevelManager : GameManager
 		ExtraBosses.Clear();
 		MissedEnemies.Clear();
 		ContinueEnemies.Clear();
-
-		CurrentLevel.ResetData();
 	}
 
 	#region STATES MANAGEMENT
@@ -155,6 +153,8 @@ public class LevelManager : GameManager
 		ResetData();
 
 		CurrentState.ChangeState(ELEVEL_STATE.START);
+		// The level eases its missions once they restarted on START.
+		CurrentLevel.ResetData();
 		CurrentState.ChangeState(ELEVEL_STATE.PREPLAY);
 
 		if (PreventStartCountdown)

@@ -122,7 +122,7 @@ public class NextPlayerHUD : MonoBehaviour
       return;
     }
 
-    _faces[_index].enabled = false;
+    _faces.ForEach(face => face.enabled = false);
     _index = newIndex;
     _faces[_index].enabled = true;
 

@@ -1175,7 +1175,7 @@ public class PlayerData
         {
             charEnergy = ((charEnergy + energyGain) > heroMaxEnergy) ? heroMaxEnergy : charEnergy + energyGain;
 
-            timePassed.Add(new TimeSpan(0, 0, (energyGain * PlayerData.ENERGY_REGEN_TIME), 0));
+            timePassed = new TimeSpan(0, 0, (energyGain * PlayerData.ENERGY_REGEN_TIME), 0);
 
             heroEnergyTick = energyTicks + timePassed.Ticks;
 

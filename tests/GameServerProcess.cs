@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Runtime.CompilerServices;
 
 // The game-server stand-in (stubs/GameServer) on a free loopback port, with the game's hosts mapped to it.
 public sealed class GameServerProcess : IDisposable
@@ -10,7 +9,7 @@ public sealed class GameServerProcess : IDisposable
 
 	public GameServerProcess()
 	{
-		string root = Path.GetDirectoryName(Path.GetDirectoryName(Source()));
+		string root = GameTest.Root;
 		string dll = Path.Combine(root, "stubs", "GameServer", "bin", "Debug", "net10.0", "GameServer.dll");
 		var info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
 		info.ArgumentList.Add(dll);
@@ -21,13 +20,10 @@ public sealed class GameServerProcess : IDisposable
 		while ((line = _process.StandardOutput.ReadLine()) != null && !line.StartsWith("listening on ")) { }
 		Url = line?.Substring("listening on ".Length) ?? throw new InvalidOperationException("game server did not start");
 		string host = new Uri(Url).Authority;
-		Environment.SetEnvironmentVariable("GAME_HOSTS", "game-server.example=" + host + ",images.example=" + host + ",bundles.example=" + host);
+		Environment.SetEnvironmentVariable("GAME_HOSTS", "game-server.example=" + host + ",images.example=" + host + ",bundles.example=" + host + ",levels.example=" + host);
 	}
 
 	public string Url { get; }
-
-	// This file's path at build time (tests/ of the checkout), also when the build's output lies elsewhere.
-	static string Source([CallerFilePath] string path = null) => path;
 
 	public void Dispose()
 	{

@@ -4,8 +4,9 @@ using UnityEngine;
 using UnityEngine.Analytics;
 using UnityEngine.SceneManagement;
 using Xunit;
+using Object = UnityEngine.Object;
 
-// J6, J7, J22, J23, J28: story levels from the map, their ends, the tutorial, mystics, friends' help, A/B variants.
+// J6 story levels from the map and their ends, J7 the level 1 tutorial, J22 friends' help, J23 mystics, J28 A/B variants.
 public class LevelTests : GameTest
 {
 	static LevelManager Game => LevelManager.GetInstance();
@@ -21,8 +22,8 @@ public class LevelTests : GameTest
 		Boot(700);
 	}
 
-	// Play on the level menu, then the level loads and counts down.
-	static void Play() { Do("click Play"); Do("frames 330"); }
+	// Play on the level menu; the level loads and counts down.
+	static void Play() => Until(() => { Do("click Play"); return SceneManager.GetActiveScene().name == "Level" && State == ELEVEL_STATE.PLAYING; });
 
 	static void Until(Func<bool> done, int frames = 3000)
 	{
@@ -33,28 +34,222 @@ public class LevelTests : GameTest
 	// Taps the enemies on the field until the level has none left to send.
 	static void SmashAll() => Until(() => { Do("click Purple Enemy"); return Game.EnemiesLeft == 0 && Game.ActiveEnemies.Count == 0; });
 
-	static bool Sent(string name) => Analytics.Recorded.Any(e => e.Key == name);
+	// Waits for an enemy to reach the hero.
+	static void Caught() => Until(() => State == ELEVEL_STATE.HERO_CAUGHT && UI.heroDanger.gameObject.activeSelf);
+
+	static bool Sent(string name, string value = null) => Analytics.Recorded.Any(e => e.Key == name && (value == null || e.Value.Values.Contains(value)));
 
 	[Fact]
-	public void PlayFromMapSpendsEnergyAndWinning()
+	public void PlayFromMapSpendsEnergyAndWins()
 	{
 		ToMap();
 		Assert.Equal(2, PlayerData.CurrentLevel);
 		Play();
-		Assert.Equal("Level", SceneManager.GetActiveScene().name);
 		Assert.Equal(4, PlayerData.GetHeroEnergy(EHERO_TYPE.AGNES));
-		Assert.Equal(ELEVEL_STATE.PLAYING, State);
 
 		SmashAll();
 		Until(() => UI.winMenu.gameObject.activeSelf);
 		Do("frames 300");
 		int stars = Game.StarUnlocked;
-		Assert.True(stars > 0);
 		Assert.Equal(Game.CurrentScore, PlayerData.GetScore(2));
 		Assert.Equal(stars, PlayerData.GetStars(2));
 		Assert.Equal(3, PlayerData.MaxLevel);
 		Assert.Equal(new[] { 100, 300, 600 }[stars - 1], PlayerData.Coins);
-		Assert.True(Sent("level_end"));
-		Assert.Empty(EngineHost.Exceptions);
+		Assert.True(Sent("level_end", "level passed"));
+	}
+
+	[Fact]
+	public void LevelMenuRefusesWithoutEnergyOrCrystals()
+	{
+		ToMap();
+		PlayerData.SetHeroEnergy(EHERO_TYPE.AGNES, 0);
+		Do("click Mystic 1");
+		Do("frames 30");
+		Assert.Null(PlayerData.CurrentMystic1);
+		Assert.Equal(0, PlayerData.Crystals);
+
+		// The first time the energy tutorial explains, then the energy popup offers more.
+		Do("click Play");
+		Do("frames 60");
+		Assert.False(PlayerData.ShowEnergyTutorial);
+		Do("click Play");
+		Do("frames 60");
+		Assert.True(MainNotification.Instance.Opened);
+		Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+		Assert.Equal(0, PlayerData.GetHeroEnergy(EHERO_TYPE.AGNES));
+	}
+
+	[Fact]
+	public void HeroSavedForCoinsThenNoCoinsToContinue()
+	{
+		ToMap(1000);
+		Play();
+		Caught();
+		Do("send HeroDanger SaveClicked");
+		Assert.Equal(0, PlayerData.Coins);
+		Assert.True(Sent("save_me"));
+		Until(() => State == ELEVEL_STATE.PLAYING);
+
+		// The enemy that reached the hero missed the kill mission: the level ends with it failed.
+		SmashAll();
+		Until(() => UI.continueMenu.gameObject.activeSelf);
+		Assert.Equal(ELEVEL_STATE.MISSION_FAIL, State);
+		Do("send ContinueMenu BuyContinue");
+		Assert.Equal(ELEVEL_STATE.MISSION_FAIL, State);
+		Assert.True(UI.continueMenu.gameObject.activeSelf);
+
+		Do("send ContinueMenu Quit");
+		Until(() => UI.gameOverMenu.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void MissionFailedContinuesWithTheFailedWaves()
+	{
+		ToMap(1150);
+		Play();
+		Caught();
+		Do("send HeroDanger SaveClicked");
+		Until(() => State == ELEVEL_STATE.PLAYING);
+		SmashAll();
+		Until(() => UI.continueMenu.gameObject.activeSelf);
+
+		Do("send ContinueMenu BuyContinue");
+		Assert.Equal(0, PlayerData.Coins);
+		Assert.Equal(ELEVEL_STATE.PLAYING, State);
+		Assert.Contains(Game.CurrentLevel.levelFailedWaves[0], Game.ActiveWaves);
+		SmashAll();
+		Until(() => UI.winMenu.gameObject.activeSelf);
+		Assert.True(Game.CurrentLevel.Missions[0].IsCompleted);
+		Assert.True(PlayerData.GetStars(2) > 0);
+	}
+
+	[Fact]
+	public void SaveMeWithoutCoinsOffersCoinsThenConsolationPrize()
+	{
+		ToMap();
+		Play();
+		Caught();
+		Do("send HeroDanger SaveClicked");
+		Assert.Equal(ELEVEL_STATE.HERO_CAUGHT, State);
+		Assert.Equal(0, PlayerData.Coins);
+		Assert.True(MainNotification.Instance.Opened);
+		Assert.True(PlayerData.CurrentPack.PackValue >= 1000);
+
+		Do("send HeroDanger NotSaved");
+		Until(() => UI.gameOverMenu.gameObject.activeSelf);
+		Do("send GameOverMenu PrizeClicked");
+		Do("send GameOverMenu GivePrize");
+		Assert.Equal(50, PlayerData.Coins);
+		Assert.True(Sent("level_end", "hero eaten"));
+	}
+
+	[Fact]
+	public void PauseMenuResumesRestartsAndQuits()
+	{
+		ToMap();
+		Play();
+		Do("send Dorravia PauseGame");
+		Assert.Equal(ELEVEL_STATE.PAUSE, State);
+		Do("send PauseMenu Play");
+		Until(() => State == ELEVEL_STATE.PLAYING);
+		Assert.False(UI.pauseMenu.gameObject.activeSelf);
+
+		Do("send Dorravia PauseGame");
+		Do("send PauseMenu Restart");
+		Until(() => UI.levelMenu.gameObject.activeSelf);
+		Assert.Equal(ELEVEL_STATE.START, State);
+		Play();
+		Assert.Equal(3, PlayerData.GetHeroEnergy(EHERO_TYPE.AGNES));
+
+		Do("send Dorravia PauseGame");
+		Do("send PauseMenu Quit");
+		Until(() => SceneManager.GetActiveScene().name == "Menu");
+		Assert.True(Sent("level_left"));
+	}
+
+	// Level 2 again after each restart, its star scores set around the final score so that 0 to 3 are reached.
+	[Fact]
+	public void StarsAtEachStarScore()
+	{
+		ToMap();
+		for (int stars = 0; stars <= 3; stars++)
+		{
+			Play();
+			SmashAll();
+			int score = Game.CurrentScore;
+			int[] starScores = Game.CurrentLevel.StarScores;
+			for (int i = 0; i < 3; i++) starScores[i] = score + i + 1 - stars;
+			Game.CurrentLevel.firstStarScore = starScores[0];
+			Until(() => (stars == 0 ? UI.gameOverMenu : (AnimatedMenu)UI.winMenu).gameObject.activeSelf);
+			Assert.Equal(stars == 0 ? -1 : stars, PlayerData.GetStars(2));
+			Do("send " + (stars == 0 ? "GameOverMenu" : "WinMenu") + " RestartClicked");
+			Until(() => UI.levelMenu.gameObject.activeSelf);
+		}
+	}
+
+	[Fact]
+	public void TutorialStepsThroughAndMarksItselfDone()
+	{
+		Boot(300);
+		Storyboard tutorial = Game.CurrentLevel.Storyboard;
+		Until(() => Object.FindObjectOfType<ScrollableText>() != null);
+		Do("frames 60");
+		Assert.StartsWith("Tap a monster", Object.FindObjectOfType<ScrollableText>().GetComponent<tk2dTextMesh>().text);
+		Assert.Single(Game.ActiveWaves);
+		Assert.False(tutorial.IsFinished);
+
+		Until(() => { Do("click Purple Enemy"); return tutorial.IsFinished; });
+		Assert.Equal(1, PlayerPrefs.GetInt("StoryboardLevelDone_1_0"));
+		Assert.Null(Object.FindObjectOfType<ScrollableText>());
+		Assert.Equal(ELEVEL_STATE.PLAYING, State);
+	}
+
+	[Fact]
+	public void MysticBoughtActsForItsTime()
+	{
+		Mystic.MYSTICS_DURATION = 5; // of 60, to keep the test short
+		PlayerData.Crystals = 1;
+		ToMap();
+		Do("click Mystic 1");
+		Do("frames 30");
+		Assert.Equal(0, PlayerData.Crystals);
+		Assert.Equal(EMYSTIC_TYPE.STRENGTH, PlayerData.CurrentMystic1.MysticType);
+
+		Play();
+		MysticsEffect effect = Object.FindObjectOfType<MysticsEffect>();
+		Assert.True(effect.mystics[0].GetComponent<Renderer>().enabled);
+		Assert.StartsWith("Summons_Wolf", effect.mystics[0].CurrentSprite.name);
+		Assert.True(UI.mysticsClock.gameObject.activeSelf);
+		Assert.Equal(1 + (int)PlayerData.CurrentMystic1.CurrentEvolution, Game.AttackPower);
+
+		Do("frames 100");
+		Assert.Equal("2", UI.mysticsClock.mysticsTimer.text);
+		Do("frames 100");
+		Assert.Equal("0", UI.mysticsClock.mysticsTimer.text);
+		Assert.Equal(1, Game.AttackPower);
+		Assert.False(Game.AreMysticsActive);
+	}
+
+	[Fact]
+	public void FriendsUsedEaseTheGoals()
+	{
+		ToMap();
+		PlayerData.FriendsUsed = 2;
+		Play();
+		Assert.Equal(4, Game.CurrentLevel.Missions[0].Goal);
+		Assert.Equal(0, PlayerData.FriendsUsed);
+	}
+
+	[Theory]
+	[InlineData(0, 4, 9)]
+	[InlineData(5, 3, 10)]
+	public void ABValuePicksTheLevelVariant(int ab, int firstStar, int thirdStar)
+	{
+		ToMap(ab: ab);
+		LevelMenu menu = Object.FindObjectOfType<LevelMenu>();
+		Assert.Equal(firstStar + "", menu.goalTexts[0].text);
+		Assert.Equal(thirdStar + "", menu.goalTexts[2].text);
+		Play();
+		Assert.Equal(new[] { firstStar, 6, thirdStar }, Game.CurrentLevel.StarScores);
 	}
 }

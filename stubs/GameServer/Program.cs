@@ -1,7 +1,7 @@
 // Stand-in for the game's own server, the one the B* clients in src/ talk to (see README.md).
 // POST /<section>/<action> with the form fields publickey, data (JSON object) and hash (HMAC-SHA256 of
 // data keyed with the game's private key) answers from an in-memory store seeded by seed.json.
-// GET /assetbundles/<platform>/<name> and GET /images/<name> serve the engine stand-in's downloads.
+// GET /assetbundles/<platform>/<name>, /testlevel<n> and /images/<name> serve the engine stand-in's downloads.
 using System.Globalization;
 using System.Security.Cryptography;
 using System.Text;
@@ -31,6 +31,8 @@ app.MapPost("/{section}/{action}", async (string section, string action, HttpReq
 });
 app.MapGet("/assetbundles/{platform}/{**name}", (string name) =>
     resources != null && Directory.Exists(Path.Combine(resources, "AssetBundles", name)) ? Results.Text("assetbundle " + name) : Results.NotFound());
+app.MapGet("/testlevel{n:int}", (int n) =>      // the debug test levels: bundles testlevel<n>
+    resources != null && Directory.Exists(Path.Combine(resources, "AssetBundles", "testlevel" + n)) ? Results.Text("assetbundle testlevel" + n) : Results.NotFound());
 app.MapGet("/images/{**name}", (string name) =>
     store.HasImage(name) ? Results.Bytes(Convert.FromBase64String(Png), "image/png") : Results.NotFound());
 

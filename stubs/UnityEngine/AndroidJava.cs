@@ -4,6 +4,8 @@
 // of its own, as a device would hand one back, so call chains go on doing nothing.
 // One plugin answers, as the device would: the carrier-name class replies to "FetchCarrierName" by a
 // message to the object that "start" registered, with the emulator's operator name, "Android".
+// The notifications class keeps the local notifications it is asked to show (EngineHost.Notifications) and
+// answers a push registration by calling PushNotificationRegistered on the object that InitializeGoogle named.
 using System;
 
 namespace UnityEngine
@@ -12,23 +14,30 @@ namespace UnityEngine
 	{
 		readonly string m_className;
 		static string s_carrierObject;
+		internal static string s_pushObject;
 
 		public AndroidJavaObject(string className, params object[] args) { m_className = className; }
 
 		bool IsCarrier => m_className.EndsWith(".CarrierName");
+		bool IsNotifications => m_className.EndsWith(".DorraviaNotifications");
 
-		T Default<T>() => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(IsCarrier ? m_className : "java.lang.Object") : default;
+		T Default<T>() => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(IsCarrier || IsNotifications ? m_className : "java.lang.Object") : default;
 
 		public void Call(string methodName, params object[] args)
 		{
 			string target = s_carrierObject;
 			if (IsCarrier && methodName == "FetchCarrierName")
 				EngineHost.NextFrame(() => EngineHost.FindObjectByName(target)?.SendMessage((string)args[0], "Android"));
+			if (IsNotifications && methodName == "InitializeGoogle") s_pushObject = (string)args[0];
 		}
 		public ReturnType Call<ReturnType>(string methodName, params object[] args) => Default<ReturnType>();
 		public void CallStatic(string methodName, params object[] args)
 		{
 			if (IsCarrier && methodName == "start") s_carrierObject = (string)args[0];
+			if (!IsNotifications) return;
+			if (methodName == "ShowNotification") EngineHost.Notifications[(int)args[6]] = (string)args[1];
+			if (methodName == "CancelNotification") EngineHost.Notifications.Remove((int)args[0]);
+			if (methodName == "CancelAllNotifications") EngineHost.Notifications.Clear();
 		}
 		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) => Default<ReturnType>();
 		public FieldType GetStatic<FieldType>(string fieldName) => Default<FieldType>();
@@ -53,7 +62,13 @@ namespace UnityEngine
 		public static IntPtr NewStringUTF(string bytes) => IntPtr.Zero;
 		public static IntPtr NewObjectArray(int size, IntPtr clazz, IntPtr obj) => IntPtr.Zero;
 		public static void SetObjectArrayElement(IntPtr array, int index, IntPtr obj) { }
-		public static IntPtr GetMethodID(IntPtr clazz, string name, string sig) => IntPtr.Zero;
-		public static void CallVoidMethod(IntPtr obj, IntPtr methodID, jvalue[] args) { }
+		public static IntPtr GetMethodID(IntPtr clazz, string name, string sig) => name == "RegisterPushNotifications" ? (IntPtr)1 : IntPtr.Zero;
+		public static void CallVoidMethod(IntPtr obj, IntPtr methodID, jvalue[] args)
+		{
+			if (methodID != (IntPtr)1) return;
+			EngineHost.PushRegistrations++;
+			string target = AndroidJavaObject.s_pushObject;
+			EngineHost.NextFrame(() => EngineHost.FindObjectByName(target)?.SendMessage("PushNotificationRegistered", "registration-id"));
+		}
 	}
 }

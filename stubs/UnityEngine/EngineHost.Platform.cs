@@ -17,6 +17,8 @@ namespace UnityEngine
 			internal static string LastOpenedUrl;
 			internal static bool QuitRequested;
 			internal static int VibrateCount;
+			internal static readonly Dictionary<int, string> Notifications = new Dictionary<int, string>();
+			internal static int PushRegistrations;
 
 			static PlatformState()
 			{
@@ -30,6 +32,8 @@ namespace UnityEngine
 				LastOpenedUrl = null;
 				QuitRequested = false;
 				VibrateCount = 0;
+				Notifications.Clear();
+				PushRegistrations = 0;
 			}
 		}
 
@@ -59,6 +63,16 @@ namespace UnityEngine
 		{
 			get => PlatformState.VibrateCount;
 			internal set => PlatformState.VibrateCount = value;
+		}
+
+		/// <summary>Local notifications scheduled on the device (id: message) and not cancelled since the last Reset.</summary>
+		public static Dictionary<int, string> Notifications => PlatformState.Notifications;
+
+		/// <summary>How many times the device was asked to register for push notifications since the last Reset.</summary>
+		public static int PushRegistrations
+		{
+			get => PlatformState.PushRegistrations;
+			internal set => PlatformState.PushRegistrations = value;
 		}
 
 		/// <summary>

@@ -1,8 +1,8 @@
 // Stand-in for UnityEngine.WWW (Unity engine): a real HTTP request run as a Task with HttpClient.
 // Every URL goes through EngineHost.MapUrl (setting GAME_HOSTS): a host that is not mapped, or
 // EngineHost.Offline, fails at once with "Could not resolve host: NAME", so nothing leaves this
-// machine. isDone turns true when the task ends; a coroutine that yields the WWW waits a short
-// while per frame in keepWaiting.
+// machine. isDone turns true when the task ends; a coroutine that yields the WWW waits for the next
+// frame, then a short while per frame in keepWaiting.
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -23,6 +23,7 @@ namespace UnityEngine
 		readonly string _url;
 		readonly Task<(byte[] bytes, string error)> _task;
 		readonly CancellationTokenSource _cancel = new CancellationTokenSource();
+		readonly int _frame = Time.frameCount;
 		Texture2D _texture;
 		AssetBundle _assetBundle;
 
@@ -82,7 +83,10 @@ namespace UnityEngine
 		{
 			get
 			{
-				// A short, bounded wait so a loopback answer usually arrives within the frame.
+				// As over a network, the answer comes in a later frame than the request; then a short, bounded
+				// wait so a loopback answer usually arrives within the frame.
+				if (Time.frameCount == _frame)
+					return true;
 				if (!_task.IsCompleted)
 					((IAsyncResult)_task).AsyncWaitHandle.WaitOne(100);
 				return !_task.IsCompleted;

@@ -1,5 +1,6 @@
 // Stand-in for 2D Toolkit's UI (tk2dUIItem, tk2dUITouch, tk2dUIManager, tk2dUIMask, tk2dUITextInput).
-// There is no touch hit-testing: the player or a test taps an item by calling its SimulateClick, which
+// There is no touch hit-testing: the player or a test taps an item by calling its SimulateClick (an item
+// whose 2D collider is disabled is not hit, as in tk2d), which
 // raises what a real tap raises, in order: OnDown, OnUp, OnClick, OnRelease, each followed by the
 // item's SendMessage to sendMessageTarget (method names set on the item; the item is the argument).
 // Touch.position holds the screen point of the tap. Masks and text inputs keep their settings.
@@ -60,10 +61,11 @@ public class tk2dUIItem : MonoBehaviour
 	public bool SimulateClick(Vector2 position) => SimulateClick(position, position);
 
 	// A tap pressed at downPosition and lifted at upPosition (a swipe when they differ). Nothing happens,
-	// and false is returned, when the item is inactive or disabled or the UI manager's input is off.
+	// and false is returned, when the item is inactive or disabled, its collider is disabled or the UI
+	// manager's input is off.
 	public bool SimulateClick(Vector2 downPosition, Vector2 upPosition)
 	{
-		if (!gameObject.activeInHierarchy || !enabled || !tk2dUIManager.Instance.InputEnabled)
+		if (!gameObject.activeInHierarchy || !enabled || GetComponent<Collider2D>() is Collider2D hit && !hit.enabled || !tk2dUIManager.Instance.InputEnabled)
 			return false;
 		Touch.position = downPosition;
 		Raise(OnDown, SendMessageOnDownMethodName);
