@@ -69,6 +69,9 @@ static class Program
 				Console.WriteLine(item == null ? "no tk2dUIItem there" : item.SimulateClick() ? "clicked" : "not clickable now");
 				break;
 			case "send":
+				int close = line.IndexOf('"', 6);
+				if (line.Length > 6 && line[5] == '"' && close > 0)   // send "NAME WITH SPACES" METHOD [ARG]
+					w = new[] { "send", line.Substring(6, close - 6) }.Concat(line.Substring(close + 1).Split(' ', StringSplitOptions.RemoveEmptyEntries)).ToArray();
 				GameObject target = Find(w[1]);
 				if (target == null) Console.WriteLine("no object " + w[1]);
 				else if (w.Length > 3) target.SendMessage(w[2], Arg(string.Join(" ", w.Skip(3))));
@@ -102,6 +105,7 @@ static class Program
 	// object that carries a component of that type.
 	static GameObject Find(string name)
 	{
+		name = name.Trim('"');
 		int hash = name.LastIndexOf('#'), index = 1;
 		if (hash > 0 && int.TryParse(name.Substring(hash + 1), out index)) name = name.Substring(0, hash);
 		var found = new List<GameObject>();
@@ -379,17 +383,9 @@ static class Program
 			Child(counter.transform, "Count", typeof(tk2dTextMesh));
 			return counter;
 		}).ToList();
-		Button(end.collectButton, end, "CollectCoins");
-		Button(end.videoButton, end, "WatchVideoDouble");
-	}
-
-	// A button that sends the method to the target when clicked.
-	static void Button(GameObject button, Component target, string method)
-	{
-		Add(button, typeof(BoxCollider2D), typeof(tk2dUIItem), typeof(AnimatedUI));
-		tk2dUIItem item = button.GetComponent<tk2dUIItem>();
-		item.sendMessageTarget = target.gameObject;
-		item.SendMessageOnClickMethodName = method;
+		foreach (GameObject button in new[] { end.collectButton, end.videoButton }) Add(button, typeof(BoxCollider2D), typeof(tk2dUIItem), typeof(AnimatedUI));
+		Send(end.collectButton, end, "CollectCoins");
+		Send(end.videoButton, end, "WatchVideoDouble");
 	}
 
 	// The level HUD's missions and stars, the win menu's chests, stars and leaderboard, the game over menu's prize.
