@@ -285,6 +285,7 @@ namespace UnityEngine
 					Debug.LogError("Destroying the transform component of '" + t.name + "' is not allowed.");
 					break;
 				case GameObject go:
+					DisableTree(go);
 					DestroyTree(go);
 					go.m_transform.m_parent?.m_children.Remove(go.m_transform);
 					Changed();
@@ -298,6 +299,18 @@ namespace UnityEngine
 					obj.m_destroyed = true;
 					break;
 			}
+		}
+
+		// As Unity does, a hierarchy that goes is first disabled as a whole (OnDisable everywhere), then destroyed.
+		internal static void DisableTree(GameObject go)
+		{
+			foreach (Component c in go.m_components.ToArray())
+				if (c.m_enabledNotified && !c.m_destroyed)
+				{
+					c.m_enabledNotified = false;
+					Send(c, Message.OnDisable);
+				}
+			foreach (Transform child in go.m_transform.m_children.ToArray()) DisableTree(child.m_gameObject);
 		}
 
 		static void DestroyTree(GameObject go)

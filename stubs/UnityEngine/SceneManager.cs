@@ -67,8 +67,11 @@ namespace UnityEngine.SceneManagement
 		static void Load(int index, LoadSceneMode mode)
 		{
 			if (mode == LoadSceneMode.Single)
-				foreach (GameObject go in EngineHost.RootObjects())
-					if (go.m_scene != DontDestroyOnLoadHandle) EngineHost.DestroyNow(go);
+			{
+				List<GameObject> unloaded = EngineHost.RootObjects().FindAll(go => go.m_scene != DontDestroyOnLoadHandle);
+				foreach (GameObject go in unloaded) EngineHost.DisableTree(go);
+				foreach (GameObject go in unloaded) EngineHost.DestroyNow(go);
+			}
 			var scene = new Scene { m_handle = s_nextHandle++, m_buildIndex = index, m_name = s_buildScenes[index] };
 			if (mode == LoadSceneMode.Single) s_active = scene;
 			s_loading = scene;
