@@ -56,6 +56,9 @@ public class LevelTests : GameTest
 		Assert.Equal(3, PlayerData.MaxLevel);
 		Assert.Equal(new[] { 100, 300, 600 }[stars - 1], PlayerData.Coins);
 		Assert.True(Sent("level_end", "level passed"));
+		var killed = Amazon.MobileAnalytics.MobileAnalyticsManager.MobileAnalyticsManager.Recorded.Find(e => e.EventType == EREGISTER_EVENT.ENEMIES_KILLED);
+		Assert.Equal("level passed", killed.Attributes[EREGISTER_ATTRIBUTE.LEVEL_RESULT]);
+		Assert.True(killed.Metrics[EREGISTER_METRIC.PURPLE] > 0);
 	}
 
 	[Fact]
