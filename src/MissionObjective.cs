@@ -68,7 +68,7 @@ public class MissionObjective : MonoBehaviour
 
         sprite.SetSprite(GameHUD.BLOB_FULL_SPRITE[Mission.EnemyType]);
         
-        counter.color = GameHUD.BLARGH_COUNTER_COLORS[Mission.EnemyType];
+        counter.color = GameHUD.BLARGH_COUNTER_COLORS[Mathf.Max(Mission.EnemyType, 0)];
 
         SetCounter(Mission.Goal);
 
