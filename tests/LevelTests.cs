@@ -255,4 +255,16 @@ public class LevelTests : GameTest
 		Play();
 		Assert.Equal(new[] { firstStar, 6, thirdStar }, Game.CurrentLevel.StarScores);
 	}
+
+	// A kill mission for every enemy (type -1) shows on the HUD with the first enemy's colour, as with its sprite.
+	[Fact]
+	public void KillAllMissionShowsOnTheHud()
+	{
+		var objective = EngineHost.CreateSceneObject("Objective", typeof(MissionObjective)).GetComponent<MissionObjective>();
+		var mission = EngineHost.CreateSceneObject("Mission", typeof(KillMission)).GetComponent<KillMission>();
+		mission.SetMission(-1, 5);
+		objective.SetMission(mission);
+		Assert.Equal(GameHUD.BLARGH_COUNTER_COLORS[0], objective.counter.color);
+		Assert.Equal(GameHUD.BLOB_FULL_SPRITE[0], objective.sprite.CurrentSprite.name);
+	}
 }
