@@ -216,15 +216,6 @@ static class Program
 		board.playerArea.kineticObject ??= Child(board.playerArea, "Players").transform;
 	}
 
-	// What the object's tk2dUIItem sends to the object when pressed (and clicked).
-	static void Press(Component c, string down, string click = "")
-	{
-		tk2dUIItem item = c.GetComponent<tk2dUIItem>();
-		item.sendMessageTarget = c.gameObject;
-		item.SendMessageOnDownMethodName = down;
-		item.SendMessageOnClickMethodName = click;
-	}
-
 	// Replaces the placeholder that a serialized field got with the scene's own object.
 	static void Use<T>(ref T field, T real) where T : Component
 	{
@@ -254,7 +245,7 @@ static class Program
 		var map = Make("Map Menu", typeof(MapMenu)).GetComponent<MapMenu>();
 		map.minLimit = Vector2.zero;
 		map.maxLimit = new Vector2(64f, 0f);
-		Press(map, "StartProcessing");
+		Send(map.gameObject, map, "", "StartProcessing");
 		map.playerFace.gameObject.AddComponent<tk2dSprite>();
 		map.whiteScreen.gameObject.AddComponent<AnimatedUI>();
 		map.sectionObjects = new GameObject[5];
@@ -272,11 +263,11 @@ static class Program
 			node.transform.localPosition = new Vector3((level - 1) * 15f / 7f, level % 2 == 0 ? 1.5f : -1.5f, 0f);
 			LevelMap levelMap = node.GetComponent<LevelMap>();
 			levelMap.stars = Children<MeshRenderer>(node.transform, "Star", 3);
-			Press(levelMap, "OnDown", "Clicked");
+			Send(node, levelMap, "Clicked", "OnDown");
 		}
 		// The heroes menu: a button per hero (copies of the hidden template) and the buy panel, its energies and buy button.
 		HeroesMenu heroes = map.heroesMenu;
-		Press(heroes.heroButton, "", "Clicked");
+		Send(heroes.heroButton.gameObject, heroes.heroButton, "Clicked");
 		heroes.heroButton.gameObject.SetActive(false);
 		heroes.energies = Children<MeshRenderer>(Child(heroes.buyMenu.transform, "Energies").transform, "Energy", 5);
 		Send(Child(heroes.buyMenu.transform, "Buy Hero", typeof(BoxCollider2D), typeof(tk2dUIItem)), heroes, "BuyHero");
@@ -314,7 +305,7 @@ static class Program
 	static void Options(MapMenu map)
 	{
 		var options = Child(map, "Options", typeof(BoxCollider2D), typeof(tk2dUIItem), typeof(OptionsMenu)).GetComponent<OptionsMenu>();
-		Press(options, "", "OptionsClick");
+		Send(options.gameObject, options, "OptionsClick");
 		string[] names = { "Music", "Effects", "Vibrate", "Language", "Social", "Achievements", "Feedback", "Credits" };
 		var sprites = new tk2dSprite[names.Length];
 		options.animationButtons = names.Select((name, i) =>
@@ -336,12 +327,13 @@ static class Program
 		Use(ref options.creditsMenu, credits);
 	}
 
-	// A button that sends its click to another object.
-	static void Send(GameObject button, Component target, string method)
+	// What a button's tk2dUIItem sends to the target (itself or another object) when clicked, and when pressed.
+	static void Send(GameObject button, Component target, string click, string down = "")
 	{
 		tk2dUIItem item = button.GetComponent<tk2dUIItem>();
 		item.sendMessageTarget = target.gameObject;
-		item.SendMessageOnClickMethodName = method;
+		item.SendMessageOnClickMethodName = click;
+		item.SendMessageOnDownMethodName = down;
 	}
 
 	// A LEVEL or ARENA scene: pools and element managers, the cup, the game manager, the UI manager with its HUD
