@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Analytics;
@@ -12,7 +11,6 @@ public class ArenaTests : GameTest
 {
 	static ArenaManager Game => ArenaManager.GetInstance();
 	static string Scene => SceneManager.GetActiveScene().name;
-	static T Find<T>() where T : UnityEngine.Object => (T)UnityEngine.Object.FindObjectOfType(typeof(T));
 
 	// The map's arena button, then the (first) event of the list.
 	static void OpenFirstEvent()
@@ -177,11 +175,7 @@ public class ArenaTests : GameTest
 	public void EventForAnotherHeroAsksForThatHero()
 	{
 		// Event 2 (Agnes only) running, and Aniki Bobo chosen.
-		string seed = Path.Combine(DataDir, "seed.json");
-		File.WriteAllText(seed, File.ReadAllText(Path.Combine(Root, "stubs", "GameServer", "seed.json")).Replace("\"timeStart\": -192, \"timeEnd\": -24", "\"timeStart\": -1, \"timeEnd\": 24"));
-		Environment.SetEnvironmentVariable("GAME_SERVER_SEED", seed);
-		using var server = new GameServerProcess();
-		Environment.SetEnvironmentVariable("GAME_SERVER_SEED", null);
+		using var server = new GameServerProcess(DataDir, seed => { seed["events"][1]["timeStart"] = -1; seed["events"][1]["timeEnd"] = 24; });
 		PlayerData.MaxLevel = 5;
 		PlayerData.UnlockHero(EHERO_TYPE.ANIKI_BOBO);
 		PlayerData.CurrentHero = EHERO_TYPE.ANIKI_BOBO;

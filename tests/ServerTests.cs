@@ -13,16 +13,7 @@ public class ServerTests : GameTest
 	const string User = "10000000000001";   // the sign-in stand-in's test user
 
 	// The server stand-in seeded as stubs/GameServer/seed.json with the given changes; it writes its store to Store.
-	GameServerProcess Server(Action<JsonObject> change = null)
-	{
-		JsonObject seed = JsonNode.Parse(File.ReadAllText(Path.Combine(Root, "stubs", "GameServer", "seed.json"))).AsObject();
-		change?.Invoke(seed);
-		File.WriteAllText(Path.Combine(DataDir, "seed.json"), seed.ToJsonString());
-		Environment.SetEnvironmentVariable("GAME_SERVER_SEED", Path.Combine(DataDir, "seed.json"));
-		Environment.SetEnvironmentVariable("GAME_SERVER_STORE", Path.Combine(DataDir, "store.json"));
-		try { return new GameServerProcess(); }
-		finally { Environment.SetEnvironmentVariable("GAME_SERVER_SEED", null); Environment.SetEnvironmentVariable("GAME_SERVER_STORE", null); }
-	}
+	GameServerProcess Server(Action<JsonObject> change = null) => new GameServerProcess(DataDir, change);
 
 	JsonObject Store => JsonNode.Parse(File.ReadAllText(Path.Combine(DataDir, "store.json"))).AsObject();
 
@@ -51,10 +42,6 @@ public class ServerTests : GameTest
 		Do("send CodesMenu Confirm");
 		Do("frames 10");
 	}
-
-	static string Text(int id) => LanguageManager.Instance.GetText(id).Text;
-
-	static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
 
 	[Fact]
 	public void GameVarsAskForTheUpdateAndShutDown_ServerTimeReachesTheMap()

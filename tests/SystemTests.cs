@@ -24,8 +24,6 @@ public class SystemTests : GameTest
 		Assert.True(done());
 	}
 
-	static string Text(int id) => LanguageManager.Instance.GetText(id).Text;
-
 	[Fact]
 	public void TheMapLoadsBehindTheLoadingScreenWithBundlesFromTheHost()
 	{

@@ -59,6 +59,10 @@ public abstract class GameTest : IDisposable
 		EngineHost.Frames(frames);
 	}
 
+	protected static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
+
+	protected static string Text(int id) => LanguageManager.Instance.GetText(id).Text;
+
 	// A typed player command ("click Play", "frames 30", ...).
 	protected static void Do(string line) => Program.Command(line.Split(' ', StringSplitOptions.RemoveEmptyEntries), line);
 
