@@ -10,7 +10,9 @@
 //   offline | online              network off / on
 //   print <object name|type>      the object's components and their fields
 //   data | prefs                  PlayerData figures | PlayerPrefs
-//   quit
+//   debug [NAME [VALUE]]          the debug panel: its options, or one run (a property shown, or set to VALUE)
+//   focus false|true              the app loses / regains the focus (OnApplicationFocus, OnApplicationPause)
+//   quit                          OnApplicationQuit, PlayerPrefs saved, end
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -18,6 +20,7 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
+using SRDebugger;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Object = UnityEngine.Object;
@@ -33,7 +36,7 @@ static class Program
 	static void Main()
 	{
 		Boot();
-		Console.WriteLine("commands: frames N | click OBJ | send OBJ METHOD [ARG] | type TEXT | touch X Y | swipe X1 Y1 X2 Y2 | back | offline | online | print OBJ | data | prefs | quit");
+		Console.WriteLine("commands: frames N | click OBJ | send OBJ METHOD [ARG] | type TEXT | touch X Y | swipe X1 Y1 X2 Y2 | back | offline | online | print OBJ | data | prefs | debug [NAME [VALUE]] | focus false|true | quit");
 		string line;
 		while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
 		{
@@ -44,6 +47,7 @@ static class Program
 			try { Command(w, line.Trim()); }
 			catch (Exception e) { Console.WriteLine("error: " + e.Message); }
 		}
+		EngineHost.SendToAll("OnApplicationQuit");
 		EngineHost.SavePrefs();
 	}
 
@@ -96,6 +100,15 @@ static class Program
 			case "prefs":
 				var prefs = (IDictionary<string, object>)typeof(PlayerPrefs).GetProperty("Prefs", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 				foreach (var pair in prefs.OrderBy(x => x.Key)) Console.WriteLine(pair.Key + " = " + pair.Value);
+				break;
+			case "debug":
+				if (w.Length == 1) foreach (string option in OptionsPanel.List(SROptions.Current)) Console.WriteLine(option);
+				else Console.WriteLine(OptionsPanel.Run(SROptions.Current, w[1], w.Length > 2 ? w[2] : null));
+				break;
+			case "focus":
+				bool focus = bool.Parse(w[1]);
+				EngineHost.SendToAll("OnApplicationFocus", focus);
+				EngineHost.SendToAll("OnApplicationPause", !focus);
 				break;
 			default: Console.WriteLine("unknown command " + w[0]); break;
 		}

@@ -157,7 +157,7 @@ public class LevelTests : GameTest
 		Until(() => State == ELEVEL_STATE.PLAYING);
 		Assert.False(UI.pauseMenu.gameObject.activeSelf);
 
-		Do("send Dorravia PauseGame");
+		Do("focus false");   // leaving the app pauses the level
 		Do("send PauseMenu Restart");
 		Until(() => UI.levelMenu.gameObject.activeSelf);
 		Assert.Equal(ELEVEL_STATE.START, State);

@@ -236,8 +236,8 @@ public class SystemTests : GameTest
 		Assert.Equal(aws.Metrics["m_load_duration"].ToString(), unity["m_load_duration"]);
 
 		// The session pauses and resumes with the app's focus.
-		EngineHost.SendToAll("OnApplicationFocus", false);
-		EngineHost.SendToAll("OnApplicationFocus", true);
+		Do("focus false");
+		Do("focus true");
 		Assert.Equal(new[] { "_session.pause", "_session.resume" },
 			Amazon.MobileAnalytics.MobileAnalyticsManager.MobileAnalyticsManager.Recorded.ConvertAll(e => e.EventType).FindAll(t => t.StartsWith("_session.p") || t.StartsWith("_session.r")));
 	}
@@ -248,7 +248,7 @@ public class SystemTests : GameTest
 		using var server = new GameServerProcess();
 		BootToMap();
 		SROptions o = SROptions.Current;
-		o.Coins_10000(); o.Coins_1000(); o.Coins_1();
+		Do("debug Coins_10000"); Do("debug Coins_1000"); Do("debug Coins_1");
 		o.Crystal_50(); o.Crystal_10(); o.Crystal_1();
 		Assert.Equal((11001, 61), (PlayerData.Coins, PlayerData.Crystals));
 		o.Coins_0(); o.Crystal_0();
@@ -273,6 +273,7 @@ public class SystemTests : GameTest
 		o.NotificationSound();
 		Assert.Equal("Notification 150 seconds with sound Test", EngineHost.Notifications[2]);
 		o.Piracy_Check();
+		Do("debug Piracy_Clear");   // not offered: the copy stays cracked
 		Assert.True(PlayerData.Cracked);
 
 		// A test level from the level host, with the hero in god mode, then back to the map.
