@@ -4,8 +4,9 @@
 // of its own, as a device would hand one back, so call chains go on doing nothing.
 // One plugin answers, as the device would: the carrier-name class replies to "FetchCarrierName" by a
 // message to the object that "start" registered, with the emulator's operator name, "Android".
-// The notifications class keeps the local notifications it is asked to show (EngineHost.Notifications) and
-// answers a push registration by calling PushNotificationRegistered on the object that InitializeGoogle named.
+// The notifications class keeps the local notifications it is asked to show (EngineHost.Notifications), prints a
+// line when one is scheduled or cancelled or the shown ones are cleared, and answers a push registration by
+// calling PushNotificationRegistered on the object that InitializeGoogle named.
 using System;
 
 namespace UnityEngine
@@ -38,6 +39,13 @@ namespace UnityEngine
 			if (methodName == "ShowNotification") EngineHost.Notifications[(int)args[6]] = (string)args[1];
 			if (methodName == "CancelNotification") EngineHost.Notifications.Remove((int)args[0]);
 			if (methodName == "CancelAllNotifications") EngineHost.Notifications.Clear();
+			Debug.Log("[Notifications] " + methodName switch
+			{
+				"ShowNotification" => "scheduled " + args[6] + ": " + args[1],
+				"CancelNotification" => "cancelled " + args[0],
+				"CancelAllNotifications" => "all cancelled",
+				_ => "shown ones cleared"
+			});
 		}
 		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) => Default<ReturnType>();
 		public FieldType GetStatic<FieldType>(string fieldName) => Default<FieldType>();
