@@ -29,7 +29,7 @@ public sealed class GameServerProcess : IDisposable
 		while ((line = _process.StandardOutput.ReadLine()) != null && !line.StartsWith("listening on ")) { }
 		Url = line?.Substring("listening on ".Length) ?? throw new InvalidOperationException("game server did not start");
 		string host = new Uri(Url).Authority;
-		Environment.SetEnvironmentVariable("GAME_HOSTS", "game-server.example=" + host + ",images.example=" + host + ",bundles.example=" + host + ",levels.example=" + host);
+		Environment.SetEnvironmentVariable("GAME_HOSTS", "game-server.example=" + host + ",images.example=" + host + ",bundles.example=" + host + ",levels.example=" + host + ",ip-api.com=" + host);
 	}
 
 	public string Url { get; }

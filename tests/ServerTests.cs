@@ -107,7 +107,7 @@ public class ServerTests : GameTest
 	{
 		using var server = Server();
 		Menu(MapMenu.ARENA_LEVEL_UNLOCK);
-		Assert.False(Find<MapMenu>().discountsButton.activeSelf);   // offered in Portugal only; no country known here
+		Assert.True(Find<MapMenu>().discountsButton.activeSelf);   // offered in Portugal only: the country lookup's answer
 		Do("send MenuManager ActivateDiscountsMenu");
 		Do("frames 10");
 		DiscountSlot[] slots = Find<DiscountsMenu>().GetComponentsInChildren<DiscountSlot>();

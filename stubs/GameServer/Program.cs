@@ -1,7 +1,8 @@
 // Stand-in for the game's own server, the one the B* clients in src/ talk to (see README.md).
 // POST /<section>/<action> with the form fields publickey, data (JSON object) and hash (HMAC-SHA256 of
 // data keyed with the game's private key) answers from an in-memory store seeded by seed.json.
-// GET /assetbundles/<platform>/<name>, /testlevel<n> and /images/<name> serve the engine stand-in's downloads.
+// GET /assetbundles/<platform>/<name>, /testlevel<n> and /images/<name> serve the engine stand-in's downloads;
+// GET /json answers the country lookup (host ip-api.com) with the country that GAME_SERVER_COUNTRY names.
 using System.Globalization;
 using System.Security.Cryptography;
 using System.Text;
@@ -14,6 +15,7 @@ using Microsoft.Extensions.Logging;
 string port = args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("GAME_SERVER_PORT") ?? "5080";
 string seed = Environment.GetEnvironmentVariable("GAME_SERVER_SEED") ?? Path.Combine(AppContext.BaseDirectory, "seed.json");
 string storeFile = Environment.GetEnvironmentVariable("GAME_SERVER_STORE");
+string country = Environment.GetEnvironmentVariable("GAME_SERVER_COUNTRY") ?? "Portugal";
 string resources = Environment.GetEnvironmentVariable("GAME_RESOURCES") ?? FindResources(Directory.GetCurrentDirectory());
 GameStore store = new GameStore(storeFile != null && File.Exists(storeFile) ? storeFile : seed, storeFile);
 const string Png = "iVBORw0KGgoAAAANSUhEUgAAAAgAAAAECAYAAACzzX7wAAAAEklEQVR4nGM4UaHxHx9moL0CAM4RTOHxHktdAAAAAElFTkSuQmCC";
@@ -33,6 +35,7 @@ app.MapGet("/assetbundles/{platform}/{**name}", (string name) =>
     resources != null && Directory.Exists(Path.Combine(resources, "AssetBundles", name)) ? Results.Text("assetbundle " + name) : Results.NotFound());
 app.MapGet("/testlevel{n:int}", (int n) =>      // the debug test levels: bundles testlevel<n>
     resources != null && Directory.Exists(Path.Combine(resources, "AssetBundles", "testlevel" + n)) ? Results.Text("assetbundle testlevel" + n) : Results.NotFound());
+app.MapGet("/json", () => Results.Text(new JsonObject { ["country"] = country }.ToJsonString(), "application/json"));
 app.MapGet("/images/{**name}", (string name) =>
     store.HasImage(name) ? Results.Bytes(Convert.FromBase64String(Png), "image/png") : Results.NotFound());
 
