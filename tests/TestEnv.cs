@@ -27,7 +27,8 @@ public abstract class GameTest : IDisposable
 	}
 
 	// As a new start of the game's process: the engine cleared, PlayerPrefs read back from the save folder,
-	// and the game's static fields set anew by their initializers (Unity reloads the scripts at each start).
+	// the game's static fields set anew by their initializers (Unity reloads the scripts at each start), and
+	// the engine's random numbers from a fixed seed, so that tests repeat.
 	protected static void NewRun()
 	{
 		EngineHost.SavePrefs();
@@ -37,6 +38,7 @@ public abstract class GameTest : IDisposable
 	static void Restart()
 	{
 		EngineHost.Reset();
+		typeof(UnityEngine.Random).GetField("_rng", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, new System.Random(20170101));
 		foreach (Type type in typeof(PlayerData).Assembly.GetTypes())
 		{
 			if (type.ContainsGenericParameters) continue;

@@ -1,13 +1,9 @@
-// Stand-in for UnityEngine.Random (Unity engine): random numbers from a fixed seed, so runs repeat.
+// Stand-in for UnityEngine.Random (Unity engine): random numbers seeded afresh at each start, as Unity does.
 namespace UnityEngine
 {
 	public static class Random
 	{
-		private const int Seed = 20170101;
-		private static System.Random _rng = new System.Random(Seed);
-
-		// Host side: EngineHost.Reset() starts the sequence again.
-		internal static void Reseed() => _rng = new System.Random(Seed);
+		private static System.Random _rng = new System.Random();
 
 		// Float range: min and max inclusive.
 		public static float Range(float min, float max) => min + (float)_rng.NextDouble() * (max - min);
