@@ -112,7 +112,7 @@ public class BGameEvents {
 		Dictionary<string, object> data = response.json;
 		List<BGameEventScore> gameEvents = new List<BGameEventScore>();
 		
-		if (response.success && data.ContainsKey(SECTION) && data[SECTION] is IList)
+		if (data.ContainsKey(SECTION) && data[SECTION] is IList)
 		{
 			foreach (IDictionary gameEvent in (IList)data[SECTION])
 			{

@@ -104,6 +104,13 @@ public class ArenaTests : GameTest
 		Do("click Collect Prize");
 		Do("frames 100");
 		Assert.Equal(30, PlayerData.Crystals);
+		// Collected again, the server refuses it: the popup stays and nothing more is paid.
+		MainNotification.Instance.ActivateEventEndNotification(2, 2, EHERO_TYPE.AGNES);
+		Do("frames 1");
+		Do("click Collect Prize");
+		Do("frames 100");
+		Assert.Equal(30, PlayerData.Crystals);
+		Assert.NotNull(Find<EventEndNotification>());
 		ServerManager.Instance.RequestEndedEvents();
 		Do("frames 30");
 		Assert.Empty(ServerManager.Instance.EndedEvents);

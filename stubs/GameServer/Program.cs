@@ -337,7 +337,11 @@ class GameStore
         if (score == null)
             return Fail(404, "No score in this event");
         if (Bool(score, "collected"))
-            return Fail(409, "Prize already collected");
+        {
+            JsonObject refused = Fail(409, "Prize already collected");
+            refused["events"] = RankOf(id, playerid);     // the player's entry, as in every answer to a collect
+            return refused;
+        }
         score["collected"] = true;
         return Ok(("events", RankOf(id, playerid)));
     }
