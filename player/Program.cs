@@ -236,6 +236,7 @@ static class Program
 	static void Loading()
 	{
 		var screen = Make("Loading Screen", typeof(LoadingScreen)).GetComponent<LoadingScreen>();
+		Send(Child(screen.warningScreen.transform, "Retry", typeof(BoxCollider2D), typeof(tk2dUIItem)), screen, "CloseAndRetry");
 		screen.warningScreen.SetActive(false);
 		Wake(screen);
 	}
@@ -274,20 +275,44 @@ static class Program
 		heroes.buyMenu.SetActive(false);
 		var menu = Make("Menu Manager", typeof(MenuManager)).GetComponent<MenuManager>();
 		Use(ref menu.mapMenu, map);
-		// The partners' discounts (a list of slots that open their links) and the promo code panel.
+		// The map's buttons (the map shows or hides them): the arena list, the daily reward, the discounts and the
+		// video ad (which the options menu pays).
+		foreach (GameObject button in new[] { map.arenaButton, map.dailyPrizeButton, map.discountsButton, map.adCoinsButton })
+			Add(button, typeof(BoxCollider2D), typeof(tk2dUIItem));
+		Send(map.arenaButton, menu, "ActivateArenaListMenu");
+		Send(map.dailyPrizeButton, menu, "ActivateDailyRewardMenu");
+		Send(map.discountsButton, menu, "ActivateDiscountsMenu");
+		// The partners' discounts: a list of slots that open their links, and a close button.
 		var discounts = Make("Discounts Menu", typeof(Animation), typeof(KineticSlider), typeof(DiscountsMenu)).GetComponent<DiscountsMenu>();
 		Transform list = Child(discounts, "List").transform;
 		discounts.defaultDiscount.transform.parent = list;
 		discounts.GetComponent<KineticSlider>().kineticObject = list;
 		Add(discounts.defaultDiscount.gameObject, typeof(tk2dUIItem), typeof(AnimatedUI));
+		Send(discounts.defaultDiscount.gameObject, discounts.defaultDiscount, "OpenURL");
 		Add(discounts.defaultDiscount.image.gameObject, typeof(MeshRenderer), typeof(MeshFilter));
+		Add(discounts.dorravia, typeof(AnimatedUI));
+		Send(Child(discounts, "Close Discounts", typeof(BoxCollider2D), typeof(tk2dUIItem)), menu, "CloseDiscounts");
 		Use(ref menu.discountsMenu, discounts);
 		discounts.gameObject.SetActive(false);
+		// The promo code panel: its field (tapped, it signs in or takes a code), confirm, and on the answer the prize
+		// (collected, it closes) with its share button, or the failure with its close button.
 		var codes = Make("Codes Menu", typeof(CodesMenu)).GetComponent<CodesMenu>();
 		Add(codes.textInput.emptyDisplayLabel.gameObject, typeof(MeshRenderer));
 		Add(codes.image.gameObject, typeof(MeshRenderer), typeof(MeshFilter));
-		Add(codes.confirmButton, typeof(MeshFilter), typeof(AnimatedUI));
+		Add(codes.clickButtonRenderer.gameObject, typeof(BoxCollider2D), typeof(tk2dUIItem));
+		Send(codes.clickButtonRenderer.gameObject, codes, "Click");
+		Add(codes.confirmButton, typeof(MeshFilter), typeof(BoxCollider2D), typeof(tk2dUIItem), typeof(AnimatedUI));
+		Send(codes.confirmButton, codes, "Confirm");
 		Add(codes.blackBackground, typeof(AnimatedUI));
+		var collect = Child(codes.redeemScreen.transform, "Collect Code Prize", typeof(BoxCollider2D), typeof(tk2dUIItem), typeof(AnimatedUI)).GetComponent<AnimatedUI>();
+		collect.exitAnimation = AnimatedUI.EEXIT_ANIMATION.INVOKE_METHOD;
+		collect.exitClickable = true;
+		collect.exitTime = 0.2f;
+		collect.exitPreObject = collect.exitObject = codes.gameObject;
+		collect.exitPreMethodName = "CollectPrize";
+		collect.exitMethodName = "CloseCollect";
+		Send(Child(codes.redeemScreen.transform, "Share Code Prize", typeof(BoxCollider2D), typeof(tk2dUIItem)), codes, "Share");
+		Send(Child(codes.failedScreen.transform, "Close Failed Code", typeof(BoxCollider2D), typeof(tk2dUIItem)), codes, "CloseFailed");
 		codes.redeemScreen.SetActive(false);
 		codes.failedScreen.SetActive(false);
 		Options(map);
@@ -300,8 +325,8 @@ static class Program
 		Wake(menu, map, discounts, codes);
 	}
 
-	// The map's options button, the fan of buttons it opens (each sends its method to the menu), the video ad
-	// button and the credits.
+	// The map's options button, the fan of buttons it opens (each sends its method to the menu), the map's video
+	// ad button (it shows the ad's time) and the credits.
 	static void Options(MapMenu map)
 	{
 		var options = Child(map, "Options", typeof(BoxCollider2D), typeof(tk2dUIItem), typeof(OptionsMenu)).GetComponent<OptionsMenu>();
@@ -321,7 +346,9 @@ static class Program
 		Use(ref options.vibrate, sprites[2]);
 		Use(ref options.flag, sprites[3]);
 		Use(ref options.social, sprites[4]);
-		Send(Child(options, "Video Ad", typeof(BoxCollider2D), typeof(tk2dUIItem)), options, "VideoAdClicked");
+		Send(map.adCoinsButton, options, "VideoAdClicked");
+		foreach (Component look in new Component[] { options.videoAdOn.transform, options.videoAdOff.transform, options.adTime })
+			look.transform.parent = map.adCoinsButton.transform;
 		var credits = Child(options, "Credits Menu", typeof(Animation), typeof(CreditsMenu)).GetComponent<CreditsMenu>();
 		credits.kineticObject = credits.text.transform;
 		Use(ref options.creditsMenu, credits);

@@ -200,6 +200,7 @@ public class LoadingScreen : MonoBehaviour
         LanguageManager.Instance.SetText(ETEXT.POPUP_NO_CONNECTION_TITLE, warningTitle);
         LanguageManager.Instance.SetText(ETEXT.POPUP_NO_CONNECTION_BODY, warningText);
         tipCollider.enabled = false;
+        InputManager.Instance.InputEnabled = true; // the loading keeps input off (Loader.ChangeScene); the retry button needs it
         SmashTime_SoundManager.GetInstance().Play(ESOUND.VO_DORRAVIA_ANGRY, ESOUND_TYPE.FX);
     }
 
@@ -209,6 +210,7 @@ public class LoadingScreen : MonoBehaviour
         LanguageManager.Instance.SetText(ETEXT.POPUP_NO_MEMORY_TITLE, warningTitle);
         LanguageManager.Instance.SetText(ETEXT.POPUP_NO_MEMORY_BODY, warningText);
         tipCollider.enabled = false;
+        InputManager.Instance.InputEnabled = true; // the loading keeps input off (Loader.ChangeScene); the retry button needs it
         SmashTime_SoundManager.GetInstance().Play(ESOUND.VO_DORRAVIA_ANGRY, ESOUND_TYPE.FX);
     }
 
@@ -216,6 +218,7 @@ public class LoadingScreen : MonoBehaviour
     {
         warningScreen.SetActive(false);
         tipCollider.enabled = true;
+        InputManager.Instance.InputEnabled = false;
         Loader.Instance.Load();
     }
 }

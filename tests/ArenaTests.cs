@@ -15,7 +15,7 @@ public class ArenaTests : GameTest
 	// The map's arena button, then the (first) event of the list.
 	static void OpenFirstEvent()
 	{
-		Do("send MenuManager ActivateArenaListMenu");
+		Do("click arenaButton");
 		Do("frames 60");
 		Do("click Arena");
 		Do("frames 60");
@@ -90,6 +90,7 @@ public class ArenaTests : GameTest
 	{
 		using var server = new GameServerProcess();
 		PlayerData.MaxLevel = 5;
+		PlayerData.NextReward_Timestamp = int.MaxValue;   // today's daily reward taken: the map shows
 		Boot(700);
 		SignIn();
 		OpenFirstEvent();
@@ -158,8 +159,12 @@ public class ArenaTests : GameTest
 		Do("frames 60");
 		Assert.False(MenuManager.Instance.ArenaListMenu.gameObject.activeSelf);
 		Assert.Equal("Arena locked", MainNotification.Instance.textNotification_Title.text);
+		Assert.False(MenuManager.Instance.mapMenu.arenaButton.activeSelf);   // the map has no arena button yet
 
 		PlayerData.MaxLevel = 5;
+		MenuManager.Instance.mapMenu.arenaButton.SetActive(true);   // as the map shows it from level 5 on
+		Do("click Close");   // the level menu that the map opened
+		Do("frames 30");
 		OpenFirstEvent();
 		Do("offline");
 		Play();
@@ -177,17 +182,22 @@ public class ArenaTests : GameTest
 		// Event 2 (Agnes only) running, and Aniki Bobo chosen.
 		using var server = new GameServerProcess(DataDir, seed => { seed["events"][1]["timeStart"] = -1; seed["events"][1]["timeEnd"] = 24; });
 		PlayerData.MaxLevel = 5;
+		PlayerData.NextReward_Timestamp = int.MaxValue;
 		PlayerData.UnlockHero(EHERO_TYPE.ANIKI_BOBO);
 		PlayerData.CurrentHero = EHERO_TYPE.ANIKI_BOBO;
 		Boot(700);
 		SignIn();
-		Do("send MenuManager ActivateArenaListMenu");
+		Do("click arenaButton");
 		Do("frames 60");
 		Do("click Arena(Clone)");
 		Do("frames 60");
 		Assert.True(MainNotification.Instance.heroNotification.activeSelf);
 		Assert.Null(PlayerData.CurrentArena);
 		Assert.True(MenuManager.Instance.ArenaListMenu.gameObject.activeSelf);
+		// The popup's button takes that hero.
+		Do("click Hero Select");
+		Do("frames 60");
+		Assert.Equal(EHERO_TYPE.AGNES, PlayerData.CurrentHero);
 	}
 
 	[Fact]

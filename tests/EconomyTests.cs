@@ -59,6 +59,7 @@ public class EconomyTests : GameTest
 		Assert.Equal(4000, PlayerData.CurrentPack.PackValue);
 		Click("Store Go");
 		Assert.True(MainHUD.Instance.storeMenu.gameObject.activeSelf);
+		Assert.True(EngineHost.FindObjectByName("Coins 1 Slot").activeInHierarchy);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
@@ -118,6 +119,15 @@ public class EconomyTests : GameTest
 		PlayerData.MaxLevel = 17;
 		Assert.True(PlayerData.HeroAvailable(EHERO_TYPE.HAKA));
 		Assert.Equal(EHERO_TYPE.HAKA, PlayerData.LatestHeroAvailable());
+
+		// A bought hero plays a level.
+		Click("Store Go");
+		Do("back");
+		Do("frames 10");
+		Click("heroButton(Clone)#2");
+		Click("Level 1");
+		Click("Play", 200);
+		Assert.IsType<Haka>(GameManager.Instance.Hero);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
@@ -145,9 +155,9 @@ public class EconomyTests : GameTest
 		Assert.Equal("x 0", Object.FindObjectOfType<LevelMenu>().levelCost.text);
 		Click("Play", 10);
 		Assert.Equal(5, Energy);
-		// Skin 3 gives 5 % more chest coins (the level is played with the base skin, the art at hand).
-		PlayerData.SetCurrentSkin(Agnes, 0);
 		EngineHost.Frames(200);
+		Assert.IsType<AgnesPsico>(GameManager.Instance.Hero.Skin);
+		// Skin 3 gives 5 % more chest coins.
 		PlayerData.SetCurrentSkin(Agnes, 3);
 		Assert.Equal(105, GameManager.Instance.ChestExtraCoins(100));
 		Assert.Empty(EngineHost.Exceptions);
@@ -163,7 +173,8 @@ public class EconomyTests : GameTest
 		string failed = null;
 		Action<string> onFailed = error => failed = error;
 		StorePlugin.BuyItemFailed += onFailed;
-		Do("send SmashTime_StorePlugin BuyItem crystals_1");
+		Assert.Equal("0.99", EngineHost.FindObjectByName("Crystals 1 Slot").GetComponent<PaySlot>().price.text);
+		Click("Crystals 1 Slot");
 		StorePlugin.BuyItemFailed -= onFailed;
 		Assert.Equal("PaymentDeclined", failed);
 		Assert.Equal(0, PlayerData.Crystals);
@@ -181,16 +192,14 @@ public class EconomyTests : GameTest
 		int options = Object.FindObjectOfType<OptionsMenu>() != null ? 500 : 0;
 		Assert.Equal(2 * (500 + options), PlayerData.Coins);
 
-		// The store's coin-pack slots (a UI the code lacks) would open the buy notification.
+		// A coin-pack slot opens the buy notification.
 		int coins = PlayerData.Coins;
-		GameItem[] packs = StorePlugin.Instance.StorePacks;
-		MainNotification.Instance.ActivateBuyNotification(packs.First(p => p.ID == "coins_1"));
-		EngineHost.Frames(5);
+		Click("Pay Tab");
+		Click("Coins 1 Slot");
 		Click("Buy Confirm");
 		Assert.Equal(5, PlayerData.Crystals);
 		Assert.Equal(coins + 4000, PlayerData.Coins);
-		MainNotification.Instance.ActivateBuyNotification(packs.First(p => p.ID == "coins_2"));
-		EngineHost.Frames(5);
+		Click("Coins 2 Slot");
 		Click("Buy Confirm");
 		Assert.Equal(5, PlayerData.Crystals);
 		Assert.Equal(coins + 4000, PlayerData.Coins);
@@ -216,8 +225,8 @@ public class EconomyTests : GameTest
 		Assert.Equal(midnight, PlayerData.NextReward_Timestamp);
 		Assert.False(menu.gameObject.activeSelf);
 
-		// Opened again the same day, it has nothing to collect.
-		MenuManager.Instance.ActivateDailyRewardMenu();
+		// Opened again the same day (the map's button), it has nothing to collect.
+		Click("dailyPrizeButton");
 		EngineHost.Frames(30);
 		Do("send DailyRewardMenu CollectReward");
 		EngineHost.Frames(100);

@@ -211,12 +211,14 @@ public class LevelTests : GameTest
 	public void MysticBoughtActsForItsTime()
 	{
 		Mystic.MYSTICS_DURATION = 5; // of 60, to keep the test short
-		PlayerData.Crystals = 1;
+		PlayerData.Crystals = 3;
 		ToMap();
-		Do("click Mystic 1");
+		foreach (int slot in new[] { 1, 2, 3 }) Do("click Mystic " + slot);
 		Do("frames 30");
 		Assert.Equal(0, PlayerData.Crystals);
 		Assert.Equal(EMYSTIC_TYPE.STRENGTH, PlayerData.CurrentMystic1.MysticType);
+		Assert.Equal(EMYSTIC_TYPE.PROTECTION, PlayerData.CurrentMystic2.MysticType);
+		Assert.Equal(EMYSTIC_TYPE.DEFENSE, PlayerData.CurrentMystic3.MysticType);
 
 		Play();
 		MysticsEffect effect = Object.FindObjectOfType<MysticsEffect>();

@@ -36,10 +36,10 @@ public class ServerTests : GameTest
 
 	static void Redeem(string code)
 	{
-		Do("send CodesMenu Click");
+		Do("click clickButtonRenderer");
 		Do("type " + code);
 		Do("frames 2");
-		Do("send CodesMenu Confirm");
+		Do("click confirmButton");
 		Do("frames 10");
 	}
 
@@ -51,7 +51,8 @@ public class ServerTests : GameTest
 		MainNotification note = MainNotification.Instance;
 		Assert.True(note.textNotification.activeSelf);
 		Assert.Equal(Text(16), note.textNotification_Title.text);
-		Do("send MainNotification TextButtonClicked");
+		Do("click Text Button");
+		EngineHost.Frames(20);   // ShutDown has asked to quit already: the player would run no more frames
 		Assert.Contains("play.google.com", EngineHost.LastOpenedUrl);
 		Assert.True(EngineHost.QuitRequested);
 		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
@@ -75,12 +76,12 @@ public class ServerTests : GameTest
 	}
 
 	[Fact]
-	public void CodesMenu_GoodCodeGrantsOnce_UsedUnknownExpiredAndOfflineShowErrors()
+	public void CodesMenu_GoodCodeGrantsOnceAndShares_UsedUnknownExpiredAndOfflineShowErrors()
 	{
 		using var server = Server();
 		Menu();
 		PlayerData.IsSocialRegistered = true;
-		Do("send CodesMenu Click");   // signed out: signs in first
+		Do("click clickButtonRenderer");   // signed out: signs in first
 		Do("frames 30");
 		Assert.Equal(User, PlayerData.UserProfile.ID);
 		CodesMenu codes = Find<CodesMenu>();
@@ -88,8 +89,16 @@ public class ServerTests : GameTest
 		Redeem("WELCOME");
 		Assert.True(codes.redeemScreen.activeSelf);
 		Assert.Equal(string.Format(Text(20057), 500), codes.prizeText.text);
-		Do("send CodesMenu CollectPrize");
-		Do("send CodesMenu CloseCollect");
+		bool? shared = null;
+		Action<bool> onShared = ok => shared = ok;
+		SocialNetworkPlugin.EventShared += onShared;
+		Do("click Share Code Prize");
+		Do("frames 2");
+		SocialNetworkPlugin.EventShared -= onShared;
+		Assert.True(shared);
+		Do("click Collect Code Prize");
+		Do("frames 10");
+		Assert.False(codes.redeemScreen.activeSelf);
 		Assert.Equal(coins + 500, PlayerData.Coins);
 		foreach (var (code, error) in new[] { ("WELCOME", 20060), ("NOPE", 20049), ("LAUNCH2015", 20061), ("CRYSTALS10", 20049) })
 		{
@@ -97,7 +106,7 @@ public class ServerTests : GameTest
 			Redeem(code);
 			Assert.True(codes.failedScreen.activeSelf, code);
 			Assert.Equal(Text(error), codes.failedText.text);
-			Do("send CodesMenu CloseFailed");
+			Do("click Close Failed Code");
 		}
 		Assert.Equal((coins + 500, crystals), (PlayerData.Coins, PlayerData.Crystals));
 	}
@@ -108,17 +117,22 @@ public class ServerTests : GameTest
 		using var server = Server();
 		Menu(MapMenu.ARENA_LEVEL_UNLOCK);
 		Assert.False(Find<MapMenu>().discountsButton.activeSelf);   // offered in Portugal only; no country known here
-		Do("send MenuManager ActivateDiscountsMenu");
+		Find<MapMenu>().discountsButton.SetActive(true);   // as in Portugal
+		Do("click discountsButton");
 		Do("frames 10");
-		DiscountSlot[] slots = Find<DiscountsMenu>().GetComponentsInChildren<DiscountSlot>();
+		DiscountsMenu discounts = Find<DiscountsMenu>();
+		DiscountSlot[] slots = discounts.GetComponentsInChildren<DiscountSlot>();
 		Assert.Equal(2, slots.Length);
 		Assert.All(slots, slot => Assert.True(slot.image.GetComponent<MeshRenderer>().enabled));   // image downloaded
-		Do("send defaultDiscount(Clone) OpenURL");
+		Do("click defaultDiscount(Clone)");
 		Assert.Equal("https://partner.example/offers/2", EngineHost.LastOpenedUrl);
+		Do("click Close Discounts");
+		Do("frames 10");
+		Assert.False(discounts.gameObject.activeSelf);
 
 		SignIn();
 		Assert.Equal(new[] { "arena_weekly", "arena_agnes" }, ServerManager.Instance.BannerLinks.Select(b => b.Key));
-		Do("send MenuManager ActivateArenaListMenu");
+		Do("click arenaButton");
 		Do("frames 10");
 		ArenaSlot arena = Find<ArenaSlot>();
 		Assert.Equal("Weekly Arena", arena.GetArenaData().Title);
@@ -154,7 +168,7 @@ public class ServerTests : GameTest
 	}
 
 	[Fact]
-	public void FacebookSignIn_MergesServerProgress_RewardsOnce_SharesScreenshot()
+	public void FacebookSignIn_MergesServerProgress_RewardsOnce()
 	{
 		using var server = Server(seed =>
 		{
@@ -188,14 +202,28 @@ public class ServerTests : GameTest
 		Do("frames 30");
 		Assert.Null(Find<SocialPopup>());
 		Assert.NotNull(PlayerData.UserProfile);
+	}
 
-		bool? shared = null;
-		Action<bool> onShared = ok => shared = ok;
-		SocialNetworkPlugin.EventShared += onShared;
-		Do("send CodesMenu Share");
-		Do("frames 2");
-		SocialNetworkPlugin.EventShared -= onShared;
-		Assert.True(shared);
+	// J22: the level menu's friends button signs in first, then slides in the friends' panel; its hide button slides it out.
+	[Fact]
+	public void LevelMenuFriendsButton_SignsInThenShowsAndHidesTheFriendsPanel()
+	{
+		using var server = Server();
+		Menu();
+		PlayerData.IsSocialRegistered = true;
+		Do("click Level 1");
+		Do("frames 30");
+		Do("click Friends");
+		Do("frames 30");
+		Assert.Equal(User, PlayerData.UserProfile.ID);
+		Transform panel = Find<LevelMenu>().scroller.transform;
+		Assert.Equal(0f, panel.localPosition.y);
+		Do("click Friends");
+		Do("frames 40");
+		Assert.Equal(5f, panel.localPosition.y);
+		Do("click Hide Friends");
+		Do("frames 40");
+		Assert.Equal(0f, panel.localPosition.y);
 	}
 
 	[Fact]

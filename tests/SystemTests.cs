@@ -53,14 +53,14 @@ public class SystemTests : GameTest
 			Assert.Equal(Text((int)ETEXT.POPUP_NO_MEMORY_TITLE), screen.warningTitle.text);
 
 			Environment.SetEnvironmentVariable("GAME_FREE_DISK_MB", null);
-			Do("send LoadingScreen CloseAndRetry");
+			Do("click Retry");
 			Do("frames 100");
 			Assert.True(screen.warningScreen.activeSelf);
 			Assert.Equal(Text((int)ETEXT.POPUP_NO_CONNECTION_TITLE), screen.warningTitle.text);
 			Assert.Equal("Startup", SceneManager.GetActiveScene().name);
 
 			Do("online");
-			Do("send LoadingScreen CloseAndRetry");
+			Do("click Retry");
 			Until(() => SceneManager.GetActiveScene().name == "Menu");
 			Assert.True(BundleLoader.Instance.AreBundlesDownloaded());
 		}
@@ -129,7 +129,8 @@ public class SystemTests : GameTest
 	{
 		BootToMap(6);
 		Assert.Equal(Text(811), MainNotification.Instance.textNotification_Title.text);
-		Do("send MainNotification TextUpperButtonClicked");
+		Do("click Text Upper Button");
+		Do("frames 20");
 		Assert.StartsWith("market://details?id=", EngineHost.LastOpenedUrl);
 		Assert.True(PlayerData.BlockRatePopup);
 
@@ -144,14 +145,12 @@ public class SystemTests : GameTest
 	public void EachRewardedVideoPaysOnlyForACompletedView()
 	{
 		PlayerData.ShowEnergyTutorial = false;
-		BootToMap();
-		// The options' video: 500 coins, then an hour to wait.
-		Do("click Options");
-		Do("frames 30");
-		Do("click Video Ad");
+		BootToMap(MapMenu.AD_COINS_LEVEL_UNLOCK);
+		// The map's video (from its level on): 500 coins, then an hour to wait.
+		Do("click adCoinsButton");
 		Assert.Equal(500, PlayerData.Coins);
 		Assert.True(PlayerData.MapVideoAd > DateTime.Now.AddMinutes(59));
-		Do("click Video Ad");
+		Do("click adCoinsButton");
 		Assert.Equal(500, PlayerData.Coins);
 
 		// The energy popup's video: one energy, none for a view left unfinished.
@@ -293,20 +292,24 @@ public class SystemTests : GameTest
 	public void TextsAndFontsFollowTheChosenLanguage()
 	{
 		BootToMap();
-		var title = EngineHost.CreateSceneObject("Title", typeof(tk2dTextMesh), typeof(FontInfo)).GetComponent<tk2dTextMesh>();
-		Do("frames 2");
-		string english = MainHUD.Instance.timer.text;
+		tk2dTextMesh timer = MainHUD.Instance.timer;
+		string english = timer.text;
 		Do("click Options");
 		Do("frames 30");
 		Do("click Language");
 		Do("click Language");
 
 		Assert.Equal(ELANGUAGE.SPANISH, LanguageManager.Instance.CurrentLanguage);
-		Assert.Equal(Text(10031), MainHUD.Instance.timer.text);
-		Assert.NotEqual(english, MainHUD.Instance.timer.text);
-		Assert.Equal("UbuntuBolddata", title.font.name);
+		Assert.Equal(Text(10031), timer.text);
+		Assert.NotEqual(english, timer.text);
+		Assert.Equal("UbuntuBolddata", timer.font.name);
+		Do("back");   // the quit question: its title has the title font
+		Do("frames 2");
+		tk2dTextMesh title = MainNotification.Instance.textNotification_Title;
+		Assert.Equal("BottleKapsdata", title.font.name);
 		// A language of another alphabet takes that alphabet's fonts.
 		LanguageManager.Instance.CurrentLanguage = ELANGUAGE.CHINESE;
+		Assert.Equal("FangYuandata", timer.font.name);
 		Assert.Equal("FangYuandata", title.font.name);
 	}
 
@@ -329,7 +332,8 @@ public class SystemTests : GameTest
 		Do("back");
 		Do("frames 10");
 		Assert.Equal(Text(6), MainNotification.Instance.textNotification_Title.text);
-		Do("send MainNotification TextButtonClicked");
+		Do("click Text Button");
+		Do("frames 20");
 		Assert.True(EngineHost.QuitRequested);
 	}
 }
