@@ -38,7 +38,7 @@ public class CreditsMenu : KineticSlider
         SystemManager.Instance.TimeExecution(animation["CreditsMenu Exit"].length, () =>
         {
             if (gameObject != null)
-                Destroy(gameObject);
+                gameObject.SetActive(false);
         });
     }
 }

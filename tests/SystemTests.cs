@@ -177,6 +177,7 @@ public class SystemTests : GameTest
 	[Fact]
 	public void OptionsToggleSoundAndVibrationCycleTheLanguageAndOpenCreditsAndFeedback()
 	{
+		PlayerData.FirstMapVisit = false;
 		BootToMap();
 		Do("click Options");
 		Do("frames 30");
@@ -193,6 +194,12 @@ public class SystemTests : GameTest
 		Assert.Equal(ELANGUAGE.PORTUGUESE, LanguageManager.Instance.CurrentLanguage);
 		Assert.True(EngineHost.FindObjectByName("Credits Menu").activeInHierarchy);
 		Assert.StartsWith("mailto:", EngineHost.LastOpenedUrl);
+		// Back closes the credits; they open again.
+		Do("back");
+		Do("frames 30");
+		Assert.False(EngineHost.FindObjectByName("Credits Menu").activeInHierarchy);
+		Do("click Credits");
+		Assert.True(EngineHost.FindObjectByName("Credits Menu").activeInHierarchy);
 		NewRun();
 		Assert.True(PlayerData.MusicMuted && PlayerData.SoundFXMuted && !PlayerData.Vibrate);
 		Assert.Equal(ELANGUAGE.PORTUGUESE, PlayerData.Language);
