@@ -643,7 +643,10 @@ public class MainNotification : MonoBehaviour
 			else if(lastNotification == buyNotification)
 			{
 				_openedHistory.Remove(lastNotification);
-				ActivateBuyNotification(_buyingPack);
+				if(_buyingPack != null)
+					ActivateBuyNotification(_buyingPack);
+				else
+					ActivateBuyNotification(_buyingHero);
 			}
 		}
 	}

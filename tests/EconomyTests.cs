@@ -112,6 +112,13 @@ public class EconomyTests : GameTest
 		Assert.Equal(10, PlayerData.Crystals);
 		Assert.True(MainNotification.Instance.storeNotification.activeSelf);
 		Assert.Equal(60, PlayerData.CurrentPack.PackValue);
+		// Its back reopens the hero's buy popup; with the crystals, the hero is bought and charged.
+		Click("Store Back");
+		Assert.True(MainNotification.Instance.buyNotification.activeSelf);
+		PlayerData.Crystals = 60;
+		Click("Buy Confirm");
+		Assert.True(PlayerData.HeroUnlocked(EHERO_TYPE.ANIKI_BOBO));
+		Assert.Equal(10, PlayerData.Crystals);
 
 		// Haka becomes available at level 17.
 		Assert.False(PlayerData.HeroAvailable(EHERO_TYPE.HAKA));
