@@ -221,6 +221,10 @@ public class Loader : MonoBehaviour
                     LoadingProgress = Mathf.Min( BundleLoader.Instance.DownloadProgress / 4f, 0.99f );
                     yield return null;
                 }
+
+                if( !BundleLoader.Instance.AreBundlesDownloaded() ) {
+                    yield break;
+                }
             }
         } else {
             SkipBundleDownloads = false;

@@ -59,10 +59,20 @@ public class SystemTests : GameTest
 			Assert.Equal(Text((int)ETEXT.POPUP_NO_CONNECTION_TITLE), screen.warningTitle.text);
 			Assert.Equal("Startup", SceneManager.GetActiveScene().name);
 
+			// Online, but the bundle host can't be reached: the failed download stops there too, and its retry loads once.
 			Do("online");
+			string hosts = Environment.GetEnvironmentVariable("GAME_HOSTS");
+			Environment.SetEnvironmentVariable("GAME_HOSTS", hosts.Replace("bundles.example=", "unmapped.example="));
 			Do("send LoadingScreen CloseAndRetry");
-			Until(() => SceneManager.GetActiveScene().name == "Menu");
+			Until(() => screen.warningScreen.activeSelf);
+			Do("frames 100");
+			Assert.Equal("Startup", SceneManager.GetActiveScene().name);
+			Environment.SetEnvironmentVariable("GAME_HOSTS", hosts);
+			Do("send LoadingScreen CloseAndRetry");
+			Until(() => Find<LoadingScreen>() == null);
+			Assert.Equal("Menu", SceneManager.GetActiveScene().name);
 			Assert.True(BundleLoader.Instance.AreBundlesDownloaded());
+			Assert.Single(UnityEngine.Analytics.Analytics.Recorded, e => e.Key == "loading_info");
 		}
 		finally { Environment.SetEnvironmentVariable("GAME_FREE_DISK_MB", null); }
 	}

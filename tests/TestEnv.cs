@@ -16,6 +16,16 @@ public abstract class GameTest : IDisposable
 	// The checkout: the folder above this file's.
 	public static readonly string Root = Path.GetDirectoryName(Path.GetDirectoryName(Source()));
 
+	// The bundle host that a device reaches, as a returning player's load needs the bundles: one game-server
+	// stand-in for the whole run, asked once first so that its first answer is not slow.
+	static readonly Lazy<string> BundleHost = new Lazy<string>(() =>
+	{
+		var server = new GameServerProcess();
+		AppDomain.CurrentDomain.ProcessExit += (sender, e) => server.Dispose();
+		new System.Net.Http.HttpClient().GetAsync(server.Url + "/assetbundles/Android/Android").Wait();
+		return new Uri(server.Url).Authority;
+	});
+
 	static string Source([CallerFilePath] string path = null) => path;
 
 	protected GameTest()
@@ -23,6 +33,7 @@ public abstract class GameTest : IDisposable
 		Directory.CreateDirectory(DataDir);
 		Environment.SetEnvironmentVariable("GAME_RESOURCES", Path.Combine(Root, "Resources"));
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+		Environment.SetEnvironmentVariable("GAME_HOSTS", "bundles.example=" + BundleHost.Value);
 		Restart();
 	}
 
