@@ -445,7 +445,7 @@ public class Hero : MonoBehaviour
     {
         SpecialAnimation = heroAnimation;
 
-        if (CurrentState == null)
+        if (CurrentState == null || GameManager.Instance == null)
         {
             CurrentState = new HeroState(this, EHERO_STATE.MENU);
             return;

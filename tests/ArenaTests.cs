@@ -174,11 +174,10 @@ public class ArenaTests : GameTest
 	[Fact]
 	public void EventForAnotherHeroAsksForThatHero()
 	{
-		// Event 2 (Agnes only) running, and Aniki Bobo chosen.
-		using var server = new GameServerProcess(DataDir, seed => { seed["events"][1]["timeStart"] = -1; seed["events"][1]["timeEnd"] = 24; });
+		// Event 2 running, for Aniki Bobo only, whom the player doesn't own.
+		using var server = new GameServerProcess(DataDir, seed => { seed["events"][1]["timeStart"] = -1; seed["events"][1]["timeEnd"] = 24; seed["events"][1]["allowedHeroes"][0] = 1; });
 		PlayerData.MaxLevel = 5;
-		PlayerData.UnlockHero(EHERO_TYPE.ANIKI_BOBO);
-		PlayerData.CurrentHero = EHERO_TYPE.ANIKI_BOBO;
+		PlayerData.Crystals = 60;
 		Boot(700);
 		SignIn();
 		Do("send MenuManager ActivateArenaListMenu");
@@ -188,6 +187,14 @@ public class ArenaTests : GameTest
 		Assert.True(MainNotification.Instance.heroNotification.activeSelf);
 		Assert.Null(PlayerData.CurrentArena);
 		Assert.True(MenuManager.Instance.ArenaListMenu.gameObject.activeSelf);
+
+		// The popup's buy button: the hero is bought for its crystals.
+		Do("send MainNotification HeroSelected");
+		Do("frames 60");
+		Assert.True(PlayerData.HeroUnlocked(EHERO_TYPE.ANIKI_BOBO));
+		Assert.Equal(EHERO_TYPE.ANIKI_BOBO, PlayerData.CurrentHero);
+		Assert.Equal(10, PlayerData.Crystals);
+		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	[Fact]
