@@ -186,12 +186,11 @@ public class ArenaTests : GameTest
 	[Fact]
 	public void EventForAnotherHeroAsksForThatHero()
 	{
-		// Event 2 (Agnes only) running, and Aniki Bobo chosen.
-		using var server = new GameServerProcess(DataDir, seed => { seed["events"][1]["timeStart"] = -1; seed["events"][1]["timeEnd"] = 24; });
+		// Event 2 running, for Aniki Bobo only, whom the player doesn't own.
+		using var server = new GameServerProcess(DataDir, seed => { seed["events"][1]["timeStart"] = -1; seed["events"][1]["timeEnd"] = 24; seed["events"][1]["allowedHeroes"][0] = 1; });
 		PlayerData.MaxLevel = 5;
 		PlayerData.NextReward_Timestamp = int.MaxValue;
-		PlayerData.UnlockHero(EHERO_TYPE.ANIKI_BOBO);
-		PlayerData.CurrentHero = EHERO_TYPE.ANIKI_BOBO;
+		PlayerData.Crystals = 60;
 		Boot(700);
 		SignIn();
 		Do("click arenaButton");
@@ -201,10 +200,15 @@ public class ArenaTests : GameTest
 		Assert.True(MainNotification.Instance.heroNotification.activeSelf);
 		Assert.Null(PlayerData.CurrentArena);
 		Assert.True(MenuManager.Instance.ArenaListMenu.gameObject.activeSelf);
-		// The popup's button takes that hero.
+
+		// The popup's buy button: the hero is bought for its crystals, and the popups close.
 		Do("click Hero Select");
 		Do("frames 60");
-		Assert.Equal(EHERO_TYPE.AGNES, PlayerData.CurrentHero);
+		Assert.True(PlayerData.HeroUnlocked(EHERO_TYPE.ANIKI_BOBO));
+		Assert.Equal(EHERO_TYPE.ANIKI_BOBO, PlayerData.CurrentHero);
+		Assert.Equal(10, PlayerData.Crystals);
+		Assert.False(MainNotification.Instance.heroNotification.activeSelf);
+		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	[Fact]

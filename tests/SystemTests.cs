@@ -59,10 +59,20 @@ public class SystemTests : GameTest
 			Assert.Equal(Text((int)ETEXT.POPUP_NO_CONNECTION_TITLE), screen.warningTitle.text);
 			Assert.Equal("Startup", SceneManager.GetActiveScene().name);
 
+			// Online, but the bundle host can't be reached: the failed download stops there too, and its retry loads once.
 			Do("online");
+			string hosts = Environment.GetEnvironmentVariable("GAME_HOSTS");
+			Environment.SetEnvironmentVariable("GAME_HOSTS", hosts.Replace("bundles.example=", "unmapped.example="));
 			Do("click Retry");
-			Until(() => SceneManager.GetActiveScene().name == "Menu");
+			Until(() => screen.warningScreen.activeSelf);
+			Do("frames 100");
+			Assert.Equal("Startup", SceneManager.GetActiveScene().name);
+			Environment.SetEnvironmentVariable("GAME_HOSTS", hosts);
+			Do("click Retry");
+			Until(() => Find<LoadingScreen>() == null);
+			Assert.Equal("Menu", SceneManager.GetActiveScene().name);
 			Assert.True(BundleLoader.Instance.AreBundlesDownloaded());
+			Assert.Single(UnityEngine.Analytics.Analytics.Recorded, e => e.Key == "loading_info");
 		}
 		finally { Environment.SetEnvironmentVariable("GAME_FREE_DISK_MB", null); }
 	}
@@ -176,6 +186,7 @@ public class SystemTests : GameTest
 	[Fact]
 	public void OptionsToggleSoundAndVibrationCycleTheLanguageAndOpenCreditsAndFeedback()
 	{
+		PlayerData.FirstMapVisit = false;
 		BootToMap();
 		Do("click Options");
 		Do("frames 30");
@@ -192,6 +203,12 @@ public class SystemTests : GameTest
 		Assert.Equal(ELANGUAGE.PORTUGUESE, LanguageManager.Instance.CurrentLanguage);
 		Assert.True(EngineHost.FindObjectByName("Credits Menu").activeInHierarchy);
 		Assert.StartsWith("mailto:", EngineHost.LastOpenedUrl);
+		// Back closes the credits; they open again.
+		Do("back");
+		Do("frames 30");
+		Assert.False(EngineHost.FindObjectByName("Credits Menu").activeInHierarchy);
+		Do("click Credits");
+		Assert.True(EngineHost.FindObjectByName("Credits Menu").activeInHierarchy);
 		NewRun();
 		Assert.True(PlayerData.MusicMuted && PlayerData.SoundFXMuted && !PlayerData.Vibrate);
 		Assert.Equal(ELANGUAGE.PORTUGUESE, PlayerData.Language);
