@@ -327,6 +327,13 @@ static class Program
 		Use(ref options.creditsMenu, credits);
 	}
 
+	// A tappable button (a 2D collider and a tk2dUIItem) that sends its click to the target.
+	static void Button(GameObject button, Component target, string click)
+	{
+		Add(button, typeof(BoxCollider2D), typeof(tk2dUIItem));
+		Send(button, target, click);
+	}
+
 	// What a button's tk2dUIItem sends to the target (itself or another object) when clicked, and when pressed.
 	static void Send(GameObject button, Component target, string click, string down = "")
 	{
@@ -336,14 +343,15 @@ static class Program
 		item.SendMessageOnDownMethodName = down;
 	}
 
-	// A LEVEL or ARENA scene: pools and element managers, the cup, the game manager, the UI manager with its HUD
-	// and end menus (hidden until the game shows them).
+	// A LEVEL or ARENA scene: pools and element managers, the cup (tapped, it pauses), the game manager, the UI
+	// manager with its HUD and end menus (hidden until the game shows them).
 	static void Game(Type manager, Type uiManager, Type hudType)
 	{
 		var roots = new List<Component>();
 		foreach (Type type in new[] { typeof(PoolManager), typeof(EnemyManager), typeof(AnimalManager), manager })
 			roots.Add(Make(type.Name, type).transform);
 		var cup = Make("Dorravia", typeof(MeshRenderer), typeof(tk2dSpriteAnimator), typeof(AnimatedUI), typeof(Dorravia)).GetComponent<Dorravia>();
+		Button(cup.gameObject, cup, "PauseGame");
 		cup.cupRing.AddComponent<MeshRenderer>();
 		cup.dorraviaShadow.AddComponent<MeshRenderer>();
 		roots.Insert(3, cup);
@@ -351,13 +359,19 @@ static class Program
 		Use(ref ui.hud, (GameHUD)Child(ui, "HUD", hudType).GetComponent(hudType));
 		if (ui is LevelUIManager level) LevelUI(level, (LevelHUD)ui.hud);
 		else ArenaUI((ArenaUIManager)ui, (ArenaHUD)ui.hud);
-		foreach (AnimatedMenu menu in ui.GetComponentsInChildren<AnimatedMenu>(true))
+		// The end menus start active, as in a scene, and switch themselves off once awake; each stays disabled until
+		// its parts woke. The blanks of the level, event list and event menus (the UI manager loads those) stay hidden.
+		AnimatedMenu[] menus = ui.GetComponentsInChildren<AnimatedMenu>(true);
+		foreach (AnimatedMenu menu in menus)
 		{
 			Add(menu.gameObject, typeof(Animation));
-			menu.gameObject.SetActive(false);
+			menu.gameObject.SetActive(!(menu is LevelMenu || menu is ArenaMenu || menu is ArenaListMenu));
+			menu.DisableAfterAwake = true;
+			menu.enabled = false;
 		}
 		roots.Add(ui);
 		Wake(roots.ToArray());
+		foreach (AnimatedMenu menu in menus) menu.enabled = true;
 	}
 
 	// The arena HUD's timer screens and next player's face; the end menu's killed counters (one per enemy colour)
@@ -380,7 +394,9 @@ static class Program
 		Send(end.videoButton, end, "WatchVideoDouble");
 	}
 
-	// The level HUD's missions and stars, the win menu's chests, stars and leaderboard, the game over menu's prize.
+	// The level HUD's missions and stars; the win menu's chests, stars, leaderboard (its face, copied for each
+	// player) and restart and next buttons; the game over menu's chest (tapped, it opens, then gives its prize) and
+	// restart button; the continue menu's missed enemies, goals and buy and quit buttons.
 	static void LevelUI(LevelUIManager ui, LevelHUD hud)
 	{
 		hud.missionsContainer.elements = Children<MissionObjective>(hud.missionsContainer, "Mission", 2).ToList();
@@ -398,9 +414,21 @@ static class Program
 			return Child(star.transform, "Sprite", typeof(tk2dSprite)).GetComponent<tk2dSprite>();
 		}).ToArray();
 		Tabs(win.leaderboard);
-		Add(ui.gameOverMenu.box.gameObject, typeof(BoxCollider2D));
-		ui.gameOverMenu.prizesIcons = Enumerable.Range(0, 3).Select(i => Child(ui.gameOverMenu, "Prize Icon " + i)).ToArray();
+		Use(ref win.leaderboard.defaultFace, Child(win.leaderboard.playerArea.kineticObject, "Face", typeof(LeaderboardPlayerFace)).GetComponent<LeaderboardPlayerFace>());
+		Button(win.restartButton.gameObject, win, "RestartClicked");
+		Button(win.nextLevelButtonAnim.gameObject, win, "NextLevelClicked");
+		GameOverMenu over = ui.gameOverMenu;
+		AnimatedUI box = over.box;
+		Button(box.gameObject, over, "PrizeClicked");
+		box.exitAnimation = AnimatedUI.EEXIT_ANIMATION.INVOKE_METHOD;
+		box.exitClickable = true;
+		box.exitObject = over.gameObject;
+		box.exitMethodName = "GivePrize";
+		Button(Child(over.buttons.transform, "Restart"), over, "RestartClicked");
+		over.prizesIcons = Enumerable.Range(0, 3).Select(i => Child(over, "Prize Icon " + i)).ToArray();
 		ContinueMenu cont = ui.continueMenu;
+		Button(cont.buyButton, cont, "BuyContinue");
+		Button(Child(cont, "Quit"), cont, "Quit");
 		cont.missingtexts = Children<tk2dTextMesh>(cont, "Missing", 4, typeof(MeshRenderer));
 		cont.missingIcons = Children<tk2dSprite>(cont, "Missing Icon", 4, typeof(MeshRenderer));
 		foreach (MissionGoalUI goal in new[] { cont.firstMission, cont.secondMission })

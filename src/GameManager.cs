@@ -528,6 +528,7 @@ public abstract class GameManager : MonoBehaviour
 		}
 
 		AreMysticsActive = false;
+		GameUIManager.Instance.mysticsEffect.TimeOut();
 	}
 	#endregion
 

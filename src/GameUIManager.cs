@@ -1,9 +1,9 @@
 /*
  * Base of the in-game UI managers (LevelUIManager, ArenaUIManager), one of which each game scene
  * holds with its HUD and game camera. It brings in the UI shared by both modes (the CommonGameUI
- * prefab: fingerprint, hero danger, pause menu, mystics clock, countdown), makes the game camera
- * the UI camera, starts the game once the scene has loaded, runs the countdown before play and
- * answers the menus' buttons (restart, resume, back to the map).
+ * prefab: fingerprint, hero danger, pause menu, mystics effect and clock, countdown), makes the
+ * game camera the UI camera, starts the game once the scene has loaded, runs the countdown before
+ * play and answers the menus' buttons (restart, resume, back to the map).
  */
 using UnityEngine;
 using System.Collections;
@@ -19,6 +19,7 @@ public class GameUIManager : MonoBehaviour
 	public tk2dSprite finger { get; private set; }
 	public HeroDanger heroDanger { get; private set; }
 	public PauseMenu pauseMenu { get; private set; }
+	public MysticsEffect mysticsEffect { get; private set; }
 	public MysticsClock mysticsClock { get; private set; }
 
 	public bool FingerPrintEnabled { get; set; }
@@ -47,6 +48,7 @@ public class GameUIManager : MonoBehaviour
 		finger = commonUI.finger;
 		heroDanger = commonUI.heroDanger;
 		pauseMenu = commonUI.pauseMenu;
+		mysticsEffect = commonUI.mysticsEffect;
 		mysticsClock = commonUI.mysticsClock;
 		_countdown = commonUI.countdown;
 

@@ -59,6 +59,12 @@ public class LevelTests : GameTest
 		var killed = Amazon.MobileAnalytics.MobileAnalyticsManager.MobileAnalyticsManager.Recorded.Find(e => e.EventType == EREGISTER_EVENT.ENEMIES_KILLED);
 		Assert.Equal("level passed", killed.Attributes[EREGISTER_ATTRIBUTE.LEVEL_RESULT]);
 		Assert.True(killed.Metrics[EREGISTER_METRIC.PURPLE] > 0);
+
+		// The leaderboard ranks the player's new score with the level's NPC; next leads to the map (A/B bucket 1).
+		var scores = UI.winMenu.leaderboard.GetComponentsInChildren<LeaderboardPlayerFace>().Select(f => f.rankText.text + " " + f.scoreText.text);
+		Assert.Equal(Game.CurrentScore > 8 ? new[] { "1 " + Game.CurrentScore, "2 8" } : new[] { "1 8", "2 " + Game.CurrentScore }, scores.OrderBy(x => x));
+		Do("click nextLevelButtonAnim");
+		Until(() => SceneManager.GetActiveScene().name == "Menu");
 	}
 
 	[Fact]
@@ -88,7 +94,7 @@ public class LevelTests : GameTest
 		ToMap(1000);
 		Play();
 		Caught();
-		Do("send HeroDanger SaveClicked");
+		Do("click Save Hero");
 		Assert.Equal(0, PlayerData.Coins);
 		Assert.True(Sent("save_me"));
 		Until(() => State == ELEVEL_STATE.PLAYING);
@@ -97,11 +103,11 @@ public class LevelTests : GameTest
 		SmashAll();
 		Until(() => UI.continueMenu.gameObject.activeSelf);
 		Assert.Equal(ELEVEL_STATE.MISSION_FAIL, State);
-		Do("send ContinueMenu BuyContinue");
+		Do("click buyButton");
 		Assert.Equal(ELEVEL_STATE.MISSION_FAIL, State);
 		Assert.True(UI.continueMenu.gameObject.activeSelf);
 
-		Do("send ContinueMenu Quit");
+		Do("click Quit");
 		Until(() => UI.gameOverMenu.gameObject.activeSelf);
 	}
 
@@ -111,12 +117,12 @@ public class LevelTests : GameTest
 		ToMap(1150);
 		Play();
 		Caught();
-		Do("send HeroDanger SaveClicked");
+		Do("click Save Hero");
 		Until(() => State == ELEVEL_STATE.PLAYING);
 		SmashAll();
 		Until(() => UI.continueMenu.gameObject.activeSelf);
 
-		Do("send ContinueMenu BuyContinue");
+		Do("click buyButton");
 		Assert.Equal(0, PlayerData.Coins);
 		Assert.Equal(ELEVEL_STATE.PLAYING, State);
 		Assert.Contains(Game.CurrentLevel.levelFailedWaves[0], Game.ActiveWaves);
@@ -132,18 +138,22 @@ public class LevelTests : GameTest
 		ToMap();
 		Play();
 		Caught();
-		Do("send HeroDanger SaveClicked");
+		Do("click Save Hero");
 		Assert.Equal(ELEVEL_STATE.HERO_CAUGHT, State);
 		Assert.Equal(0, PlayerData.Coins);
 		Assert.True(MainNotification.Instance.Opened);
 		Assert.True(PlayerData.CurrentPack.PackValue >= 1000);
 
-		Do("send HeroDanger NotSaved");
+		Do("click Give Up");
 		Until(() => UI.gameOverMenu.gameObject.activeSelf);
-		Do("send GameOverMenu PrizeClicked");
-		Do("send GameOverMenu GivePrize");
+		Do("frames 30");
+		Do("click box");
+		Do("frames 30");
 		Assert.Equal(50, PlayerData.Coins);
 		Assert.True(Sent("level_end", "hero eaten"));
+		Do("frames 30");
+		Do("click Restart");
+		Until(() => UI.levelMenu.gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -151,21 +161,21 @@ public class LevelTests : GameTest
 	{
 		ToMap();
 		Play();
-		Do("send Dorravia PauseGame");
+		Do("click Dorravia");
 		Assert.Equal(ELEVEL_STATE.PAUSE, State);
-		Do("send PauseMenu Play");
+		Do("click Resume");
 		Until(() => State == ELEVEL_STATE.PLAYING);
 		Assert.False(UI.pauseMenu.gameObject.activeSelf);
 
-		Do("send Dorravia PauseGame");
-		Do("send PauseMenu Restart");
+		Do("click Dorravia");
+		Do("click Restart");
 		Until(() => UI.levelMenu.gameObject.activeSelf);
 		Assert.Equal(ELEVEL_STATE.START, State);
 		Play();
 		Assert.Equal(3, PlayerData.GetHeroEnergy(EHERO_TYPE.AGNES));
 
-		Do("send Dorravia PauseGame");
-		Do("send PauseMenu Quit");
+		Do("click Dorravia");
+		Do("click Map");
 		Until(() => SceneManager.GetActiveScene().name == "Menu");
 		Assert.True(Sent("level_left"));
 	}
@@ -184,7 +194,7 @@ public class LevelTests : GameTest
 			for (int i = 0; i < 3; i++) starScores[i] = score + i + 1 - stars;
 			Game.CurrentLevel.firstStarScore = starScores[0];
 			Until(() => (stars == 0 ? UI.gameOverMenu : (AnimatedMenu)UI.winMenu).gameObject.activeSelf);
-			Assert.Equal(stars == 0 ? -1 : stars, PlayerData.GetStars(2));
+			Assert.Equal(stars, PlayerData.GetStars(2));
 			Do("send " + (stars == 0 ? "GameOverMenu" : "WinMenu") + " RestartClicked");
 			Until(() => UI.levelMenu.gameObject.activeSelf);
 		}
@@ -231,6 +241,9 @@ public class LevelTests : GameTest
 		Assert.Equal("0", UI.mysticsClock.mysticsTimer.text);
 		Assert.Equal(1, Game.AttackPower);
 		Assert.False(Game.AreMysticsActive);
+		// Their faces on the HUD fade out.
+		Do("frames 150");
+		Assert.Equal(0f, effect.mystics[0].color.a);
 	}
 
 	[Fact]
@@ -256,15 +269,36 @@ public class LevelTests : GameTest
 		Assert.Equal(new[] { firstStar, 6, thirdStar }, Game.CurrentLevel.StarScores);
 	}
 
-	// A kill mission for every enemy (type -1) shows on the HUD with the first enemy's colour, as with its sprite.
+	// Level 3 (the map's first level past the A/B ones) kills every enemy: its mission (type -1) shows on the HUD
+	// with the first enemy's colour, as with its sprite; smashing them all wins it.
 	[Fact]
-	public void KillAllMissionShowsOnTheHud()
+	public void KillAllLevelShowsOnTheHudAndIsWon()
 	{
-		var objective = EngineHost.CreateSceneObject("Objective", typeof(MissionObjective)).GetComponent<MissionObjective>();
-		var mission = EngineHost.CreateSceneObject("Mission", typeof(KillMission)).GetComponent<KillMission>();
-		mission.SetMission(-1, 5);
-		objective.SetMission(mission);
+		PlayerData.MaxLevel = 3;
+		Boot(700);
+		Play();
+		MissionObjective objective = ((LevelHUD)UI.hud).missionsContainer.elements[0];
+		Assert.Equal(-1, objective.Mission.EnemyType);
 		Assert.Equal(GameHUD.BLARGH_COUNTER_COLORS[0], objective.counter.color);
 		Assert.Equal(GameHUD.BLOB_FULL_SPRITE[0], objective.sprite.CurrentSprite.name);
+		SmashAll();
+		Until(() => UI.winMenu.gameObject.activeSelf);
+		Assert.True(PlayerData.GetStars(3) > 0);
+		Assert.Equal(4, PlayerData.MaxLevel);
+	}
+
+	// Every level that the map offers (LevelsData) has its prefab for both A/B buckets, with the data's energy and
+	// star scores.
+	[Fact]
+	public void EveryLevelOfTheMapHasItsPrefab()
+	{
+		var data = Resources.Load<LevelsData>("RuntimePrefabs/GameData/LevelsData");
+		for (int n = 1; n <= data.commonLevelsData.Length; n++)
+			foreach (string bucket in new[] { "A", "B" })
+			{
+				LevelData info = data.commonLevelsData[n - 1].levelName != "" ? data.commonLevelsData[n - 1] : (bucket == "A" ? data.aLevelsData : data.bLevelsData)[n - 1];
+				Level level = Resources.Load<Level>("RuntimePrefabs/Levels/" + n + bucket);
+				Assert.Equal(new[] { info.energy, info.firstStarScore, info.secondStarScore, info.thirdStartScore }, new[] { level.energy, level.firstStarScore, level.secondStarScore, level.thirdStarScore });
+			}
 	}
 }
