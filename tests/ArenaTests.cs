@@ -38,12 +38,20 @@ public class ArenaTests : GameTest
 		Do("frames 400");
 	}
 
-	// The end menu, its high score popup, the arena menu and the event list close: back on the map.
-	static void BackToMap()
+	// The end menu's coins are collected and its high score popup closes: the arena menu shows the leaderboard.
+	static void Collect()
 	{
 		Do("click collectButton");
 		Do("frames 200");
-		for (int i = 0; i < 3; i++) { Do("click Close"); Do("frames 200"); }
+		Do("click Close");
+		Do("frames 200");
+	}
+
+	// The end menu, its high score popup, the arena menu and the event list close: back on the map.
+	static void BackToMap()
+	{
+		Collect();
+		for (int i = 0; i < 2; i++) { Do("click Close"); Do("frames 200"); }
 	}
 
 	// A Facebook button, then the social popup's.
@@ -78,10 +86,15 @@ public class ArenaTests : GameTest
 		int coins = Game.CoinsCounter;
 		Do("click videoButton");
 		Do("frames 60");
-		BackToMap();
+		Collect();
 		Assert.Equal(2 * coins, PlayerData.Coins);
 		Assert.Contains(Analytics.Recorded, e => e.Key == "arena_end");
-		Assert.Equal("Menu", Scene);
+
+		// A replay in the same scene draws its waves and its last seconds' golden bouncini again.
+		Play();
+		Assert.Equal(EARENA_STATE.PLAYING, Game.CurrentState.StateType);
+		PlayToTheEnd();
+		Assert.InRange(Game.GameplayTimer, 69f, 71f);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
