@@ -249,7 +249,7 @@ static class Program
 	static void Loading()
 	{
 		var screen = Make("Loading Screen", typeof(LoadingScreen)).GetComponent<LoadingScreen>();
-		Send(Child(screen.warningScreen.transform, "Retry", typeof(BoxCollider2D), typeof(tk2dUIItem)), screen, "CloseAndRetry");
+		Button(Child(screen.warningScreen.transform, "Retry"), screen, "CloseAndRetry");
 		screen.warningScreen.SetActive(false);
 		Wake(screen);
 	}
@@ -284,17 +284,15 @@ static class Program
 		Send(heroes.heroButton.gameObject, heroes.heroButton, "Clicked");
 		heroes.heroButton.gameObject.SetActive(false);
 		heroes.energies = Children<MeshRenderer>(Child(heroes.buyMenu.transform, "Energies").transform, "Energy", 5);
-		Send(Child(heroes.buyMenu.transform, "Buy Hero", typeof(BoxCollider2D), typeof(tk2dUIItem)), heroes, "BuyHero");
+		Button(Child(heroes.buyMenu.transform, "Buy Hero"), heroes, "BuyHero");
 		heroes.buyMenu.SetActive(false);
 		var menu = Make("Menu Manager", typeof(MenuManager)).GetComponent<MenuManager>();
 		Use(ref menu.mapMenu, map);
 		// The map's buttons (the map shows or hides them): the arena list, the daily reward, the discounts and the
 		// video ad (which the options menu pays).
-		foreach (GameObject button in new[] { map.arenaButton, map.dailyPrizeButton, map.discountsButton, map.adCoinsButton })
-			Add(button, typeof(BoxCollider2D), typeof(tk2dUIItem));
-		Send(map.arenaButton, menu, "ActivateArenaListMenu");
-		Send(map.dailyPrizeButton, menu, "ActivateDailyRewardMenu");
-		Send(map.discountsButton, menu, "ActivateDiscountsMenu");
+		Button(map.arenaButton, menu, "ActivateArenaListMenu");
+		Button(map.dailyPrizeButton, menu, "ActivateDailyRewardMenu");
+		Button(map.discountsButton, menu, "ActivateDiscountsMenu");
 		// The partners' discounts: a list of slots that open their links, and a close button.
 		var discounts = Make("Discounts Menu", typeof(Animation), typeof(KineticSlider), typeof(DiscountsMenu)).GetComponent<DiscountsMenu>();
 		Transform list = Child(discounts, "List").transform;
@@ -304,7 +302,7 @@ static class Program
 		Send(discounts.defaultDiscount.gameObject, discounts.defaultDiscount, "OpenURL");
 		Add(discounts.defaultDiscount.image.gameObject, typeof(MeshRenderer), typeof(MeshFilter));
 		Add(discounts.dorravia, typeof(AnimatedUI));
-		Send(Child(discounts, "Close Discounts", typeof(BoxCollider2D), typeof(tk2dUIItem)), menu, "CloseDiscounts");
+		Button(Child(discounts, "Close Discounts"), menu, "CloseDiscounts");
 		Use(ref menu.discountsMenu, discounts);
 		discounts.gameObject.SetActive(false);
 		// The promo code panel: its field (tapped, it signs in or takes a code), confirm, and on the answer the prize
@@ -312,8 +310,7 @@ static class Program
 		var codes = Make("Codes Menu", typeof(CodesMenu)).GetComponent<CodesMenu>();
 		Add(codes.textInput.emptyDisplayLabel.gameObject, typeof(MeshRenderer));
 		Add(codes.image.gameObject, typeof(MeshRenderer), typeof(MeshFilter));
-		Add(codes.clickButtonRenderer.gameObject, typeof(BoxCollider2D), typeof(tk2dUIItem));
-		Send(codes.clickButtonRenderer.gameObject, codes, "Click");
+		Button(codes.clickButtonRenderer.gameObject, codes, "Click");
 		Add(codes.confirmButton, typeof(MeshFilter), typeof(BoxCollider2D), typeof(tk2dUIItem), typeof(AnimatedUI));
 		Send(codes.confirmButton, codes, "Confirm");
 		Add(codes.blackBackground, typeof(AnimatedUI));
@@ -324,15 +321,14 @@ static class Program
 		collect.exitPreObject = collect.exitObject = codes.gameObject;
 		collect.exitPreMethodName = "CollectPrize";
 		collect.exitMethodName = "CloseCollect";
-		Send(Child(codes.redeemScreen.transform, "Share Code Prize", typeof(BoxCollider2D), typeof(tk2dUIItem)), codes, "Share");
-		Send(Child(codes.failedScreen.transform, "Close Failed Code", typeof(BoxCollider2D), typeof(tk2dUIItem)), codes, "CloseFailed");
+		Button(Child(codes.redeemScreen.transform, "Share Code Prize"), codes, "Share");
+		Button(Child(codes.failedScreen.transform, "Close Failed Code"), codes, "CloseFailed");
 		codes.redeemScreen.SetActive(false);
 		codes.failedScreen.SetActive(false);
 		Options(map);
 		// The tips mascot: tapped, it tells a tip; it keeps to the spot nearest the camera.
 		var tips = Child(map, "Tips", typeof(tk2dSpriteAnimator), typeof(DorraviaMapTips)).GetComponent<DorraviaMapTips>();
-		Add(tips.dorravia, typeof(BoxCollider2D), typeof(tk2dUIItem));
-		Send(tips.dorravia, tips, "ToggleTip");
+		Button(tips.dorravia, tips, "ToggleTip");
 		tips.mapPositions = Enumerable.Range(0, 3).Select(i => Child(map.levelsContainer.transform, "Tip Spot " + i)).ToList();
 		for (int i = 0; i < 3; i++) tips.mapPositions[i].transform.localPosition = new Vector3(i * 30f + 5f, -3f, 0f);
 		Wake(menu, map, discounts, codes);
@@ -359,7 +355,7 @@ static class Program
 		Use(ref options.vibrate, sprites[2]);
 		Use(ref options.flag, sprites[3]);
 		Use(ref options.social, sprites[4]);
-		Send(map.adCoinsButton, options, "VideoAdClicked");
+		Button(map.adCoinsButton, options, "VideoAdClicked");
 		foreach (Component look in new Component[] { options.videoAdOn.transform, options.videoAdOff.transform, options.adTime })
 			look.transform.parent = map.adCoinsButton.transform;
 		var credits = Child(options, "Credits Menu", typeof(Animation), typeof(CreditsMenu)).GetComponent<CreditsMenu>();
