@@ -623,6 +623,8 @@ public class MainNotification : MonoBehaviour
 		if(_openedHistory.Count > 0)
 		{
 			GameObject lastNotification = _openedHistory[_openedHistory.Count - 1];
+			if(lastNotification != textNotification) // reopened below, which adds its Close again
+				InputManager.EventAndroidBack -= Close;
 			if(lastNotification == energyNotification)
 			{
 				_openedHistory.Remove(lastNotification);

@@ -335,6 +335,7 @@ public class SystemTests : GameTest
 	public void BackClosesTheTopPopupAndOnTheMapAsksToQuit()
 	{
 		PlayerData.ShowEnergyTutorial = false;
+		PlayerData.FirstMapVisit = false;
 		BootToMap();
 		Do("send MainHUD OpenStore");
 		Do("send MainNotification ActivateEnergyNotification");
@@ -347,6 +348,14 @@ public class SystemTests : GameTest
 		Do("frames 10");
 		Assert.False(MainHUD.Instance.storeMenu.gameObject.activeSelf);
 
+		// The buy popup reopened from under the store popup leaves no stale back handler when it closes.
+		PlayerData.Crystals = 0;
+		foreach (string name in new[] { "heroButton(Clone)#3", "Buy Hero", "Buy Confirm", "Store Back", "Buy Back" })
+		{
+			Do("click " + name);
+			Do("frames 10");
+		}
+		Assert.False(MainNotification.Instance.buyNotification.activeSelf);
 		Do("back");
 		Do("frames 10");
 		Assert.Equal(Text(6), MainNotification.Instance.textNotification_Title.text);
