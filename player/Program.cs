@@ -10,7 +10,7 @@
 //   offline | online              network off / on
 //   print <object name|type>      the object's components and their fields
 //   data | prefs                  PlayerData figures | PlayerPrefs
-//   debug [NAME [VALUE]]          the debug panel: its options, or one run (a property shown, or set to VALUE)
+//   debug [NAME]                  the debug panel: its options, or one run (a method run, or a property shown)
 //   focus false|true              the app loses / regains the focus (OnApplicationFocus, OnApplicationPause)
 //   quit                          OnApplicationQuit, PlayerPrefs saved, end
 using System;
@@ -36,7 +36,7 @@ static class Program
 	static void Main()
 	{
 		Boot();
-		Console.WriteLine("commands: frames N | click OBJ | send OBJ METHOD [ARG] | type TEXT | touch X Y | swipe X1 Y1 X2 Y2 | back | offline | online | print OBJ | data | prefs | debug [NAME [VALUE]] | focus false|true | quit");
+		Console.WriteLine("commands: frames N | click OBJ | send OBJ METHOD [ARG] | type TEXT | touch X Y | swipe X1 Y1 X2 Y2 | back | offline | online | print OBJ | data | prefs | debug [NAME] | focus false|true | quit");
 		string line;
 		while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
 		{
@@ -103,7 +103,7 @@ static class Program
 				break;
 			case "debug":
 				if (w.Length == 1) foreach (string option in OptionsPanel.List(SROptions.Current)) Console.WriteLine(option);
-				else Console.WriteLine(OptionsPanel.Run(SROptions.Current, w[1], w.Length > 2 ? w[2] : null));
+				else Console.WriteLine(OptionsPanel.Run(SROptions.Current, w[1]));
 				break;
 			case "focus":
 				bool focus = bool.Parse(w[1]);
@@ -279,12 +279,14 @@ static class Program
 			levelMap.stars = Children<MeshRenderer>(node.transform, "Star", 3);
 			Send(node, levelMap, "Clicked", "OnDown");
 		}
-		// The heroes menu: a button per hero (copies of the hidden template) and the buy panel, its energies and buy button.
+		// The heroes menu: a button per hero (copies of the hidden template), the buy panel, its energies and buy button,
+		// and the unlock effect that a tap closes.
 		HeroesMenu heroes = map.heroesMenu;
 		Send(heroes.heroButton.gameObject, heroes.heroButton, "Clicked");
 		heroes.heroButton.gameObject.SetActive(false);
 		heroes.energies = Children<MeshRenderer>(Child(heroes.buyMenu.transform, "Energies").transform, "Energy", 5);
 		Button(Child(heroes.buyMenu.transform, "Buy Hero"), heroes, "BuyHero");
+		Button(heroes.unlockEffect, heroes, "CloseUnlockEffect");
 		heroes.buyMenu.SetActive(false);
 		var menu = Make("Menu Manager", typeof(MenuManager)).GetComponent<MenuManager>();
 		Use(ref menu.mapMenu, map);

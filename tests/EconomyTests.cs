@@ -102,6 +102,11 @@ public class EconomyTests : GameTest
 		Assert.True(PlayerData.HeroUnlocked(EHERO_TYPE.HAKA));
 		Assert.Equal(EHERO_TYPE.HAKA, PlayerData.CurrentHero);
 		Assert.Equal(10, PlayerData.Crystals);
+		// The unlock effect closes with a tap.
+		HeroesMenu heroes = MenuManager.Instance.mapMenu.heroesMenu;
+		Assert.True(heroes.unlockEffect.activeSelf);
+		Click("unlockEffect");
+		Assert.False(heroes.unlockEffect.activeSelf);
 
 		Click("heroButton(Clone)#1");
 		Assert.Equal(Agnes, PlayerData.CurrentHero);
@@ -149,6 +154,9 @@ public class EconomyTests : GameTest
 		Click("Unlock");
 		Assert.True(PlayerData.GetUnlockedSkin(Agnes, 2));
 		Assert.Equal(2, PlayerData.GetCurrentSkin(Agnes));
+		Assert.True(MenuManager.Instance.SkinsMenu.unlockEffect.activeSelf);
+		Click("unlockEffect");
+		Assert.False(MenuManager.Instance.SkinsMenu.unlockEffect.activeSelf);
 		Click("Skin Slot(Clone)#4");
 		Assert.False(PlayerData.GetUnlockedSkin(Agnes, 3));
 		Click("Skin Slot(Clone)#1");

@@ -1,10 +1,9 @@
 // Stand-in for the in-game debug panel (SRDebugger) that hosts the game's SROptions: it lists the options of the
-// object it is given (public methods and properties that carry a Category) and runs one by name, a method, or a
-// property shown or set to a value. The "Piracy" options are not offered: the licence check stays in force.
+// object it is given (public methods and properties that carry a Category) and runs one by name: a method run, or
+// a property shown. The "Piracy" options are not offered: the licence check stays in force.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Globalization;
 using System.Linq;
 using System.Reflection;
 
@@ -22,8 +21,8 @@ namespace SRDebugger
 		public static IEnumerable<string> List(object options) =>
 			Options(options).GroupBy(Category).SelectMany(g => g).Select(m => Category(m) + ": " + m.Name + (m is PropertyInfo p ? " = " + p.GetValue(options) : ""));
 
-		// Runs the method of that name, or shows the property (first set to value, if one is given).
-		public static string Run(object options, string name, string value = null)
+		// Runs the method of that name, or shows the property.
+		public static string Run(object options, string name)
 		{
 			MemberInfo option = Options(options).FirstOrDefault(m => m.Name == name);
 			if (option is MethodInfo method)
@@ -33,8 +32,6 @@ namespace SRDebugger
 			}
 			if (option is not PropertyInfo property)
 				return "no option " + name;
-			if (value != null)
-				property.SetValue(options, Convert.ChangeType(value, property.PropertyType, CultureInfo.InvariantCulture));
 			return name + " = " + property.GetValue(options);
 		}
 	}
