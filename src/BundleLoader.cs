@@ -48,15 +48,13 @@ public abstract class BundleLoader : MonoBehaviour
 
     protected string BundlePath = "BundleUrl_";
 
-    protected List<BundleData> _collectionObjs;
-    protected List<string> _offlineLoadedBundles;
-    protected Dictionary<string, AssetBundle> _offlineActiveBundles;
+    // Ready where declared: the Main HUD loads the hero's skins before this object's Awake runs.
+    protected List<BundleData> _collectionObjs = new List<BundleData>();
+    protected List<string> _offlineLoadedBundles = new List<string>();
+    protected Dictionary<string, AssetBundle> _offlineActiveBundles = new Dictionary<string, AssetBundle>();
 
     protected void Awake()
     {
-        _collectionObjs = new List<BundleData>();
-        _offlineLoadedBundles = new List<string>();
-        _offlineActiveBundles = new Dictionary<string, AssetBundle>();
     }
 
     public IEnumerator DownloadBundles()

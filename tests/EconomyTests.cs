@@ -141,6 +141,12 @@ public class EconomyTests : GameTest
 		Click("Play", 200);
 		Assert.IsType<Haka>(GameManager.Instance.Hero);
 		Assert.Empty(EngineHost.Exceptions);
+
+		// The next start, with Haka selected, loads Haka's skins on the way to the map.
+		NewRun();
+		Boot(300);
+		Assert.True(MenuManager.Instance.mapMenu.gameObject.activeSelf);
+		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	// J12: a skin whose achievement is complete is unlocked from the skins menu; locked skins cannot be
