@@ -201,6 +201,11 @@ public class ServerTests : GameTest
 		Do("frames 30");
 		Assert.Null(Find<SocialPopup>());
 		Assert.NotNull(PlayerData.UserProfile);
+
+		// The next start keeps the session: the profile loads with no login dialog.
+		NewRun();
+		Menu();
+		Assert.Equal("Test User", PlayerData.UserProfile.Name);
 	}
 
 	// J22: the level menu's friends button signs in first, then slides in the friends' panel; its hide button slides it out.

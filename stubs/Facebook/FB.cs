@@ -2,10 +2,13 @@
 // user. Init completes at once; LogInWithReadPermissions signs that user in with the permissions asked
 // for (plus public_profile) and an AccessToken; API answers the Graph calls the game makes for that
 // user ("me" with fields, "me/friends" (no friends), POST "me/photos"); AppRequest succeeds. Every call
-// answers at once through its callback and is logged. The sign-in lasts until LogOut or
-// EngineHost.Reset().
+// answers at once through its callback and is logged. The sign-in is kept in the save folder
+// (Application.persistentDataPath), as the SDK keeps its session on the device: the next start's Init
+// finds the user signed in, until LogOut.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using Facebook.MiniJSON;
 using UnityEngine;
 
 namespace Facebook.Unity
@@ -18,6 +21,8 @@ namespace Facebook.Unity
 			{ "birthday", "01/01/1990" }, { "email", "test.user@example.com" } };
 
 		static long _lastObjectId = 20000000000000;
+
+		static string SessionPath => Path.Combine(Application.persistentDataPath, "facebook_session.json");
 
 		static FB()
 		{
@@ -34,6 +39,11 @@ namespace Facebook.Unity
 		public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
 		{
 			IsInitialized = true;
+			if (File.Exists(SessionPath))
+			{
+				var session = (Dictionary<string, object>)Json.Deserialize(File.ReadAllText(SessionPath));
+				AccessToken.CurrentAccessToken = new AccessToken((string)session["access_token"], (string)session["user_id"], ((List<object>)session["granted_permissions"]).ConvertAll(p => (string)p));
+			}
 			Debug.Log("[FB] Init");
 			if (onInitComplete != null)
 				onInitComplete();
@@ -55,6 +65,7 @@ namespace Facebook.Unity
 				AccessToken.CurrentAccessToken = new AccessToken(Guid.NewGuid().ToString("N"), userId, granted);
 				result = new Result(new Dictionary<string, object> {
 					{ "user_id", userId }, { "access_token", AccessToken.CurrentAccessToken.TokenString }, { "granted_permissions", granted } });
+				File.WriteAllText(SessionPath, result.RawResult);
 			}
 			Debug.Log("[FB] LogInWithReadPermissions: " + (result.Error ?? "signed in " + TestUser["name"]));
 			if (callback != null)
@@ -64,6 +75,7 @@ namespace Facebook.Unity
 		public static void LogOut()
 		{
 			AccessToken.CurrentAccessToken = null;
+			File.Delete(SessionPath);
 			Debug.Log("[FB] LogOut");
 		}
 
