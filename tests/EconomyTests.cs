@@ -142,9 +142,16 @@ public class EconomyTests : GameTest
 		Assert.IsType<Haka>(GameManager.Instance.Hero);
 		Assert.Empty(EngineHost.Exceptions);
 
-		// The next start, with Haka selected, loads Haka's skins on the way to the map.
+		// The next start, with Haka selected, loads Haka's skins (the loader clears the collections for the map) and reaches the map.
 		NewRun();
-		Boot(300);
+		Program.Boot();
+		for (int i = 0; i < 60 && EngineHost.FindObjectByName("HakaSkins") == null; i++)
+		{
+			EngineHost.Frames(1);
+			System.Threading.Thread.Sleep(20);
+		}
+		Assert.NotNull(EngineHost.FindObjectByName("HakaSkins"));
+		EngineHost.Frames(300);
 		Assert.True(MenuManager.Instance.mapMenu.gameObject.activeSelf);
 		Assert.Empty(EngineHost.Exceptions);
 	}
