@@ -73,6 +73,13 @@ public class SystemTests : GameTest
 			Assert.Equal("Menu", SceneManager.GetActiveScene().name);
 			Assert.True(BundleLoader.Instance.AreBundlesDownloaded());
 			Assert.Single(UnityEngine.Analytics.Analytics.Recorded, e => e.Key == "loading_info");
+
+			// The bundles are kept: the next start, offline, loads the map from the cache.
+			NewRun();
+			Do("offline");
+			Boot(400);
+			Assert.True(MenuManager.Instance.mapMenu.gameObject.activeSelf);
+			Assert.Empty(EngineHost.Exceptions);
 		}
 		finally { Environment.SetEnvironmentVariable("GAME_FREE_DISK_MB", null); }
 	}

@@ -2,9 +2,10 @@
 // Every URL goes through EngineHost.MapUrl (setting GAME_HOSTS): a host that is not mapped, or
 // EngineHost.Offline, fails at once with "Could not resolve host: NAME", so nothing leaves this
 // machine. isDone turns true when the task ends; a coroutine that yields the WWW waits for the next
-// frame, then a short while per frame in keepWaiting.
+// frame, then a short while per frame in keepWaiting. Bundles are kept in a cache (LoadFromCacheOrDownload).
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Text;
@@ -126,8 +127,28 @@ namespace UnityEngine
 
 		public static string EscapeURL(string s) => WebUtility.UrlEncode(s);
 
-		// No cache here: the bundle is downloaded each time.
-		public static WWW LoadFromCacheOrDownload(string url, Hash128 hash) => new WWW(url);
+		// The engine's bundle cache: a bundle downloaded at a version is kept (a marker file in the save folder's
+		// BundleCache) and later loads from the cache with no request, offline too.
+		public static WWW LoadFromCacheOrDownload(string url, Hash128 hash)
+		{
+			string marker = Path.Combine(Application.persistentDataPath, "BundleCache", Uri.EscapeDataString(url) + "." + hash);
+			if (File.Exists(marker))
+				return new WWW(url, Task.FromResult((new byte[0], (string)null)));
+			var www = new WWW(url);
+			www._task.ContinueWith(t =>
+			{
+				if (t.Result.error != null) return;
+				Directory.CreateDirectory(Path.GetDirectoryName(marker));
+				File.WriteAllText(marker, "");
+			});
+			return www;
+		}
+
+		WWW(string url, Task<(byte[] bytes, string error)> cached)
+		{
+			_url = url;
+			_task = cached;
+		}
 
 
 		// Width and height from a PNG or JPEG header; 8x8 (Unity's "?" image) for anything else.
