@@ -452,7 +452,9 @@ static class Program
 			return Child(star.transform, "Sprite", typeof(tk2dSprite)).GetComponent<tk2dSprite>();
 		}).ToArray();
 		Tabs(win.leaderboard);
-		Use(ref win.leaderboard.defaultFace, Child(win.leaderboard.playerArea.kineticObject, "Face", typeof(LeaderboardPlayerFace)).GetComponent<LeaderboardPlayerFace>());
+		var face = Child(win.leaderboard.playerArea.kineticObject, "Face", typeof(LeaderboardPlayerFace)).GetComponent<LeaderboardPlayerFace>();
+		Use(ref face.playerFace, Child(face, "Picture", typeof(MeshRenderer), typeof(tk2dSprite)).GetComponent<tk2dSprite>());
+		Use(ref win.leaderboard.defaultFace, face);
 		Button(win.restartButton.gameObject, win, "RestartClicked");
 		Button(win.nextLevelButtonAnim.gameObject, win, "NextLevelClicked");
 		GameOverMenu over = ui.gameOverMenu;

@@ -276,17 +276,24 @@ public class LevelTests : GameTest
 	[Fact]
 	public void KillAllLevelShowsOnTheHudAndIsWon()
 	{
-		PlayerData.MaxLevel = 3;
+		PlayerData.MaxLevel = 15;
 		Boot(700);
+		Do("click Text Back");   // the rate question
+		Do("frames 30");
+		Do("click Level 15");
 		Play();
 		MissionObjective objective = ((LevelHUD)UI.hud).missionsContainer.elements[0];
 		Assert.Equal(-1, objective.Mission.EnemyType);
 		Assert.Equal(GameHUD.BLARGH_COUNTER_COLORS[0], objective.counter.color);
 		Assert.Equal(GameHUD.BLOB_FULL_SPRITE[0], objective.sprite.CurrentSprite.name);
+		// Quick taps, more than the score pop-ups that the pool holds, with no frame between.
+		Until(() => Game.ActiveEnemies.Count > 10);
+		foreach (Enemy enemy in Game.ActiveEnemies.ToArray()) enemy.GetComponent<tk2dUIItem>().SimulateClick();
+		Assert.Empty(EngineHost.Exceptions);
 		SmashAll();
 		Until(() => UI.winMenu.gameObject.activeSelf);
-		Assert.True(PlayerData.GetStars(3) > 0);
-		Assert.Equal(4, PlayerData.MaxLevel);
+		Assert.True(PlayerData.GetStars(15) > 0);
+		Assert.Equal(16, PlayerData.MaxLevel);
 	}
 
 	// Every level that the map offers (LevelsData) has its prefab for both A/B buckets, with the data's energy and

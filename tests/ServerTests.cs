@@ -164,6 +164,19 @@ public class ServerTests : GameTest
 		Assert.Equal(900, PlayerData.GetScore(1));
 		Assert.Empty(Store["scores"]?.AsArray() ?? new JsonArray());
 		Assert.Equal(1, (int)Store["players"][0]["maxLevel"]);   // the sync sent no progress
+
+		// Signed in, a won level's leaderboard shows the player's face.
+		Do("click Level 2");
+		Do("frames 30");
+		Do("click Play");
+		for (int i = 0; i < 3000 && !(LevelUIManager.GetInstance()?.winMenu.gameObject.activeSelf ?? false); i++)
+		{
+			Do("click Purple Enemy");
+			EngineHost.Frame();
+		}
+		Do("frames 300");
+		Assert.True(LevelUIManager.GetInstance().winMenu.gameObject.activeSelf);
+		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	[Fact]
