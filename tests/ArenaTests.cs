@@ -38,12 +38,13 @@ public class ArenaTests : GameTest
 		Do("frames 400");
 	}
 
-	// The end menu's coins are collected and its high score popup closes: the arena menu shows the leaderboard.
+	// The end menu's coins are collected and its high score popup (after a new high score) closes: the arena menu
+	// shows the leaderboard.
 	static void Collect()
 	{
 		Do("click collectButton");
 		Do("frames 200");
-		Do("click Close");
+		Do("click Highscore Popup(Clone)/Close");
 		Do("frames 200");
 	}
 
@@ -90,11 +91,16 @@ public class ArenaTests : GameTest
 		Assert.Equal(2 * coins, PlayerData.Coins);
 		Assert.Contains(Analytics.Recorded, e => e.Key == "arena_end");
 
-		// A replay in the same scene draws its waves and its last seconds' golden bouncini again.
-		Play();
-		Assert.Equal(EARENA_STATE.PLAYING, Game.CurrentState.StateType);
-		PlayToTheEnd();
-		Assert.InRange(Game.GameplayTimer, 69f, 71f);
+		// Replays in the same scene draw their waves and their last seconds' golden bouncini again, three and more in a
+		// row: the patterns and bonuses that each game leaves pending for reuse never come back, and the arena holds enough.
+		for (int game = 2; game <= 4; game++)
+		{
+			Play();
+			Assert.Equal(EARENA_STATE.PLAYING, Game.CurrentState.StateType);
+			PlayToTheEnd();
+			Assert.InRange(Game.GameplayTimer, 69f, 71f);
+			Collect();
+		}
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
