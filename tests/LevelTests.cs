@@ -23,16 +23,16 @@ public class LevelTests : GameTest
 	}
 
 	// Play on the level menu; the level loads and counts down.
-	static void Play() => Until(() => { Do("click Play"); return SceneManager.GetActiveScene().name == "Level" && State == ELEVEL_STATE.PLAYING; });
+	internal static void Play() => Until(() => { Do("click Play"); return SceneManager.GetActiveScene().name == "Level" && State == ELEVEL_STATE.PLAYING; });
 
-	static void Until(Func<bool> done, int frames = 3000)
+	internal static void Until(Func<bool> done, int frames = 3000)
 	{
 		for (int i = 0; i < frames && !done(); i++) EngineHost.Frame();
 		Assert.True(done());
 	}
 
 	// Taps the enemies on the field until the level has none left to send.
-	static void SmashAll() => Until(() => { Do("click Purple Enemy"); return Game.EnemiesLeft == 0 && Game.ActiveEnemies.Count == 0; });
+	internal static void SmashAll() => Until(() => { Do("click Purple Enemy"); return Game.EnemiesLeft == 0 && Game.ActiveEnemies.Count == 0; });
 
 	// Waits for an enemy to reach the hero.
 	static void Caught() => Until(() => State == ELEVEL_STATE.HERO_CAUGHT && UI.heroDanger.gameObject.activeSelf);

@@ -168,14 +168,10 @@ public class ServerTests : GameTest
 		// Signed in, a won level's leaderboard shows the player's face.
 		Do("click Level 2");
 		Do("frames 30");
-		Do("click Play");
-		for (int i = 0; i < 3000 && !(LevelUIManager.GetInstance()?.winMenu.gameObject.activeSelf ?? false); i++)
-		{
-			Do("click Purple Enemy");
-			EngineHost.Frame();
-		}
+		LevelTests.Play();
+		LevelTests.SmashAll();
+		LevelTests.Until(() => LevelUIManager.GetInstance().winMenu.gameObject.activeSelf);
 		Do("frames 300");
-		Assert.True(LevelUIManager.GetInstance().winMenu.gameObject.activeSelf);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
