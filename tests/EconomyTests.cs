@@ -15,6 +15,8 @@ public class EconomyTests : GameTest
 		PlayerData.MaxLevel = 2;
 		PlayerData.FirstMapVisit = false;
 		Boot(300);
+		// The first start downloads every bundle of the manifest, which takes real time.
+		for (int i = 0; i < 1000 && Find<LoadingScreen>() != null; i++) EngineHost.Frame();
 	}
 
 	static void Click(string name, int frames = 30)
