@@ -264,6 +264,17 @@ public class Arena : MonoBehaviour {
 		CurrentWaveSpeed = minWaveSpeed;
 		SpawnedFinalGoldenBouncini = false;
 
+		// What the last game set aside, and the group it drew next, are drawn on again.
+		if (_lastArenaWave != null)
+			_pendingReuseWaves[_lastArenaWaveType].Add(_lastArenaWave);
+		foreach (EARENA_WAVE_TYPE waveType in _pendingReuseWaves.Keys) {
+			foreach (ArenaWave arenaWave in _pendingReuseWaves[waveType]) {
+				arenaWave.ResetData();
+				AddArenaWave(waveType, arenaWave.gameObject, arenaWave);
+			}
+			_pendingReuseWaves[waveType].Clear();
+		}
+
 		CurrentGroupWaves = null;
 		NextCachedGroupWaves = null;
 		_lastArenaWave = null;

@@ -91,8 +91,8 @@ public class ArenaTests : GameTest
 		Assert.Equal(2 * coins, PlayerData.Coins);
 		Assert.Contains(Analytics.Recorded, e => e.Key == "arena_end");
 
-		// Replays in the same scene draw their waves and their last seconds' golden bouncini again, three and more in a
-		// row: the patterns and bonuses that each game leaves pending for reuse never come back, and the arena holds enough.
+		// Replays in the same scene draw their waves and their last seconds' golden bouncini again, game after game:
+		// each starts with the patterns and bonuses that the last one left set aside for reuse.
 		for (int game = 2; game <= 4; game++)
 		{
 			Play();
