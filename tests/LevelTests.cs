@@ -132,6 +132,33 @@ public class LevelTests : GameTest
 		Assert.True(PlayerData.GetStars(2) > 0);
 	}
 
+	// Level 2's A variant walks one enemy of its second wave off its path and out of the field: it is missed, the
+	// mission fails, and the continue wave brings it back.
+	[Fact]
+	public void EnemyThatLeavesTheFieldComesBackInTheContinueWave()
+	{
+		ToMap(150, ab: 0);
+		Play();
+		// Every enemy but that one is smashed.
+		Until(() =>
+		{
+			foreach (Enemy enemy in Game.ActiveEnemies.ToArray())
+				if (enemy.WavePath?.ElementId != 0) enemy.GetComponent<tk2dUIItem>().SimulateClick();
+			return UI.continueMenu.gameObject.activeSelf;
+		});
+		Assert.Equal(1, EnemyManager.Instance.MissedEnemiesCounters[EENEMY_TYPE.PURPLE]);
+		Assert.Equal(ELEVEL_STATE.MISSION_FAIL, State);
+
+		Do("click buyButton");
+		Assert.Equal(ELEVEL_STATE.PLAYING, State);
+		Assert.Single(Game.ContinueEnemies);
+		Until(() => Game.ActiveEnemies.Count == 1);
+		Assert.Empty(Game.ContinueEnemies);
+		SmashAll();
+		Until(() => UI.winMenu.gameObject.activeSelf);
+		Assert.True(Game.CurrentLevel.Missions[0].IsCompleted);
+	}
+
 	[Fact]
 	public void SaveMeWithoutCoinsOffersCoinsThenConsolationPrize()
 	{
@@ -246,6 +273,24 @@ public class LevelTests : GameTest
 		// Their faces on the HUD fade out.
 		Do("frames 150");
 		Assert.Equal(0f, effect.mystics[0].color.a);
+	}
+
+	// A saved smash mystic: a tap on the background hits the enemies on the field around it and spends a charge.
+	[Fact]
+	public void SmashMysticHitsTheEnemiesAroundABackgroundTap()
+	{
+		var smash = new Smash("smash|" + (int)EMYSTIC_TYPE.SMASH + "|" + (int)EMYSTIC_EVOLUTION.THIRD + "|10|0|1");
+		PlayerData.SaveMystic(smash);
+		PlayerData.CurrentMystic1 = smash;
+		ToMap();
+		Play();
+		Until(() => Game.ActiveEnemies.Count == 3 && Game.ActiveEnemies.All(e => e.CachedTransform.position.y < 6));
+		Vector3 middle = Game.ActiveEnemies.Select(e => e.CachedTransform.position).OrderBy(p => p.x).ElementAt(1);
+		Vector2 tap = SystemManager.Instance.mainCamera.ScreenCamera.WorldToScreenPoint(middle);
+		EngineHost.FindObjectByName("Zone 1").GetComponent<tk2dUIItem>().SimulateClick(tap);
+		Do("frames 100");
+		Assert.Equal(3, EnemyManager.Instance.KilledCounters[EENEMY_TYPE.PURPLE]);
+		Assert.Equal(2, Game.Mystics[EMYSTIC_TYPE.SMASH][0].CurrentEnergy);
 	}
 
 	[Fact]

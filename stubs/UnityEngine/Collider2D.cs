@@ -1,10 +1,14 @@
 // Stand-in for UnityEngine.Collider2D, BoxCollider2D, PolygonCollider2D and Rigidbody2D (Unity 2D
-// physics). No physics runs: colliders keep their shape and give their world bounds; bodies keep
-// their settings.
+// physics). No physics runs: colliders keep their shape and give their world bounds, and a trigger
+// collider's overlaps send the trigger messages (EngineHost.Triggers.cs); bodies keep their settings.
 namespace UnityEngine
 {
 	public class Collider2D : Behaviour
 	{
+		[SerializeField] private bool _isTrigger;
+
+		public bool isTrigger => _isTrigger;
+
 		// World-space box around the collider: a shape without a known size is a point at its position.
 		public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
 	}

@@ -4,7 +4,7 @@
 //
 // Frame(): Time advances by FrameStep * Time.timeScale; then, in order: work queued for this frame (scene loads,
 // async operations), Start for new components, FixedUpdate steps (each followed by WaitForFixedUpdate
-// coroutines), Update, coroutines due (null, WaitForSeconds, AsyncOperation, CustomYieldInstruction) and
+// coroutines), trigger messages (EngineHost.Triggers.cs), Update, coroutines due (null, WaitForSeconds, AsyncOperation, CustomYieldInstruction) and
 // Invokes due, LateUpdate, WaitForEndOfFrame coroutines, end-of-frame destroys.
 // Exceptions thrown by game code inside messages, coroutines and invokes are logged (Debug.LogException) and
 // kept in Exceptions, and the frame goes on, as Unity does.
@@ -64,6 +64,7 @@ namespace UnityEngine
 					}
 					finally { Time.s_inFixedStep = false; }
 				}
+				SendTriggerMessages();
 				Broadcast(Message.Update);
 				RunCoroutines(Phase.Update);
 				RunInvokes();
@@ -98,6 +99,7 @@ namespace UnityEngine
 			s_nextFrame.Clear();
 			s_coroutines.Clear();
 			s_invokes.Clear();
+			s_overlaps.Clear();
 			s_findCache.Clear();
 			Resources.s_cache.Clear();
 			SceneManager.Reset();
