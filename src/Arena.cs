@@ -264,7 +264,8 @@ public class Arena : MonoBehaviour {
 		CurrentWaveSpeed = minWaveSpeed;
 		SpawnedFinalGoldenBouncini = false;
 
-		// What the last game set aside, and the group it drew next, are drawn on again.
+		// What the last game set aside, and the group it drew next, are drawn on again (each was drawn, so it has a
+		// group of its type).
 		if (_lastArenaWave != null)
 			_pendingReuseWaves[_lastArenaWaveType].Add(_lastArenaWave);
 		foreach (EARENA_WAVE_TYPE waveType in _pendingReuseWaves.Keys) {
