@@ -4,8 +4,9 @@
 //
 // Frame(): Time advances by FrameStep * Time.timeScale; then, in order: work queued for this frame (scene loads,
 // async operations), Start for new components, FixedUpdate steps (each followed by WaitForFixedUpdate
-// coroutines), trigger messages (EngineHost.Triggers.cs), Update, coroutines due (null, WaitForSeconds, AsyncOperation, CustomYieldInstruction) and
-// Invokes due, LateUpdate, WaitForEndOfFrame coroutines, end-of-frame destroys.
+// coroutines), trigger messages (EngineHost.Triggers.cs), Update, coroutines due (null, WaitForSeconds,
+// AsyncOperation, CustomYieldInstruction) and Invokes due, LateUpdate, WaitForEndOfFrame coroutines, end-of-frame
+// destroys.
 // Exceptions thrown by game code inside messages, coroutines and invokes are logged (Debug.LogException) and
 // kept in Exceptions, and the frame goes on, as Unity does.
 using System;
