@@ -44,6 +44,12 @@ public class AccelerometerInput : MonoBehaviour
         {
             for (int i = 0; i < this.numObjects; i++)
             {
+                if (listTrans[i] == null)
+                {
+                    Debug.LogWarning("AccelerometerInput: missing transform at index " + i);
+                    continue;
+                }
+
                 // Creo nuova trans
                 Transform newTrans = new GameObject().transform;
                 newTrans.transform.parent = listTrans[i].parent;
