@@ -214,6 +214,9 @@ public class AdvertisingPlugin : BasePlugin
             if (VideoCompleted != null)
                 VideoCompleted();
         } else {
+            Screen.orientation = ScreenOrientation.Portrait;
+            SoundManager.Instance.Unmute();
+
             if (VideoClosed != null)
                 VideoClosed();
 
