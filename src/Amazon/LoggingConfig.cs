@@ -32,7 +32,7 @@ namespace Amazon
         /// <summary>
         /// Use Unity Logger to do the logging.
         /// </summary>
-        UnityLogger = 3
+        UnityLogger = 1 << 2
     }
 
     /// <summary>
