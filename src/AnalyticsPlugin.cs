@@ -95,11 +95,14 @@ public class AnalyticsPlugin : BasePlugin
     {
         if (_analyticsManager != null)
         {
-            // Resumes only when a pause was recorded here. Any other focus change, including
-            // losing focus, pauses the session and marks it paused.
+            // Resumes only when a pause was recorded here. Losing focus pauses the session and
+            // marks it paused.
             if (focus && _sessionPaused)
+            {
+                _sessionPaused = false;
                 _analyticsManager.ResumeSession();
-            else
+            }
+            else if (!focus)
             {
                 _sessionPaused = true;
                 _analyticsManager.PauseSession();
@@ -176,9 +179,9 @@ public class AnalyticsPlugin : BasePlugin
 
             signature = receiptDictionary.ContainsKey("signature") ? ((Dictionary<string, object>)MiniJsonExtensions.HashtableFromJson(dictionary))["signature"] as string : signature;
         }
-        // The Unity transaction uses the product ID, the item's pack value as the amount, the
+        // The Unity transaction uses the product ID, the localized store price as the amount, the
         // store's currency code, the raw receipt and the signature, if any.
-        Analytics.Transaction(product.definition.id, (decimal)item.PackValue, product.metadata.isoCurrencyCode, product.receipt, signature);
+        Analytics.Transaction(product.definition.id, product.metadata.localizedPrice, product.metadata.isoCurrencyCode, product.receipt, signature);
 
         // AWS
         var monEvent = new MonetizationEvent();
