@@ -81,6 +81,7 @@ public class AnimalBehaviorsData{
             // A single-waypoint reset indexes an existing list, so a full reset must have run
             // first.
             WaypointBehaviors[waypointIndex].Clear();
+            if (_animal.WavePath.Waypoints[waypointIndex].AnimalBehaviorsStack == null) return;
             for (int j = 0; j < _animal.WavePath.Waypoints[waypointIndex].AnimalBehaviorsStack.Count; j++)
             {
                 WaypointBehaviors[waypointIndex].Add(_animal.WavePath.Waypoints[waypointIndex].AnimalBehaviorsStack[j]);

@@ -163,9 +163,9 @@ public class EnemyBehaviorsData
 		}
 		else
 		{
-			// Expects the full rebuild to have run already and this waypoint's stack to be
-			// non-null; otherwise the index or the Count call throws.
+			// Expects the full rebuild to have run already; a null stack leaves the list empty.
 			WaypointBehaviors[waypointIndex].Clear();
+			if (_enemy.WavePath.Waypoints[waypointIndex].EnemyBehaviorsStack == null) return;
 
 			for (int i = 0; i < _enemy.WavePath.Waypoints[waypointIndex].EnemyBehaviorsStack.Count; i++)
 			{
