@@ -32,7 +32,7 @@ public class AnimalUpdateSpeedBehavior : AnimalBehavior
 				if (elementId == _animal.WavePath.ElementId)
 				{
 					int chanceToUpdateSpeed = currentWaypoint.chanceSpeed;
-					if (chanceToUpdateSpeed >= UnityEngine.Random.Range(0, 100))
+					if (chanceToUpdateSpeed > UnityEngine.Random.Range(0, 100))
 					{
 						behaviorActive = true;
 					}

@@ -33,7 +33,7 @@ public class UpdateSpeedBehavior : EnemyBehavior
 
             if ( pieceId != _enemy.WavePath.ElementId ) continue;
 
-            if ( currentWaypoint.chanceSpeed >= Random.Range( 0, 100 ) ) return true;
+            if ( currentWaypoint.chanceSpeed > Random.Range( 0, 100 ) ) return true;
         }
 
         return false;
