@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class AnimatedUI : MonoBehaviour
 {
@@ -212,13 +213,13 @@ public class AnimatedUI : MonoBehaviour
     if (type.Equals(typeof(float).ToString()))
     {
       float result;
-      result = float.TryParse(obj, out result) ? result : 0.0f;
+      result = float.TryParse(obj, NumberStyles.Float, CultureInfo.InvariantCulture, out result) ? result : 0.0f;
       return result;
     }
     if (type.Equals(typeof(double).ToString()))
     {
       double result;
-      result = double.TryParse(obj, out result) ? result : 0.0d;
+      result = double.TryParse(obj, NumberStyles.Float, CultureInfo.InvariantCulture, out result) ? result : 0.0d;
       return result;
     }
     if (type.Equals(typeof(bool).ToString()))
@@ -230,19 +231,19 @@ public class AnimatedUI : MonoBehaviour
     if (type.Equals(typeof(Color).ToString()))
     {
       string[] temp = obj.Split('|');
-      return temp.Length == 4 ? new Color(float.Parse(temp[0]), float.Parse(temp[1]), float.Parse(temp[2]), float.Parse(temp[3])) : Color.white;
+      return temp.Length == 4 ? new Color(float.Parse(temp[0], CultureInfo.InvariantCulture), float.Parse(temp[1], CultureInfo.InvariantCulture), float.Parse(temp[2], CultureInfo.InvariantCulture), float.Parse(temp[3], CultureInfo.InvariantCulture)) : Color.white;
     }
     if (type.Equals(typeof(Vector2).ToString()))
     {
       string[] temp = obj.Split('|');
       return temp.Length == 2
-        ? new Vector2(float.Parse(temp[0]), float.Parse(temp[1])) : Vector2.one;
+        ? new Vector2(float.Parse(temp[0], CultureInfo.InvariantCulture), float.Parse(temp[1], CultureInfo.InvariantCulture)) : Vector2.one;
     }
     if (type.Equals(typeof(Vector3).ToString()))
     {
       string[] temp = obj.Split('|');
       return temp.Length == 3
-        ? new Vector3(float.Parse(temp[0]), float.Parse(temp[1]), float.Parse(temp[2])) : Vector3.one;
+        ? new Vector3(float.Parse(temp[0], CultureInfo.InvariantCulture), float.Parse(temp[1], CultureInfo.InvariantCulture), float.Parse(temp[2], CultureInfo.InvariantCulture)) : Vector3.one;
     }
     if (type.Equals(typeof(GameObject).ToString()))
       return parameter;
@@ -256,17 +257,17 @@ public class AnimatedUI : MonoBehaviour
     if (type.Equals(typeof(Color).ToString()))
     {
       Color color = (Color) obj;
-      return color.r + "|" + color.g + "|" + color.b + "|" + color.a;
+      return color.r.ToString(CultureInfo.InvariantCulture) + "|" + color.g.ToString(CultureInfo.InvariantCulture) + "|" + color.b.ToString(CultureInfo.InvariantCulture) + "|" + color.a.ToString(CultureInfo.InvariantCulture);
     }
     if (type.Equals(typeof(Vector2).ToString()))
     {
       Vector2 vector2 = (Vector2) obj;
-      return vector2.x + "|" + vector2.y;
+      return vector2.x.ToString(CultureInfo.InvariantCulture) + "|" + vector2.y.ToString(CultureInfo.InvariantCulture);
     }
     if (type.Equals(typeof(Vector3).ToString()))
     {
       Vector3 vector3 = (Vector3) obj;
-      return vector3.x + "|" + vector3.y + "|" + vector3.z;
+      return vector3.x.ToString(CultureInfo.InvariantCulture) + "|" + vector3.y.ToString(CultureInfo.InvariantCulture) + "|" + vector3.z.ToString(CultureInfo.InvariantCulture);
     }
     if (type.Equals(typeof(GameObject).ToString()))
       return string.Empty;
@@ -386,7 +387,7 @@ public class AnimatedUI : MonoBehaviour
       CurrentAnimation = EANIMATION_TYPE.START;
 
       if (startAnimation != ESTART_ANIMATION.ANIMATION && startUnityAnimation)
-        _coroutines.Add(AnimationCoroutine(startAnimationName, delay ? startAnimationDelay : 0, PreStartCallback, AfterStartCallback));
+        _coroutines.Add(AnimationCoroutine(startAnimationName, delay ? startAnimationDelay : 0, null, null));
     }
     
     for (int index = 0; index < _coroutines.Count; ++index)
@@ -816,7 +817,7 @@ public class AnimatedUI : MonoBehaviour
       yield return null;
       time += Time.deltaTime;
       scale.x = SystemManager.EaseMethod(type, startScale.x, goalScale.x, time / totalTime);       
-      scale.y = scale.x;
+      scale.y = SystemManager.EaseMethod(type, startScale.y, goalScale.y, time / totalTime);
       
       _cacheTransform.localScale = scale;
     }
