@@ -408,8 +408,8 @@ public class Arena : MonoBehaviour {
             List<string> allAnimalWaves;
 
             ArenaData d = Resources.Load<ArenaData>("RuntimePrefabs/GameData/ArenasData");
-            allEnemyWaves = d.enemyWaves;
-            allAnimalWaves = d.animalWaves;
+            allEnemyWaves = new List<string>(d.enemyWaves);
+            allAnimalWaves = new List<string>(d.animalWaves);
 
             List<string> copyEnemyWaves = new List<string>(allEnemyWaves);
             List<string> copyAnimalWaves = new List<string>(allAnimalWaves);
@@ -566,7 +566,7 @@ public class Arena : MonoBehaviour {
 		_lastGroupWaveActiveTime += Time.deltaTime;
 
 		foreach (EARENA_WAVE_TYPE waveType in _pendingReuseWaves.Keys) {
-			for (int i = 0; i < _pendingReuseWaves[waveType].Count; i++) {
+			for (int i = _pendingReuseWaves[waveType].Count - 1; i >= 0; i--) {
 				if (!_pendingReuseWaves[waveType][i].CanReuseWave(waveType))
 					continue;
 				switch (waveType) {
@@ -985,7 +985,7 @@ public class Arena : MonoBehaviour {
 		enemyRandomAmount = UnityEngine.Random.Range(_PATTERN_RANDOM_MIN_ENEMIES[CurrentPhase], _PATTERN_RANDOM_MAX_ENEMIES[CurrentPhase]);
 		List<int> enemyTypes = new List<int>();
 		for (int i = 1; i <= enemyRandomAmount; i++) {
-			enemyTypes.Add((int)_PATTERN_RANDOM_ENEMY_TYPES[CurrentPhase][UnityEngine.Random.Range(0, _PATTERN_RANDOM_ENEMY_TYPES[CurrentPhase].Count - 1)]);
+			enemyTypes.Add((int)_PATTERN_RANDOM_ENEMY_TYPES[CurrentPhase][UnityEngine.Random.Range(0, _PATTERN_RANDOM_ENEMY_TYPES[CurrentPhase].Count)]);
 		}
 		return enemyTypes;
 	}
