@@ -171,7 +171,7 @@ public class ArenaEndMenu : AnimatedMenu {
         this.potCoins.transform.localPosition = new Vector3(this.potCoins.transform.localPosition.x, this._initCoinsY, this.potCoins.transform.localPosition.z);
         this.smashText.transform.localPosition = new Vector3(this.smashText.transform.localPosition.x, this._initSmashTextY, this.smashText.transform.localPosition.z);
         for (int i = 0; i < this._counters.Count; i++) {
-            this._counters[i].transform.localPosition = new Vector3(this._counters[i].transform.localPosition.x, this._initCountersY, this.smashText.transform.localPosition.z);
+            this._counters[i].transform.localPosition = new Vector3(this._counters[i].transform.localPosition.x, this._initCountersY, this._counters[i].transform.localPosition.z);
             this._counters[i].color = new Color(this._counters[i].color.r, this._counters[i].color.g, this._counters[i].color.b, 0);
         }
         this.smashText.color = Color.clear;
