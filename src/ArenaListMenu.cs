@@ -138,7 +138,7 @@ public class ArenaListMenu : AnimatedMenu
             }
 
             ArenaSlot slot;
-            if (_arenaList.Count <= i)
+            if (_arenaList.Count <= i - skipCounter)
             {
                 slot = ((GameObject)Instantiate(defaultArena.gameObject)).GetComponent<ArenaSlot>();
                 slot.transform.parent = defaultArena.transform.parent;
@@ -159,7 +159,7 @@ public class ArenaListMenu : AnimatedMenu
             }
             else
             {
-                slot = _arenaList[i];
+                slot = _arenaList[i - skipCounter];
                 slot.gameObject.SetActive(true);
             }
             slot.SetInfo(currentEvent);
@@ -191,7 +191,7 @@ public class ArenaListMenu : AnimatedMenu
         PlayerData.EventsSeen = eventsSeen.ToArray();
         _eventsGenerated = true;
 
-        arenaArea.maxLimit.y = Mathf.Max(0f, _ARENA_SPACING_Y * (arenaCount - 2));
+        arenaArea.maxLimit.y = Mathf.Max(0f, _ARENA_SPACING_Y * (arenaCount - skipCounter - 2));
     }
 
     private void OpenArenaMenu(tk2dUIItem arenaItem)
