@@ -483,6 +483,8 @@ public class ArenaManager : GameManager
 
 		for (int i = 1; i <= EnemyComboLength; i++)
 		{
+			if (availableEnemies.Count == 0) break;
+
 			int enemyIndex = (wasComboReset == true) ? 0 : UnityEngine.Random.Range(0, availableEnemies.Count);
 
 			finalEnemies.Add(availableEnemies[enemyIndex]);
