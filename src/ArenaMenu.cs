@@ -454,7 +454,6 @@ public class ArenaMenu : AnimatedMenu, ILoadable
 		{
 			MainNotification.Instance.ActivateTextNotification(10018,
 				103, true, false, 506, 10035, null, false, -1, null);
-			Destroy(gameObject);
 			return;
 		}
 
