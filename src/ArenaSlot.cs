@@ -211,6 +211,8 @@ public class ArenaSlot : MonoBehaviour
 
     public void SetImage()
     {
+        if (_arena == null)
+            return;
         SetImage(_arena.BannerName);
     }
 
