@@ -125,6 +125,11 @@ public class ArenaWave : MonoBehaviour
 				break;
 		}
 		
+		if (waves == null)
+		{
+			waves = new List<Wave>();
+		}
+
 		for (int i = 0; i < waves.Count; i++)
 		{
 			// One unfinished wave is enough to refuse, so the loop stops at the first one it
