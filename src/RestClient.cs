@@ -56,8 +56,8 @@ public class RestClient
                                     rscl,
                                     rsct);
 
-        // The signature uses keyValue, so that argument must hold the Base64 account key.
-        string signature = HMACSHA256(keyValue, stringForSignature);
+        // The signature uses keyValue, or key when keyValue is left empty; either holds the Base64 account key.
+        string signature = HMACSHA256(string.IsNullOrEmpty(keyValue) ? key : keyValue, stringForSignature);
 
         // Base64 signatures contain plus, slash and equals signs, so every value is escaped before
         // it goes into the query.

@@ -55,7 +55,7 @@ public class RestClient
             rsct);					//Content-Type header for resource.
 
         string signature = string.Empty;
-        using (var hasher = new HMACSHA256(keyValue))
+        using (var hasher = new HMACSHA256(keyValue ?? Convert.FromBase64String(key)))
         {
             byte[] dataToHash = Encoding.UTF8.GetBytes(stringToSign);
             signature = Convert.ToBase64String(hasher.ComputeHash(dataToHash));
@@ -67,7 +67,15 @@ public class RestClient
                             + "&sig=" + Uri.EscapeDataString(signature)                 //sig Signature
                             + "&st=" + Uri.EscapeDataString(signedStart)                //st Signed start
                             + "&se=" + Uri.EscapeDataString(signedExpiry)               //se Signed expiry
-                            + "&sp=" + Uri.EscapeDataString(signedPermissions);         //sp Signed permissions
+                            + "&sp=" + Uri.EscapeDataString(signedPermissions)          //sp Signed permissions
+                            + (string.IsNullOrEmpty(signedIdentifier) ? "" : "&si=" + Uri.EscapeDataString(signedIdentifier))   //si Signed identifier
+                            + (string.IsNullOrEmpty(signedIP) ? "" : "&sip=" + Uri.EscapeDataString(signedIP))                  //sip Signed IP
+                            + (string.IsNullOrEmpty(signedProtocol) ? "" : "&spr=" + Uri.EscapeDataString(signedProtocol))      //spr Signed protocol
+                            + (string.IsNullOrEmpty(rscc) ? "" : "&rscc=" + Uri.EscapeDataString(rscc))                         //rscc Cache-Control
+                            + (string.IsNullOrEmpty(rscd) ? "" : "&rscd=" + Uri.EscapeDataString(rscd))                         //rscd Content-Disposition
+                            + (string.IsNullOrEmpty(rsce) ? "" : "&rsce=" + Uri.EscapeDataString(rsce))                         //rsce Content-Encoding
+                            + (string.IsNullOrEmpty(rscl) ? "" : "&rscl=" + Uri.EscapeDataString(rscl))                         //rscl Content-Language
+                            + (string.IsNullOrEmpty(rsct) ? "" : "&rsct=" + Uri.EscapeDataString(rsct));                        //rsct Content-Type
 
         return accessToken;
     }
