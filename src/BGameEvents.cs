@@ -117,7 +117,7 @@ public class BGameEvents {
 			foreach (IDictionary gameEvent in (IList)data[SECTION])
 			{
 				gameEvents.Add(new BGameEventScore(gameEvent));
-				if (gameEvent.Contains(RANK))
+				if (gameEvent.Contains(RANK) && !response.json.ContainsKey(RANK))
 				{
 					response.json.Add(RANK, gameEvent[RANK]);
 				}
