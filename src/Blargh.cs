@@ -144,8 +144,8 @@ public class Blargh : BossEnemy
     //nos devuelve una nueva instancia.
     public static Blargh GetNewInstance()
     {
-        Blargh newBlargh =
-            (Blargh)Instantiate(PoolManager.Instance.EnemyPrefabsList[EENEMY_TYPE.BLARGH]);
+        Blargh newBlargh = PoolManager.Instance.EnemyPrefabsList.ContainsKey(EENEMY_TYPE.BLARGH) ?
+            (Blargh)Instantiate(PoolManager.Instance.EnemyPrefabsList[EENEMY_TYPE.BLARGH]) : null;
         if (newBlargh == null)
         {
             PoolManager.Instance.EnemyPrefabsList.Add(EENEMY_TYPE.BLARGH, CreateNewInstance());

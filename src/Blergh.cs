@@ -66,7 +66,9 @@ public class Blergh: BossEnemy
 
     public static Blergh GetNewInstance()
     {
-        Blergh enemy = (Blergh)(UnityEngine.Object.Instantiate(PoolManager.Instance.EnemyPrefabsList[EENEMY_TYPE.BLERGH]));
+        Blergh enemy = PoolManager.Instance.EnemyPrefabsList.ContainsKey(EENEMY_TYPE.BLERGH)
+            ? (Blergh)(UnityEngine.Object.Instantiate(PoolManager.Instance.EnemyPrefabsList[EENEMY_TYPE.BLERGH]))
+            : null;
 
         if (enemy == null)
         {

@@ -106,7 +106,7 @@ public class Blirgh : BossEnemy
 
 	public static Blirgh GetNewInstance()
 	{
-		Blirgh instance = (Blirgh)UnityEngine.Object.Instantiate(PoolManager.Instance.EnemyPrefabsList[EENEMY_TYPE.BLIRGH]);
+		Blirgh instance = PoolManager.Instance.EnemyPrefabsList.ContainsKey(EENEMY_TYPE.BLIRGH) ? (Blirgh)UnityEngine.Object.Instantiate(PoolManager.Instance.EnemyPrefabsList[EENEMY_TYPE.BLIRGH]) : null;
 		if (instance == null)
 		{
 			PoolManager.Instance.EnemyPrefabsList.Add(EENEMY_TYPE.BLIRGH, CreateNewInstance());

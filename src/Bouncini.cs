@@ -34,7 +34,7 @@ public class Bouncini : BouncerEnemy
 
 	public static Bouncini GetNewInstance()
 	{
-		Bouncini newInstance = Instantiate(PoolManager.Instance.EnemyPrefabsList[EENEMY_TYPE.BOUNCINI]) as Bouncini;
+		Bouncini newInstance = PoolManager.Instance.EnemyPrefabsList.ContainsKey(EENEMY_TYPE.BOUNCINI) ? Instantiate(PoolManager.Instance.EnemyPrefabsList[EENEMY_TYPE.BOUNCINI]) as Bouncini : null;
 		if (newInstance == null) {
 			PoolManager.Instance.EnemyPrefabsList.Add(EENEMY_TYPE.BOUNCINI, CreateNewInstance());
 			newInstance = Instantiate(PoolManager.Instance.EnemyPrefabsList[EENEMY_TYPE.BOUNCINI]) as Bouncini;

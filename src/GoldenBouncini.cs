@@ -33,7 +33,7 @@ public class GoldenBouncini : BouncerEnemy
 	
 	public static GoldenBouncini GetNewInstance()
 	{
-		GoldenBouncini newInstance = Instantiate(PoolManager.Instance.EnemyPrefabsList[EENEMY_TYPE.GOLDEN_BOUNCINI]) as GoldenBouncini;
+		GoldenBouncini newInstance = PoolManager.Instance.EnemyPrefabsList.ContainsKey(EENEMY_TYPE.GOLDEN_BOUNCINI) ? Instantiate(PoolManager.Instance.EnemyPrefabsList[EENEMY_TYPE.GOLDEN_BOUNCINI]) as GoldenBouncini : null;
 		if (newInstance == null) {
 			PoolManager.Instance.EnemyPrefabsList.Add(EENEMY_TYPE.GOLDEN_BOUNCINI, CreateNewInstance());
 			newInstance = Instantiate(PoolManager.Instance.EnemyPrefabsList[EENEMY_TYPE.GOLDEN_BOUNCINI]) as GoldenBouncini;

@@ -25,7 +25,7 @@ public class Green : WalkerEnemy
 
 	public static Green GetNewInstance()
 	{
-		Green green = (Green)UnityEngine.Object.Instantiate(PoolManager.Instance.EnemyPrefabsList[EENEMY_TYPE.GREEN]);
+		Green green = PoolManager.Instance.EnemyPrefabsList.ContainsKey(EENEMY_TYPE.GREEN) ? (Green)UnityEngine.Object.Instantiate(PoolManager.Instance.EnemyPrefabsList[EENEMY_TYPE.GREEN]) : null;
 		if (green == null)
 		{
 			PoolManager.Instance.EnemyPrefabsList.Add(EENEMY_TYPE.GREEN, CreateNewInstance());

@@ -23,7 +23,7 @@ public class Purple : WalkerEnemy
 
 	public static Purple GetNewInstance()
 	{
-		Purple purple = (Purple)Object.Instantiate(PoolManager.Instance.EnemyPrefabsList[EENEMY_TYPE.PURPLE]);
+		Purple purple = PoolManager.Instance.EnemyPrefabsList.ContainsKey(EENEMY_TYPE.PURPLE) ? (Purple)Object.Instantiate(PoolManager.Instance.EnemyPrefabsList[EENEMY_TYPE.PURPLE]) : null;
 		if (purple == null)
 		{
 			PoolManager.Instance.EnemyPrefabsList.Add(EENEMY_TYPE.PURPLE, CreateNewInstance());

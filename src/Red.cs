@@ -25,7 +25,7 @@ public class Red : WalkerEnemy
 
 	public static Red GetNewInstance()
 	{
-		Red red = (Red)UnityEngine.Object.Instantiate(PoolManager.Instance.EnemyPrefabsList[EENEMY_TYPE.RED]);
+		Red red = PoolManager.Instance.EnemyPrefabsList.ContainsKey(EENEMY_TYPE.RED) ? (Red)UnityEngine.Object.Instantiate(PoolManager.Instance.EnemyPrefabsList[EENEMY_TYPE.RED]) : null;
 		if (red == null)
 		{
 			PoolManager.Instance.EnemyPrefabsList.Add(EENEMY_TYPE.RED, CreateNewInstance());
