@@ -28,9 +28,11 @@ public class Blue : WalkerEnemy
 
 	public static Blue GetNewInstance()
 	{
-		Blue newInstance = Instantiate(PoolManager.Instance.EnemyPrefabsList[EENEMY_TYPE.BLUE]) as Blue;
+		Blue newInstance = null;
+		if (PoolManager.Instance.EnemyPrefabsList.ContainsKey(EENEMY_TYPE.BLUE) && PoolManager.Instance.EnemyPrefabsList[EENEMY_TYPE.BLUE] != null)
+			newInstance = Instantiate(PoolManager.Instance.EnemyPrefabsList[EENEMY_TYPE.BLUE]) as Blue;
 		if (newInstance == null) {
-			PoolManager.Instance.EnemyPrefabsList.Add(EENEMY_TYPE.BLUE, CreateNewInstance());
+			PoolManager.Instance.EnemyPrefabsList[EENEMY_TYPE.BLUE] = CreateNewInstance();
 			newInstance = Instantiate(PoolManager.Instance.EnemyPrefabsList[EENEMY_TYPE.BLUE]) as Blue;
 		}
 		newInstance.IsClone = true;
