@@ -83,6 +83,13 @@ public class Board : MonoBehaviour
     {
         ServerManager.EventHeroesLoaded -= GenerateFriends;
 
+        foreach (UserFace face in _friendPortraits.Keys)
+        {
+            if (face != null)
+            {
+                Destroy(face.gameObject);
+            }
+        }
         _friendPortraits.Clear();
     }
 
