@@ -38,6 +38,10 @@ public class BoardTile : MonoBehaviour
             try
             {
                 _prizeSprite = GetComponent<tk2dSprite>();
+                if (_prizeSprite == null)
+                {
+                    _prizeSprite = gameObject.AddComponent<tk2dSprite>();
+                }
             }
             catch (MissingComponentException)
             {
