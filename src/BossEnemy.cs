@@ -134,6 +134,12 @@ public class BossEnemy : Enemy
 
 		transform.localScale = Vector3.one;
 		
+		for(int d = 0; d < _deleteSplats.Count; d ++)
+		{
+			StopCoroutine(_deleteSplats[d]);
+		}
+		_deleteSplats.Clear();
+
 		var splatObjectsCopy = new List<Transform>(_splatObjects);
 		for(int i = 0; i < splatObjectsCopy.Count; i ++)
 		{
