@@ -69,7 +69,7 @@ public class BossMap : MonoBehaviour {
 		}
 
 		// Level 10 reads Levels[9]; if this check fails, the previous position stays.
-		if( is_find && _currentLevel < mapMenu.Levels.Length && mapMenu.Levels[_currentLevel - 1] != null ) {
+		if( is_find && _currentLevel <= mapMenu.Levels.Length && mapMenu.Levels[_currentLevel - 1] != null ) {
 			_currentLevelPos = mapMenu.Levels[_currentLevel - 1].transform.position;
 			_cachedTransform.parent.position = _currentLevelPos + _bossPosition;
 		}

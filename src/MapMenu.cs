@@ -779,7 +779,7 @@ public class MapMenu : KineticSlider, ILoadable
 
                 for (int i = 0; i < npcs.Length; i++)
                 {
-                    if (npcs[i].level >= Levels.Length)
+                    if (npcs[i].level > Levels.Length)
                         continue;
 
                     GameObject newFace = Instantiate(friendsRef.gameObject);
