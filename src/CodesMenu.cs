@@ -135,15 +135,16 @@ public class CodesMenu : MonoBehaviour
             return;
         }
 
-        ValidateCode(_currentText);
+        string code = _currentText;
         _confirmComponent.SetColors(Color.white);
         DisableAll();
+        ValidateCode(code);
     }
 
     private void ValidateCode(string code)
     {
-        ServerManager.Instance.ValidateCode(code);
         _onValidation = true;
+        ServerManager.Instance.ValidateCode(code);
     }
 
     private void ValidationCallback(int errorcode, EREWARD_TYPE rewardType, int quantity, string imgUrl = null)
@@ -181,6 +182,7 @@ public class CodesMenu : MonoBehaviour
                                                         {"m_promo_code_success", 0}
             });
 
+            _onValidation = false;
             return;
         }
 
