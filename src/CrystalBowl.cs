@@ -70,7 +70,7 @@ public class CrystalBowl : MonoBehaviour
         var trans = transform;
         var pos = trans.localPosition;
         var goalPos = _initPos - new Vector3(0f, _Y_BUMP, 0f);
-        float time = Mathf.Lerp(0f, totalTime / 2, (Vector3.Distance(pos, goalPos) / Vector3.Distance(_initPos, goalPos)));
+        float time = Mathf.Lerp(totalTime / 2, 0f, (Vector3.Distance(pos, goalPos) / Vector3.Distance(_initPos, goalPos)));
 
         while (time < totalTime)
         {
