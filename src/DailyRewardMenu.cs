@@ -319,7 +319,7 @@ public class DailyRewardMenu : AnimatedMenu, ILoadable
             return;
         }
 
-        int currentTimeSeconds = (int)System.DateTime.Now.Subtract(new System.DateTime(1970, 1, 1)).TotalSeconds;
+        int currentTimeSeconds = (int)System.DateTime.UtcNow.Subtract(new System.DateTime(1970, 1, 1)).TotalSeconds;
         int resetTime = PlayerData.NextReward_Timestamp - currentTimeSeconds;
         System.TimeSpan time = new System.TimeSpan(0, 0, resetTime);
 
