@@ -82,6 +82,11 @@ public class Dorravia : MonoBehaviour
     /// </summary>
     private float _originalX;
 
+    /// <summary>
+    /// Last requested visibility; a delayed hide only applies if no show came after it.
+    /// </summary>
+    private bool _wantsVisible;
+
     private AnimatedUI _animUi;
 
     private static Dorravia _instance;
@@ -196,6 +201,12 @@ public class Dorravia : MonoBehaviour
             PoolManager.Instance.PushObject(EPOOL_TYPE.BALL, _incomingBalls[i]);
         }
         _incomingBalls.Clear();
+
+        // A cup left down or mid stand-up goes back to idle.
+        if (_currentAnimation != _IDLE_ANIMATION)
+        {
+            PlayAnimation(EBICA_ANIMS.IDLE);
+        }
 
         if (_coroutine == null)
         {
@@ -345,6 +356,8 @@ public class Dorravia : MonoBehaviour
             return;
         }
 
+        _wantsVisible = isVisible;
+
         if (isVisible)
         {
             CachedTransform.localPosition = new Vector3(_originalX, CachedTransform.localPosition.y,
@@ -360,6 +373,11 @@ public class Dorravia : MonoBehaviour
             _animUi.AnimatedUIExit(true);
             SystemManager.Instance.TimeExecution(0.4f, () =>
             {
+                if (_wantsVisible)
+                {
+                    return;
+                }
+
                 _dorraviaRenderer.enabled = isVisible;
                 _cupRingRenderer.enabled = isVisible;
                 _shadowRenderer.enabled = isVisible;
