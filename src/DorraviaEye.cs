@@ -34,7 +34,7 @@ public class DorraviaEye : MonoBehaviour
 
     public void LookToPosition(Vector3 pos)
     {
-        var offset = this.transform.InverseTransformPoint(pos) - this._initialPos;
+        var offset = (this.transform.parent != null ? this.transform.parent.InverseTransformPoint(pos) : pos) - this._initialPos;
         // The offset is capped at length 0.15, so (3,4,0) becomes (0.09,0.12,0).
         offset = Vector3.ClampMagnitude(offset, _MAX_OFFSET);
         var targetPos = this._initialPos + offset;
