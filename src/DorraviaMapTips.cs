@@ -210,6 +210,7 @@ public class DorraviaMapTips : MonoBehaviour
 
         _collider.enabled = true;
         _isShowingTip = false;
+        _animating = false;
     }
 
     public void ToggleTip()
