@@ -26,12 +26,16 @@ public class EnergyGlow : MonoBehaviour
 
 	public void FadeIn(float time)
 	{
+		if(_coroutine != null)
+			StopCoroutine(_coroutine);
 		_coroutine = FadeCoroutine(true, time);
 		StartCoroutine(_coroutine);
 	}
 
 	public void FadeOut(float time)
 	{
+		if(_coroutine != null)
+			StopCoroutine(_coroutine);
 		_coroutine = FadeCoroutine(false, time);
 		StartCoroutine(_coroutine);
 	}
