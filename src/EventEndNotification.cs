@@ -31,10 +31,7 @@ public class EventEndNotification : MonoBehaviour
 
     private void OnDisable()
     {
-        if (PlayerData.CurrentArena != null && PlayerData.CurrentArena.EventId > 0)
-        {
-            ServerManager.EventPrizeCollected -= CollectCallback;
-        }
+        ServerManager.EventPrizeCollected -= CollectCallback;
         InputManager.EventAndroidBack -= Close;
 
         MainHUD.Instance.SetColliders(true);
