@@ -280,7 +280,14 @@ public class GameAssets : MonoBehaviour
 	public void HeroChanged()
 	{
 		// Only the ball goes back to the pool; the shadow is kept for the next SpawnBall.
+		if (_ballCoroutine != null)
+		{
+			StopCoroutine(_ballCoroutine);
+			_ballCoroutine = null;
+		}
+
 		if (CurrentBall != null) PoolManager.Instance.PushObject(EPOOL_TYPE.BALL, CurrentBall);
+		CurrentBall = null;
 		
 		// A new ball appears only when a Loader exists and isn't loading.
 		if (Loader.Instance != null && !Loader.Instance.IsLoading) SpawnBall();
