@@ -152,11 +152,11 @@ public class GameOverMenu : AnimatedMenu
                 break;
             case EPRIZE_TYPE.ENERGY:
                 var h = PlayerData.CurrentHero;
-				MainHUD.Instance.CopiesAnimation(EPRIZE_TYPE.COIN, prizeArea.transform.position, _prize.Count, _PRIZE_COPY_TIME, _ENERGY_ANIMATION_TIME);
+				MainHUD.Instance.CopiesAnimation(EPRIZE_TYPE.ENERGY, prizeArea.transform.position, _prize.Count, _PRIZE_COPY_TIME, _ENERGY_ANIMATION_TIME);
                 PlayerData.SetHeroEnergy(h, PlayerData.GetHeroEnergy(h) + _prize.Count);
                 break;
             case EPRIZE_TYPE.CRYSTAL:
-				MainHUD.Instance.CopiesAnimation(EPRIZE_TYPE.COIN, prizeArea.transform.position, _prize.Count, _PRIZE_COPY_TIME, _CRYSTAL_ANIMATION_TIME);
+				MainHUD.Instance.CopiesAnimation(EPRIZE_TYPE.CRYSTAL, prizeArea.transform.position, _prize.Count, _PRIZE_COPY_TIME, _CRYSTAL_ANIMATION_TIME);
                 PlayerData.Crystals += _prize.Count;
                 dataFloat["m_gems_won"] = _prize.Count;
                 break;
