@@ -66,7 +66,8 @@ public class GameServicesManager : MonoBehaviour {
             Authenticated = success;
             if (success && EventConnected != null)
                 EventConnected();
-            GetAllAchievements(EventAchievementsSynced);
+            if (EventAchievementsSynced != null)
+                GetAllAchievements(EventAchievementsSynced);
         });
     }
 
@@ -96,7 +97,7 @@ public class GameServicesManager : MonoBehaviour {
             return;
 
         float progress = (float)achievement.CurrentValue / (float)achievement.Goal * 100f;
-        progress = progress < 0f ? 0f : progress;
+        progress = (progress < 0f || float.IsNaN(progress)) ? 0f : progress;
         progress = progress > 100f ? 100f : progress;
         Social.ReportProgress(achievement.StoreID, progress, (success) => {
             Debug.Log("Achievement Update: " + achievement.StoreID + "  " + progress + "   " + success);

@@ -91,7 +91,8 @@ public class GameServicesPlugin : BasePlugin
                 EventConnected();
 
             // Runs on failure too; Authenticated is then false, so subscribers get an empty array.
-            GetAllAchievements(EventAchievementsSynced);
+            if (EventAchievementsSynced != null)
+                GetAllAchievements(EventAchievementsSynced);
         });
 	}
 
@@ -132,7 +133,7 @@ public class GameServicesPlugin : BasePlugin
 		float progress = (achievement.CurrentValue / (float)achievement.Goal) * 100;
 
 		//Bind between 0 and 100.
-		progress = progress < 0 ? 0 : progress;
+		progress = (progress < 0 || float.IsNaN(progress)) ? 0 : progress;
 		progress = progress > 100 ? 100 : progress;
 
         Social.ReportProgress(achievement.StoreID, progress, (bool success) =>
