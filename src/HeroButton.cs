@@ -45,6 +45,6 @@ public class HeroButton : UIItemScrollable
     public void SetScale(bool active) 
     {
         heroSprite.transform.localScale = active ? Vector3.one : _SCALE;
-        if (active) heroSprite.color = Color.white;
+        heroSprite.color = active || PlayerData.GetUnlockedSkin(CurrentHero, 0) ? Color.white : _OFF_COLOR;
     }
 }
