@@ -252,20 +252,23 @@ public class HeroesMenu : KineticSlider
 		}
 
 		var pos = buyMenu.transform.localPosition;
+		var tries = 0;
 		do
 		{
 			index = pos.x < 0 ? index + 1 : index - 1;
 			index = index < 1 ? _HERO_LIST.Length-1 : index;
 			index = index == _HERO_LIST.Length ? 1 : index;
+			tries++;
 
-		} while (PlayerData.HeroUnlocked(_HERO_LIST[index]));
+		} while (PlayerData.HeroUnlocked(_HERO_LIST[index]) && tries < _HERO_LIST.Length);
+		var nextHero = PlayerData.HeroUnlocked(_HERO_LIST[index]) ? _currentHero : _HERO_LIST[index];
 
 		pos.x = pos.x < 0 ? 20 : -20;
 		buyMenu.transform.localPosition = pos;
 
 		var parameters = iTween.Hash("x", 0, "islocal", true, "time", .4f);
 		iTween.MoveTo(buyMenu, parameters);
-		BuyMenu(_HERO_LIST[index]);
+		BuyMenu(nextHero);
 	}
 	
 	/// <summary>
