@@ -147,7 +147,7 @@ public class InboxFriendFace : MonoBehaviour
 
 		for (var i = 0; i < message.MessageLoop; i++)
 		{
-			Keys += i < KEY_PRIZES.Length ? KEY_PRIZES[i] : KEY_PRIZES[_boxes.Count];
+			Keys += i < KEY_PRIZES.Length ? KEY_PRIZES[i] : KEY_PRIZES[_boxes.Count - 1];
 		}
 
 		_lastMessage = message;
