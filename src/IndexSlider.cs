@@ -112,7 +112,7 @@ public class IndexSlider : UnityEngine.MonoBehaviour {
         if (this._indicators.Count > this._size) {
           for (int i = this._size; i < this._indicators.Count; i = this._size) {
 
-            UnityEngine.Object.Destroy(this._indicators[i]);
+            UnityEngine.Object.Destroy(this._indicators[i].gameObject);
             this._indicators.Remove(this._indicators[i]);
           } 
         }
