@@ -107,13 +107,13 @@ public class InputBase
             if (previousDirTemp == dir)
                 return swipeExcuted;
 
-            _initPos = (_currentPos);
+            _initPos = (_previousPos);
             _initTime = Time.time;
             _previousDir = dir;
 
             if (previousDiff.magnitude >= SWIPE_THRESHOLD)
             {
-                InputManager.Instance.SwipeCommand(previousDirTemp, initPosTemp, _currentPos, previousDiff, deltaTime, false);
+                InputManager.Instance.SwipeCommand(previousDirTemp, initPosTemp, _previousPos, previousDiff, deltaTime, false);
                 swipeExcuted = true;
             }
         }
