@@ -30,7 +30,10 @@ public class InputMobile : InputBase
         if (Input.touchCount == 0)
             return;
 
-        Touch touch = Input.touches[Input.touchCount - 1];
+        Touch[] touches = Input.touches;
+        for (int t = 0; t < touches.Length; t++)
+        {
+        Touch touch = touches[t];
 
         if (_previous.ContainsKey(touch.fingerId) == false)
             _previous.Add(touch.fingerId, Vector2.zero);
@@ -118,7 +121,7 @@ public class InputMobile : InputBase
                     _currents[touch.fingerId] = touch.position;
 
                     if (_previous[touch.fingerId] == _currents[touch.fingerId])
-                        return;
+                        continue;
 
                     if (touch.fingerId == _swipeFingerID)
                     {
@@ -132,6 +135,7 @@ public class InputMobile : InputBase
 
             default:
                 break;
+        }
         }
     }
 }
