@@ -98,8 +98,13 @@ public class InvisibilityWalkBehavior : EnemyBehavior
 					if (_invisibleNTimes > 0)
 					{
 						_lastCheckTime += deltaTime;						
-						if (_lastCheckTime < _timeBetweenInvisible || UnityEngine.Random.Range(1, 101) > _chanceInvisible)
+						if (_lastCheckTime < _timeBetweenInvisible)
 						{
+							return;
+						}
+						if (UnityEngine.Random.Range(1, 101) > _chanceInvisible)
+						{
+							_lastCheckTime = 0;
 							return;
 						}
 						Disappear();
