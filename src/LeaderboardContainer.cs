@@ -161,7 +161,7 @@ public class LeaderboardContainer : MonoBehaviour
 
     void Update()
     {
-        if (_playerList == null || _playerList.Count != _MAX_VISIBLE_PLAYERS) { return; }
+        if (_playerList == null || _playerList.Count != _MAX_VISIBLE_PLAYERS || _currentTab < 0) { return; }
 
         if (playerArea.kineticObject.localPosition.y > (_listIndex + 2) * _PLAYER_SPACING_Y && // 2 rounds check.
             playerArea.kineticObject.localPosition.y <= playerArea.maxLimit.y) // Check max threshold
@@ -287,7 +287,7 @@ public class LeaderboardContainer : MonoBehaviour
         if (!gameObject.activeInHierarchy) { return; }
 
         // Reload current tab.
-        StartCoroutine(ChangeTabCoroutine(0));
+        StartCoroutine(ChangeTabCoroutine(_currentTab));
     }
 
     public void SetInfo()
@@ -357,7 +357,7 @@ public class LeaderboardContainer : MonoBehaviour
 
         playerArea.StopProcessing();
         playerArea.maxLimit.y = Mathf.Max(0.0f, (maxVisiblePlayers - 6.25f) * _PLAYER_SPACING_Y);
-        playerArea.kineticObject.localPosition = new Vector3(0.0f, 0.0f, -0.01f) + ((_playerRank - offset) >= _rankLimits[_currentTab].x && (_playerRank - offset) <= _rankLimits[_currentTab].y ? Vector3.up * Mathf.Min((_playerRank - offset - 1) * _PLAYER_SPACING_Y, playerArea.maxLimit.y) : Vector3.zero);
+        playerArea.kineticObject.localPosition = new Vector3(0.0f, 0.0f, -0.01f) + (_playerRank >= _rankLimits[_currentTab].x && _playerRank <= _rankLimits[_currentTab].y ? Vector3.up * Mathf.Min((_playerRank - offset - 1) * _PLAYER_SPACING_Y, playerArea.maxLimit.y) : Vector3.zero);
         _listIndex = 0;
     }
 
