@@ -82,7 +82,7 @@ public class LeaderboardPlayerFace : MonoBehaviour
         scoreText.text = score.ToString("#,0").Replace(',', ' ');
 
         _notAtlas = true;
-        if (PlayerData.UserProfile != null)
+        if (PlayerData.UserProfile != null && !isNPC)
         {
             Profile profile = new Profile(_playerId, string.Empty, string.Empty, string.Empty, string.Empty, false, false, string.Empty);
             profile.PictureIntoTexture(playerFace);
@@ -95,6 +95,7 @@ public class LeaderboardPlayerFace : MonoBehaviour
             if (isNPC)
             {
                 playerFace.SetSprite(playerId);
+                playerFace.GetComponent<MeshRenderer>().enabled = true;
             }
         }
 

@@ -1,7 +1,8 @@
 // Stand-in for 2D Toolkit's sprites (tk2dBaseSprite, tk2dSprite, tk2dSlicedSprite, tk2dClippedSprite,
 // tk2dTiledSprite), sprite collections (tk2dSpriteCollectionData, tk2dSpriteDefinition) and
-// tk2dSpriteAttachPoint. Nothing is drawn: a sprite keeps its collection, sprite id and name, colour,
-// scale, size and clip rect. A collection that lists no sprite definitions (blank art) accepts any name.
+// tk2dSpriteAttachPoint. A sprite comes with its MeshRenderer. Nothing is drawn: a sprite keeps its
+// collection, sprite id and name, colour, scale, size and clip rect. A collection that lists no sprite
+// definitions (blank art) accepts any name.
 using System;
 using UnityEngine;
 
@@ -33,6 +34,7 @@ public class tk2dSpriteCollectionData : MonoBehaviour
 		KnowsNames && spriteId >= 0 && spriteId < spriteDefinitions.Length ? spriteDefinitions[spriteId] : null;
 }
 
+[RequireComponent(typeof(MeshRenderer))]
 public class tk2dBaseSprite : MonoBehaviour
 {
 	public enum Anchor { LowerLeft, LowerCenter, LowerRight, MiddleLeft, MiddleCenter, MiddleRight, UpperLeft, UpperCenter, UpperRight }
