@@ -500,7 +500,7 @@ public class Level : MonoBehaviour
                 newWave.visibleElementsStart = 0;
 
                 Vector3 displacement = new Vector3(originalWave.groupDisplacement.x, originalWave.groupDisplacement.y);
-                newWave.transform.position = originalWave.transform.position + new Vector3(displacement.x, 0f, 0f) * i + new Vector3(0f, displacement.y, 0f) * j;
+                newWave.transform.position = originalWave.transform.position + new Vector3(displacement.x, 0f, 0f) * j + new Vector3(0f, displacement.y, 0f) * i;
                 newWave.transform.rotation = originalWave.transform.rotation;
                 newWave.transform.localScale = originalWave.transform.localScale;
                 newWave.SetWave();
@@ -513,7 +513,7 @@ public class Level : MonoBehaviour
                 }
                 else
                 {
-                    levelFailedWaves.Add(newWave);
+                    levelFailedWaves.Insert(originalIndex + waveCount, newWave);
                 }
             }
         }
