@@ -172,7 +172,7 @@ public class InboxFaceBox : MonoBehaviour
 		{
 			var delta = (_readyTime - DateTime.Now);
 		
-			timerLoading.text = delta.Hours + ":" + delta.Minutes;
+			timerLoading.text = delta.Hours + ":" + delta.Minutes.ToString("00");
 		}
 	}
 

@@ -88,7 +88,7 @@ public class LevelFriendFace : MonoBehaviour
         backgroundDisabled.SetActive(true);
         timer.gameObject.SetActive(true);
 
-        timer.text = timeSpan.TotalDays >= 1 ? LanguageManager.Instance.GetText(_DAYS_TEXT_ID).Text + ": " + timeSpan.Days : (int)timeSpan.TotalHours + ":" + timeSpan.Minutes;
+        timer.text = timeSpan.TotalDays >= 1 ? LanguageManager.Instance.GetText(_DAYS_TEXT_ID).Text + ": " + timeSpan.Days : (int)timeSpan.TotalHours + ":" + timeSpan.Minutes.ToString("00");
     }
     #endregion
 

@@ -477,7 +477,7 @@ public class OptionsMenu : MonoBehaviour {
 	private void VideoAdClicked() {
 		TimeSpan timeDif = _videoAdTime - DateTime.Now;
 		if (timeDif.TotalSeconds > 0) {
-			MainNotification.Instance.ActivateTextNotification(4003, 4004, false, false, 506, 10035, null, false, -1, null, timeDif.Minutes + ":" + timeDif.Seconds);
+			MainNotification.Instance.ActivateTextNotification(4003, 4004, false, false, 506, 10035, null, false, -1, null, timeDif.Minutes + ":" + timeDif.Seconds.ToString("00"));
 		} else {
 			AdvertisingPlugin.Instance.DisplayVideo();
 		}
