@@ -133,8 +133,10 @@ public class Loader : MonoBehaviour
     }
 
     public void AddLoadable( ILoadable obj ) {
-        if( IsLoading && !_loadableObjects.Contains( obj ) ) {
-            _loadableObjects.Add( obj );
+        if( IsLoading ) {
+            if( !_loadableObjects.Contains( obj ) ) {
+                _loadableObjects.Add( obj );
+            }
         } else {
             StartCoroutine( ActivateObject( obj ) );
         }
