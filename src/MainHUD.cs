@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class MainHUD : MonoBehaviour {
 	
@@ -272,7 +273,7 @@ public class MainHUD : MonoBehaviour {
 		int objIndex = 0;
 		var onCompleteData = new Dictionary<string, object>();
 		for (int i = 0; i < animQuantity; i++) {
-			onCompleteData.Clear();
+			onCompleteData = new Dictionary<string, object>();
 			objIndex = Mathf.Min(i, targetObjects.Length - 1);
 			float randomAngle = UnityEngine.Random.Range(0f, 1f) * Mathf.PI * 2;
 			Vector3 randomPoint = instantiatedObjects[i].transform.position + new Vector3(Mathf.Cos(randomAngle) * _OFFSET_PATH_RADIUS, Mathf.Sin(randomAngle) * _OFFSET_PATH_RADIUS, 0);
@@ -348,11 +349,11 @@ public class MainHUD : MonoBehaviour {
 	}
 
 	protected void UpdateCrystals(int newValue) {
-		crystalsCounter.text = newValue.ToString("#,0").Replace(',', ' ');
+		crystalsCounter.text = newValue.ToString("#,0", CultureInfo.InvariantCulture).Replace(',', ' ');
 	}
 
 	protected void UpdateCoins (int newValue) {
-		coinsCounter.text = newValue.ToString("#,0").Replace(',', ' ');
+		coinsCounter.text = newValue.ToString("#,0", CultureInfo.InvariantCulture).Replace(',', ' ');
 	}
 	
 	void UpdateEnergy (EHERO_TYPE heroType, int oldValue, int newValue) {
