@@ -658,7 +658,8 @@ public class MainNotification : MonoBehaviour
 		{
 			dorraviaIdle.SetActive(false);
 			dorraviaSad.SetActive(false);
-			InputManager.EventAndroidBack -= Close;
+			for(int i = 0; i < _openedHistory.Count; ++i)
+				InputManager.EventAndroidBack -= Close;
 			if(_openedHistory.Count > 0)
 			{
 				_openedHistory[_openedHistory.Count - 1].SetActive(false);
