@@ -146,7 +146,10 @@ public class MapMenu : KineticSlider, ILoadable
 
         base.Awake();
 
-        Loader.Instance.AddCoroutine(BundleLoader.Instance.LoadCollection("MapProps"));
+        if (Loader.Instance != null)
+            Loader.Instance.AddCoroutine(BundleLoader.Instance.LoadCollection("MapProps"));
+        else
+            StartCoroutine(BundleLoader.Instance.LoadCollection("MapProps"));
 
         InvertX = true;
 
@@ -379,7 +382,7 @@ public class MapMenu : KineticSlider, ILoadable
                 arenaIcon.SetText(_unseenEventsCount.ToString());
             }
 
-            discountsButton.SetActive(Application.internetReachability != NetworkReachability.NotReachable && _DISCOUNT_COUNTRIES.Contains(AnalyticsPlugin.Instance.Country));
+            discountsButton.SetActive(Application.internetReachability != NetworkReachability.NotReachable && AnalyticsPlugin.Instance != null && _DISCOUNT_COUNTRIES.Contains(AnalyticsPlugin.Instance.Country));
         }
 
         if (LevelsData.Count == 0)
