@@ -66,9 +66,6 @@ public class ArenaListMenu : AnimatedMenu
     {
         _forceOfflineEvent = false;
 
-        if (PlayerData.UserProfile == null)
-            return;
-
         ServerManager.EventGameEventsLoaded -= SetInfo;
         ServerManager.EventBannersLoaded -= SetInfo;
     }

@@ -151,13 +151,10 @@ public class MenuManager : MonoBehaviour, ILoadable
 		
 		Loader.EventLoadingComplete -= LoadingEnded;
 
-		if( PlayerData.UserProfile != null )
-		{
-			ServerManager.EventEndedEventsLoaded -= GetRanks;
-			ServerManager.EventRankLoaded -= StoreRank;
-			ServerManager.EventUserProfileLoaded -= RequestEndedEvents;
-			ServerManager.EventPrizeCollected -= RemoveEndedEvent;
-		}
+		ServerManager.EventEndedEventsLoaded -= GetRanks;
+		ServerManager.EventRankLoaded -= StoreRank;
+		ServerManager.EventUserProfileLoaded -= RequestEndedEvents;
+		ServerManager.EventPrizeCollected -= RemoveEndedEvent;
 	}
 
 	void OnDestroy()
