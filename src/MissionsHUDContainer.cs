@@ -103,6 +103,17 @@ public class MissionsHUDContainer : MonoBehaviour
     {
       element.Reset();
     }
+
+    if (enabled && gameObject.activeInHierarchy)
+    {
+      for (int i = 0; i < elements.Count; i++)
+      {
+        elements[i].EventUpdatedCounter -= UpdateBackgroundX;
+        elements[i].EventAnimationOver -= RemoveElement;
+        elements[i].EventUpdatedCounter += UpdateBackgroundX;
+        elements[i].EventAnimationOver += RemoveElement;
+      }
+    }
   }
 
 	// Callback to update the x position of the moving object
