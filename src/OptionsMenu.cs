@@ -250,7 +250,7 @@ public class OptionsMenu : MonoBehaviour {
 		if (timeDif.TotalSeconds > 0) {
 			adTime.text = string.Format("{0:00}:{1:00}", timeDif.Minutes, timeDif.Seconds);
 		} else if (videoAdOff.activeInHierarchy) {
-			adTime.text = _VIDEOS_AD_PRIZE.ToString();
+			adTime.text = "+" + _VIDEOS_AD_PRIZE;
 			videoAdOff.SetActive(false);
 			videoAdOn.SetActive(true);
 		}
@@ -499,7 +499,7 @@ public class OptionsMenu : MonoBehaviour {
 		Dictionary<string, double> metricsDic = new Dictionary<string, double>();
 		attrDic.Add("a_site", "map menu");
 		metricsDic.Add("m_coins_won", 500);
-		metricsDic.Add("m_gems_won", 500);
+		metricsDic.Add("m_gems_won", 0);
 		AnalyticsPlugin.Instance.RegisterEvent("ad_watched", attrDic, metricsDic);
 	}
 
