@@ -249,6 +249,9 @@ public class PoolManager : MonoBehaviour {
                 }
                 newEnemy = Blirgh.CreateNewInstance();
                 break;
+            case EENEMY_TYPE.WORMINI:
+                newEnemy = Wormini.CreateNewInstance();
+                break;
             default:
                 Debug.LogWarning("Pool Manager WARNING. Unknown enemy type - " + enemyType);
                 return;
