@@ -142,6 +142,7 @@ public class PrizeSlot : MonoBehaviour {
     public void Reset() {
         _isInactive = false;
         chestTop.SetActive(true);
+        amount.gameObject.SetActive(true);
 
         crystalPrize.SetActive(false);
         coinPrize.SetActive(false);
