@@ -76,7 +76,8 @@ public class PushNotificationsPlugin : BasePlugin
         if (_initialized)
             return;
 
-        Tags = new List<string>();
+        if (Tags == null)
+            Tags = new List<string>();
 
         _initialized = true;
         _registered = false;
@@ -109,6 +110,7 @@ public class PushNotificationsPlugin : BasePlugin
         args[0].l = ConvertToStringJNIArray(Tags.ToArray());
 
         AndroidJNI.CallVoidMethod(_plugin.GetRawObject(), method, args);
+        AndroidJNI.DeleteLocalRef(args[0].l);
     }
 
 
@@ -181,9 +183,15 @@ public class PushNotificationsPlugin : BasePlugin
         IntPtr stringClass = AndroidJNI.FindClass("java/lang/String");
         IntPtr initialStringElement = AndroidJNI.NewStringUTF(string.Empty);
         IntPtr stringArray = AndroidJNI.NewObjectArray(array.Length, stringClass, initialStringElement);
+        AndroidJNI.DeleteLocalRef(initialStringElement);
+        AndroidJNI.DeleteLocalRef(stringClass);
 
         for (int i = 0; i < array.Length; i++)
-            AndroidJNI.SetObjectArrayElement(stringArray, i, AndroidJNI.NewStringUTF(array[i]));
+        {
+            IntPtr element = AndroidJNI.NewStringUTF(array[i]);
+            AndroidJNI.SetObjectArrayElement(stringArray, i, element);
+            AndroidJNI.DeleteLocalRef(element);
+        }
 
         return stringArray;
     }

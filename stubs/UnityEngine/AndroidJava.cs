@@ -70,6 +70,7 @@ namespace UnityEngine
 		public static IntPtr NewStringUTF(string bytes) => IntPtr.Zero;
 		public static IntPtr NewObjectArray(int size, IntPtr clazz, IntPtr obj) => IntPtr.Zero;
 		public static void SetObjectArrayElement(IntPtr array, int index, IntPtr obj) { }
+		public static void DeleteLocalRef(IntPtr obj) { }
 		public static IntPtr GetMethodID(IntPtr clazz, string name, string sig) => name == "RegisterPushNotifications" ? (IntPtr)1 : IntPtr.Zero;
 		public static void CallVoidMethod(IntPtr obj, IntPtr methodID, jvalue[] args)
 		{
