@@ -67,7 +67,15 @@ public class RestClient
             "&sig=" + Uri.EscapeDataString(signature) +
             "&st=" + Uri.EscapeDataString(signedStart) +
             "&se=" + Uri.EscapeDataString(signedExpiry) +
-            "&sp=" + Uri.EscapeDataString(signedPermissions);
+            "&sp=" + Uri.EscapeDataString(signedPermissions) +
+            (string.IsNullOrEmpty(signedIdentifier) ? "" : "&si=" + Uri.EscapeDataString(signedIdentifier)) +
+            (string.IsNullOrEmpty(signedIP) ? "" : "&sip=" + Uri.EscapeDataString(signedIP)) +
+            (string.IsNullOrEmpty(signedProtocol) ? "" : "&spr=" + Uri.EscapeDataString(signedProtocol)) +
+            (string.IsNullOrEmpty(rscc) ? "" : "&rscc=" + Uri.EscapeDataString(rscc)) +
+            (string.IsNullOrEmpty(rscd) ? "" : "&rscd=" + Uri.EscapeDataString(rscd)) +
+            (string.IsNullOrEmpty(rsce) ? "" : "&rsce=" + Uri.EscapeDataString(rsce)) +
+            (string.IsNullOrEmpty(rscl) ? "" : "&rscl=" + Uri.EscapeDataString(rscl)) +
+            (string.IsNullOrEmpty(rsct) ? "" : "&rsct=" + Uri.EscapeDataString(rsct));
         return sasUri;
     }
 
@@ -110,7 +118,7 @@ public class RestClient
                                     rscl,
                                     rsct);
 
-        string signature = HMACSHA256(keyValue, stringForSignature);
+        string signature = HMACSHA256(string.IsNullOrEmpty(keyValue) ? key : keyValue, stringForSignature);
 
         // restype=directory makes the request address a directory. It is sent in the query but is
         // not part of the signed string.
@@ -120,7 +128,15 @@ public class RestClient
             "&sig=" + Uri.EscapeDataString(signature) +
             "&st=" + Uri.EscapeDataString(signedStart) +
             "&se=" + Uri.EscapeDataString(signedExpiry) +
-            "&sp=" + Uri.EscapeDataString(signedPermissions);
+            "&sp=" + Uri.EscapeDataString(signedPermissions) +
+            (string.IsNullOrEmpty(signedIdentifier) ? "" : "&si=" + Uri.EscapeDataString(signedIdentifier)) +
+            (string.IsNullOrEmpty(signedIP) ? "" : "&sip=" + Uri.EscapeDataString(signedIP)) +
+            (string.IsNullOrEmpty(signedProtocol) ? "" : "&spr=" + Uri.EscapeDataString(signedProtocol)) +
+            (string.IsNullOrEmpty(rscc) ? "" : "&rscc=" + Uri.EscapeDataString(rscc)) +
+            (string.IsNullOrEmpty(rscd) ? "" : "&rscd=" + Uri.EscapeDataString(rscd)) +
+            (string.IsNullOrEmpty(rsce) ? "" : "&rsce=" + Uri.EscapeDataString(rsce)) +
+            (string.IsNullOrEmpty(rscl) ? "" : "&rscl=" + Uri.EscapeDataString(rscl)) +
+            (string.IsNullOrEmpty(rsct) ? "" : "&rsct=" + Uri.EscapeDataString(rsct));
         return sasUri;
     }
 
