@@ -401,7 +401,7 @@ public class SROptions
             }
             else
             {
-                progress = bundle.isDone ? "100" : bundle.progress.ToString();
+                progress = bundle.isDone ? "100" : (bundle.progress * 100f).ToString("0");
             }
 
             return progress + "%";
