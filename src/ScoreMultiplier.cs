@@ -106,6 +106,11 @@ public class ScoreMultiplier : MonoBehaviour {
         Vector3 lastDigitPos = digits[0].transform.position;
         _updateType = EUPDATE_TYPE.HIT;
 
+        // hide digits left over from a previous use
+        for(int digit = 1; digit < digits.Length; digit++) {
+            digits[digit].gameObject.SetActive(false);
+        }
+
         if(isTimeExtension) {
             digits[0].SetSprite(_TIME_EXTENSION_SPRITE);
             digits[0].gameObject.SetActive(true);
@@ -170,6 +175,11 @@ public class ScoreMultiplier : MonoBehaviour {
 
         Vector3 lastDigitPos = digits[0].transform.position;
         _updateType = EUPDATE_TYPE.RESET;
+
+        // hide digits left over from a previous use
+        for(int digit = 1; digit < digits.Length; digit++) {
+            digits[digit].gameObject.SetActive(false);
+        }
 
         // update the first digit
         digits[0].SetSprite((previous % 10).ToString());
