@@ -100,6 +100,9 @@ public class ScrollableText : MonoBehaviour {
             counter += 18;
             break;
         }
+        if (counter >= _text.Length) {
+          break;
+        }
       }
       builder.Append(_text[counter]);
     }
@@ -119,9 +122,14 @@ public class ScrollableText : MonoBehaviour {
     }
   }
 
+  void OnEnable() {
+    if (IsFinished && !string.IsNullOrEmpty(_text) && (tapText != null)) {
+      tapText.SetActive(true);
+    }
+  }
+
   void OnDisable() {
-    // Re-enabling resumes typing from the kept index.
-    IsFinished = false;
+    // A finished text stays finished; re-enabling mid-typing resumes from the kept index.
     if (tapText != null) {
       tapText.SetActive(false);
     }
