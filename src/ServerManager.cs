@@ -514,20 +514,22 @@ public class ServerManager : MonoBehaviour
         WWW www = new WWW(profile.ImageURL);
         yield return www;
         
+        Texture2D source = www.error == null ? www.texture : null;
         if (www.error != null)
         {
             Debug.Log("Download image error: " + www.error + "  " + profile.ImageURL);
         }
-        else if (www.texture != null)
+        else if (source != null)
         {
-            int size = Mathf.Min(www.texture.width, www.texture.height);
-            int x = www.texture.width / 2 - size / 2;
-            int y = www.texture.height / 2 - size / 2;
+            int size = Mathf.Min(source.width, source.height);
+            int x = source.width / 2 - size / 2;
+            int y = source.height / 2 - size / 2;
             Texture2D texTmp = new Texture2D(1, 1);
-            Color[] colors = www.texture.GetPixels(x, y, size, size);
+            Color[] colors = source.GetPixels(x, y, size, size);
             texTmp.Resize(size, size, TextureFormat.ARGB32, false);
             texTmp.SetPixels(colors);
             texTmp.Apply();
+            Destroy(source);
             profile.Image = texTmp;
             profile.UpdateImages();
             if (EventDownloadedTexture != null)
@@ -551,17 +553,18 @@ public class ServerManager : MonoBehaviour
         WWW www = new WWW(url);
         yield return www;
         
+        Texture2D source = www.error == null ? www.texture : null;
         if (www.error != null)
         {
             Debug.Log("Download image error: " + www.error + "  " + url);
         }
-        else if (www.texture != null)
+        else if (source != null)
         {
-            float sizeRatio = (float)www.texture.width / (float)www.texture.height;
+            float sizeRatio = (float)source.width / (float)source.height;
             if (!keepClipping)
             {
                 container.scale = new Vector3(sizeRatio, 1.0f);
-                TextureIntoSprite(www.texture, container);
+                TextureIntoSprite(source, container);
             }
             else
             {
@@ -571,11 +574,11 @@ public class ServerManager : MonoBehaviour
                 if (clipped != null)
                 {
                     Rect rect = clipped.ClipRect;
-                    TextureIntoSprite(www.texture, container, rect);
+                    TextureIntoSprite(source, container, rect);
                 }
                 else
                 {
-                    TextureIntoSprite(www.texture, container);
+                    TextureIntoSprite(source, container);
                 }
             }
             
@@ -603,9 +606,9 @@ public class ServerManager : MonoBehaviour
         mesh.uv = new Vector2[]
         {
             new Vector2(clipRect.x, clipRect.y), // bottom left
-            new Vector2(clipRect.width, clipRect.y), // bottom right
+            new Vector2(clipRect.width + clipRect.x, clipRect.y), // bottom right
             new Vector2(clipRect.x, clipRect.height + clipRect.y), // top left
-            new Vector2(clipRect.width, clipRect.height + clipRect.y)  // top right
+            new Vector2(clipRect.width + clipRect.x, clipRect.height + clipRect.y)  // top right
         };
         sprite.GetComponent<Renderer>().material.mainTexture = texture;
         sprite.MakePixelPerfect();
@@ -721,14 +724,7 @@ public class ServerManager : MonoBehaviour
             GameVar item = gameVars[i];
             if (item.name.Equals(StorePlugin.CurrentStore_Name))
             {
-                int currentVersion = int.Parse(PlayerData.GameVersion.Replace(".", string.Empty));
-                int requiredVersion = int.Parse(item.value.Replace(".", string.Empty));
-                int digitsDiff = requiredVersion.ToString().Length - currentVersion.ToString().Length;
-                if (digitsDiff >= 0)
-                    currentVersion *= (int)Mathf.Pow(10, digitsDiff);
-                else
-                    requiredVersion *= (int)Mathf.Pow(10, -digitsDiff);
-                if (currentVersion >= requiredVersion)
+                if (CompareVersions(PlayerData.GameVersion, item.value) >= 0)
                     continue;
                 
                 MainNotification.Instance.ActivateTextNotification
@@ -764,6 +760,20 @@ public class ServerManager : MonoBehaviour
         }
     }
     
+    private static int CompareVersions(string a, string b)
+    {
+        string[] pa = a.Split('.');
+        string[] pb = b.Split('.');
+        for (int i = 0; i < Mathf.Max(pa.Length, pb.Length); i++)
+        {
+            int va = i < pa.Length ? int.Parse(pa[i]) : 0;
+            int vb = i < pb.Length ? int.Parse(pb[i]) : 0;
+            if (va != vb)
+                return va.CompareTo(vb);
+        }
+        return 0;
+    }
+
     void Message_Callback(List<BMessage> messages, BResponse response)
     {
         if (!response.success)
@@ -896,7 +906,7 @@ public class ServerManager : MonoBehaviour
         if (!response.success)
             Debug.Log("Collect error: " + response.errorcode + " -- " + response.errormessage);
         
-        int eventId = scores[0].eventID;
+        int eventId = scores.Count > 0 ? scores[0].eventID : -1;
         if (EventPrizeCollected != null)
             EventPrizeCollected(response.success, eventId);
     }
