@@ -575,7 +575,7 @@ public class SetupObject
             if(files.Length == 0 || (files.Length == 1 && 
                 files[0].EndsWith(".DS_Store")))
             {
-                Directory.Delete(pathDir);
+                Directory.Delete(pathDir, true);
                 File.Delete(pathDir + ".meta");
             }
         }
