@@ -34,6 +34,7 @@ public class SlideGrowBehavior : EnemyBehavior
 		_delayTime		= _enemy.BehaviorsData.StartDelay;
 		
 		_slideDuration	= _SLIDE_DURATION;
+		_currentSlideTime	= 0f;
 		
 		_isGrowing		= false;
 
