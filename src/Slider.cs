@@ -77,14 +77,14 @@ public class Slider : MonoBehaviour {
       }
     }
 
-    if(!isPooled) {
-      AlignSliderItems();
-    }
-
     _sliderDirection = isVertical ? Vector3.up : Vector3.right;
 
     if(reverseDirection) {
       _sliderDirection *= -1f;
+    }
+
+    if(!isPooled) {
+      AlignSliderItems();
     }
   }
 
@@ -244,6 +244,7 @@ public class Slider : MonoBehaviour {
 
       } else {
         obj = indexes[realIndex].gameObject;
+        obj.SetActive(true);
       }
       obj.transform.localPosition = _originalElemPos + (_sliderDirection * elemSpacing) * (realIndex + extraStartPos);
     }
@@ -282,15 +283,15 @@ public class Slider : MonoBehaviour {
 
     if (!isVertical) {
       if (_sliderDirection.x > 0) {
-        minLimit.x = Mathf.Min(0f, -(elemSpacing * (poolElemsCount - 1)));
+        minLimit.x = Mathf.Min(0f, -(elemSpacing * (indexes.Count - 1)));
       } else {
-        maxLimit.x = Mathf.Max(0f, (elemSpacing * (poolElemsCount - 1)) - _originalElemPos.x);
+        maxLimit.x = Mathf.Max(0f, (elemSpacing * (indexes.Count - 1)) - _originalElemPos.x);
       }
     } else {
       if (_sliderDirection.y > 0) {
-        minLimit.y = Mathf.Min(0f, -(elemSpacing * (poolElemsCount - 1)));
+        minLimit.y = Mathf.Min(0f, -(elemSpacing * (indexes.Count - 1)));
       } else {
-        maxLimit.y = Mathf.Max(0f, (elemSpacing * (poolElemsCount - 1)) - _originalElemPos.y);
+        maxLimit.y = Mathf.Max(0f, (elemSpacing * (indexes.Count - 1)) - _originalElemPos.y);
       }
     }
 
@@ -492,7 +493,10 @@ public class Slider : MonoBehaviour {
     float totalTimeX = speed.x == 0 ? 0 : (Vector2.Distance((Vector2)kineticObject.localPosition, moveTo) / speed.x);
     float totalTimeY = speed.y == 0 ? 0 : (Vector2.Distance((Vector2)kineticObject.localPosition, moveTo) / speed.y);
     float totalTime = Mathf.Max(totalTimeX, totalTimeY);
-    yield return StartCoroutine(MoveCoroutine(moveTo, totalTime, easetype));
+    IEnumerator move = MoveCoroutine(moveTo, totalTime, easetype);
+    while (move.MoveNext()) {
+      yield return move.Current;
+    }
     _forceUpdate = forceUpdateOnEnd;
   }
 
