@@ -29,7 +29,7 @@ public class Smash : Mystic
 
 		bool result = false;
 		// Stays true unless at least one enemy is currently on the field, in which case the tap is
-		// not treated as a background hit.
+		// not treated as a background hit; with no enemies Use returns false and the caller takes the hit.
 		bool hitBackground = true;
 
 		Vector3 touchPosition = SystemManager.Instance.mainCamera.ScreenCamera.ScreenToWorldPoint(GameManager.Instance.BackgroundItem.Touch.position);
@@ -37,7 +37,7 @@ public class Smash : Mystic
 		int count = GameManager.Instance.ActiveEnemies.Count;
 
 		if (count == 0)
-			GameManager.Instance.HitBackground();
+			hitBackground = false;
 		else
 		{
 			// The loop walks this snapshot of the active enemies, not the live collection.
