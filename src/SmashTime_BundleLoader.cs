@@ -205,14 +205,14 @@ public class SmashTime_BundleLoader : BundleLoader
 				{
 					Debug.LogWarning(bundleName + " -- " + assetName + " not found!");
 					
-					AssetBundleManager.UnloadAssetBundle(bundleName.ToLower());
+					AssetBundleManager.UnloadAssetBundle(bundleName.ToLower().Replace(" ", "_"));
 					
 					yield break;
 				}
 				
 				yield return StartCoroutine(InstantiateCollectionPrefab(bundleRequest.GetAsset<GameObject>(), bundleName, assetName));
 				
-				AssetBundleManager.UnloadAssetBundle(bundleName.ToLower());
+				AssetBundleManager.UnloadAssetBundle(bundleName.ToLower().Replace(" ", "_"));
 				
 				yield return null;
 			}
@@ -285,7 +285,7 @@ public class SmashTime_BundleLoader : BundleLoader
 							}
 						}
 
-						loadBundle = bundleRequest == null || bundleRequest.error != null || bundleRequest.assetBundle == null ? _offlineActiveBundles[filteredName] : bundleRequest.assetBundle;
+						loadBundle = bundleRequest == null || bundleRequest.error != null || bundleRequest.assetBundle == null ? (_offlineActiveBundles.ContainsKey(filteredName) ? _offlineActiveBundles[filteredName] : null) : bundleRequest.assetBundle;
 						
 						Debug.Log("Check 0");
 
@@ -316,6 +316,7 @@ public class SmashTime_BundleLoader : BundleLoader
 						
 						if (loadBundle == null)
 						{
+							_offlineLoadedBundles.Remove(filteredName);
 							continue;
 						}
 
@@ -422,7 +423,7 @@ public class SmashTime_BundleLoader : BundleLoader
 				{
 					Debug.LogWarning(bundleName + " -- " + assetName + " not found!");
 					
-					AssetBundleManager.UnloadAssetBundle(bundleName.ToLower());
+					AssetBundleManager.UnloadAssetBundle(bundleName.ToLower().Replace(" ", "_"));
 					
 					yield break;
 				}
@@ -430,7 +431,7 @@ public class SmashTime_BundleLoader : BundleLoader
 				yield return StartCoroutine(InstantiateCollectionPrefab(bundleRequest.GetAsset<GameObject>(), bundleName, assetName));
 			}
 			
-			AssetBundleManager.UnloadAssetBundle(bundleName.ToLower());
+			AssetBundleManager.UnloadAssetBundle(bundleName.ToLower().Replace(" ", "_"));
 			
 			yield return null;
 		}
@@ -480,6 +481,9 @@ public class SmashTime_BundleLoader : BundleLoader
 					if (bundleRequest.error != null)
 					{
 						Debug.LogWarning("Bundle error: " + bundleRequest.error);
+						
+						bundleRequest.Dispose();
+						_offlineLoadedBundles.Remove(filteredName);
 						
 						yield break;
 					}
@@ -733,6 +737,8 @@ public class SmashTime_BundleLoader : BundleLoader
 					if (bundleRequest.error != null)
 					{
 						Debug.LogWarning("Bundle error: " + bundleRequest.error);
+						bundleRequest.Dispose();
+						_offlineLoadedBundles.Remove(_BUNDLE_LEVELS);
 						yield break;
 					}
 
@@ -888,6 +894,8 @@ public class SmashTime_BundleLoader : BundleLoader
 					{
 						Debug.LogWarning("Bundle error: " + bundleRequest.error);
 						
+						_offlineLoadedBundles.Remove(_BUNDLE_LEVELS);
+						
 						yield break;
 					}
 					
@@ -924,6 +932,12 @@ public class SmashTime_BundleLoader : BundleLoader
 					if (levelDataFile.asset == null)
 					{
 						Debug.LogWarning("LevelsData not found locally!");
+
+						bundleRequest.assetBundle.Unload(false);
+						bundleRequest.Dispose();
+
+						_offlineLoadedBundles.Remove(_BUNDLE_LEVELS);
+						
 						yield break;
 					}
 					
