@@ -454,21 +454,23 @@ public class SmashTime_ServerManager : ServerManager
 		
 		yield return www;
 		
+		Texture2D source = www.error == null ? www.texture : null;
 		if (www.error != null)
 		{
 			Debug.Log("Download image error: " + www.error + "  " + profile.GetImageUrl());
 		}
-		else if (www.texture != null)
+		else if (source != null)
 		{
-			int size = Mathf.Min(www.texture.width, www.texture.height);
-			int x = www.texture.width / 2 - size / 2;
-			int y = www.texture.height / 2 - size / 2;
+			int size = Mathf.Min(source.width, source.height);
+			int x = source.width / 2 - size / 2;
+			int y = source.height / 2 - size / 2;
 			
 			Texture2D texTmp = new Texture2D(1, 1);
-			Color[] colors = www.texture.GetPixels(x, y, size, size);
+			Color[] colors = source.GetPixels(x, y, size, size);
 			texTmp.Resize(size, size, TextureFormat.RGBA32, false);
 			texTmp.SetPixels(colors);
 			texTmp.Apply();
+			Destroy(source);
 			
 			profile.Image = texTmp;
 			profile.UpdateImages();
@@ -506,19 +508,20 @@ public class SmashTime_ServerManager : ServerManager
 		
 		try
 		{
+			Texture2D source = www.error == null ? www.texture : null;
 			if (www.error != null)
 			{
 				Debug.Log("Download image error: " + www.error + "  " + url);
 			}
-			else if (www.texture != null)
+			else if (source != null)
 			{
-				float sizeRatio = (float)www.texture.width / (float)www.texture.height;
+				float sizeRatio = (float)source.width / (float)source.height;
 				
 				if (!keepClipping)
 				{
 					container.scale = new Vector3(sizeRatio, 1f);
 					
-					TextureIntoSprite(www.texture, container);
+					TextureIntoSprite(source, container);
 				}
 				else
 				{
@@ -529,11 +532,11 @@ public class SmashTime_ServerManager : ServerManager
 					{
 						Rect rect = clipped.ClipRect;
 						
-						TextureIntoSprite(www.texture, container, rect);
+						TextureIntoSprite(source, container, rect);
 					}
 					else
 					{
-						TextureIntoSprite(www.texture, container);
+						TextureIntoSprite(source, container);
 					}
 				}
 				
@@ -568,9 +571,9 @@ public class SmashTime_ServerManager : ServerManager
 		mesh.uv = new Vector2[4]
 			{
 				new Vector2(clipRect.x, clipRect.y),
-				new Vector2(clipRect.width, clipRect.y),
+				new Vector2(clipRect.x + clipRect.width, clipRect.y),
 				new Vector2(clipRect.x, clipRect.height + clipRect.y),
-				new Vector2(clipRect.width, clipRect.height + clipRect.y),
+				new Vector2(clipRect.x + clipRect.width, clipRect.height + clipRect.y),
 			};
 		
 		sprite.GetComponent<Renderer>().material.mainTexture = texture;
@@ -723,7 +726,7 @@ public class SmashTime_ServerManager : ServerManager
 					}
 					else if (int.Parse(gameVersionSplit[j]) > int.Parse(gameVarSplit[j]))
 					{
-						return;
+						break;
 					}
 				}
 				
@@ -813,6 +816,7 @@ public class SmashTime_ServerManager : ServerManager
 		{
 			Debug.Log("Events error: " + response.errorcode + " -- " + response.errormessage);
 			EventGameEventsError();
+			return;
 		}
 		
 		_gameEvents.Clear();		
@@ -893,7 +897,7 @@ public class SmashTime_ServerManager : ServerManager
 			Debug.Log("Collect error: " + response.errorcode + " -- " + response.errormessage);
 		}
 
-		int id = scores[0].eventID;
+		int id = scores.Count > 0 ? scores[0].eventID : -1;
 		EventPrizeCollected(response.success, id);
 	}
 
