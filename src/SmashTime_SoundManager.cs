@@ -77,7 +77,7 @@ public class SmashTime_SoundManager : SoundManager {
 
         ESOUND music = ESOUND.MUSIC_GAMEPLAY1;
 
-        if (Loader.CurrentScene == ESCENE.LEVEL || Loader.CurrentScene == ESCENE.ARENA) {
+        if ((Loader.CurrentScene == ESCENE.LEVEL || Loader.CurrentScene == ESCENE.ARENA) && _musicBuffer.Count == 0) {
             _musicBuffer.Clear();
             _musicBuffer.Add(ESOUND.MUSIC_GAMEPLAY1);
             _musicBuffer.Add(ESOUND.MUSIC_GAMEPLAY2);
