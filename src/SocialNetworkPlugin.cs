@@ -245,6 +245,7 @@ public class SocialNetworkPlugin : BasePlugin
         wwwForm.AddField("caption", text);
         // The upload file name gets ".png" appended, so an imageName of "shot" becomes "shot.png".
         wwwForm.AddBinaryData("image", texture.EncodeToPNG(), imageName + ".png");
+        UnityEngine.Object.Destroy(texture);
 
         
         ScreenOpened();
@@ -281,6 +282,7 @@ public class SocialNetworkPlugin : BasePlugin
        
         string bday = dict.ContainsKey("birthday") ? dict["birthday"] as string : "permission";
         string email = dict.ContainsKey("email") ? dict["email"] as string : "permission" ;
+        string gender = dict.ContainsKey("gender") ? dict["gender"] as string : null;
 
 
         bool facebookLike = false;
@@ -298,7 +300,7 @@ public class SocialNetworkPlugin : BasePlugin
         // FriendsCallback runs.
         FB.API("/me?fields=friends.fields(id,name,gender,installed,picture.height(64).width(64))", HttpMethod.GET, FriendsCallback);  
 
-        PostUpdatePlayerProfile(new Profile(dict["id"] as string, dict["name"] as string, dict["gender"] as string, bday, data_picture["url"] as string, facebookLike, twitterFollow,email));
+        PostUpdatePlayerProfile(new Profile(dict["id"] as string, dict["name"] as string, gender, bday, data_picture["url"] as string, facebookLike, twitterFollow,email));
     }
 
     /// <summary>
@@ -438,7 +440,7 @@ public class SocialNetworkPlugin : BasePlugin
             Dictionary<string, object> picture = item["picture"] as Dictionary<string, object>;
             Dictionary<string, object> data_picture = picture["data"] as Dictionary<string, object>;
 
-            profiles.Add(new Profile(item["id"] as string, item["name"] as string, item["gender"] as string, "friend", data_picture["url"] as string, false, false, "friend"));
+            profiles.Add(new Profile(item["id"] as string, item["name"] as string, item.ContainsKey("gender") ? item["gender"] as string : null, "friend", data_picture["url"] as string, false, false, "friend"));
         }
 
         PostFriendsCallback(profiles);
