@@ -169,9 +169,10 @@ public class SoundManager : MonoBehaviour
 	{
 		if ((type & ESOUND_TYPE.FX) == ESOUND_TYPE.FX)
 		{
-			for (int i = 0; i < _currentEffects.Count; i++)
+			SoundClip[] effects = _currentEffects.ToArray();
+			for (int i = 0; i < effects.Length; i++)
 			{
-				Stop(_currentEffects[i]);
+				Stop(effects[i]);
 			}
 		}
 
@@ -195,6 +196,7 @@ public class SoundManager : MonoBehaviour
 				return;
 			}
 			_currentEffects[index].Count = 0;
+			_currentEffects.RemoveAt(index);
 		}
 
 		FMOD.Studio.EventDescription eventDescription = FMODUnity.RuntimeManager.GetEventDescription(_FMOD_PATH_PREFIX + sound.Path);
@@ -304,10 +306,8 @@ public class SoundManager : MonoBehaviour
 
 	public void SetSoundParameter(string parameter, float value, ESOUND_TYPE soundType = ESOUND_TYPE.MUSIC, SoundClip clip = null)
 	{
-		if (soundType == ESOUND_TYPE.MUSIC || soundType == ESOUND_TYPE.EVERYTHING)
+		if ((soundType == ESOUND_TYPE.MUSIC || soundType == ESOUND_TYPE.EVERYTHING) && _currentMusic != null)
 		{
-			if (_currentMusic == null) return;
-
 			FMOD.Studio.EventDescription eventDescription = FMODUnity.RuntimeManager.GetEventDescription(_FMOD_PATH_PREFIX + _currentMusic.Path);
 			FMOD.Studio.EventInstance[] instances = new FMOD.Studio.EventInstance[0];
 
@@ -349,11 +349,12 @@ public class SoundManager : MonoBehaviour
 
 	public void FadeSound(bool isFadeOut, float time, ESOUND_TYPE type = ESOUND_TYPE.EVERYTHING, System.Action callback = null)
 	{
+		bool fadeMusic = (type & ESOUND_TYPE.MUSIC) == ESOUND_TYPE.MUSIC && _currentMusic != null;
 		if ((type & ESOUND_TYPE.FX) == ESOUND_TYPE.FX)
 		{
 			for (int i = 0; i < _currentEffects.Count; i++)
 			{
-				StartCoroutine(FadeCoroutine(_currentEffects[i], isFadeOut, time, callback));
+				StartCoroutine(FadeCoroutine(_currentEffects[i], isFadeOut, time, !fadeMusic && i == _currentEffects.Count - 1 ? callback : null));
 			}
 		}
 
