@@ -59,7 +59,8 @@ public class StarAnimation : MonoBehaviour
 		// when scale is true.
 		iTween.ScaleTo(star.gameObject, iTween.Hash("x", (scale ? 0 : 1), "y",(scale ? 0 : 1), "time", 0.25f, "delay", 0.25f, "easetype", iTween.EaseType.linear));
 		
-		iTween.RotateBy(lights.gameObject, iTween.Hash("z", _TWEEN_ROTATION, "time", TWEEN_TIME, "easetype", iTween.EaseType.linear ));
+		if( lights != null )
+			iTween.RotateBy(lights.gameObject, iTween.Hash("z", _TWEEN_ROTATION, "time", TWEEN_TIME, "easetype", iTween.EaseType.linear ));
 		
 		if(lights != null && gameObject.activeInHierarchy)
 		{
@@ -74,8 +75,11 @@ public class StarAnimation : MonoBehaviour
 		if( keyContainer != null && animateKey)
 		{
 			keyContainer.SetActive( true );
-			prizeExplosion.gameObject.SetActive(true);
-			prizeExplosion.Play();			
+			if(prizeExplosion != null)
+			{
+				prizeExplosion.gameObject.SetActive(true);
+				prizeExplosion.Play();
+			}
 		}
 
 		if(prizeExplosion != null)
