@@ -39,13 +39,13 @@ public class StarsHUD : MonoBehaviour {
             _maskClippedSprites[2].clipTopRight = Vector2.one;
             _maskClippedSprites[1].clipTopRight = Vector2.one;
             _maskClippedSprites[0].clipTopRight = Vector2.one;
-            if(newScore - increment <= _starScores[2]) {
+            if(newScore - increment < _starScores[2]) {
                 stars[2].Play();
             }
-            if(newScore - increment <= _starScores[1]) {
+            if(newScore - increment < _starScores[1]) {
                 stars[1].Play();
             }
-            if(newScore - increment <= _starScores[0]) {
+            if(newScore - increment < _starScores[0]) {
                 stars[0].Play();
             }
         }
@@ -53,17 +53,17 @@ public class StarsHUD : MonoBehaviour {
             _maskClippedSprites[2].clipTopRight = new Vector2((float)(newScore - _starScores[1]) / (_starScores[2] - _starScores[1]), 1);
             _maskClippedSprites[1].clipTopRight = Vector2.one;
             _maskClippedSprites[0].clipTopRight = Vector2.one;
-            if(newScore - increment <= _starScores[1]) {
+            if(newScore - increment < _starScores[1]) {
                 stars[1].Play();
             }
-            if(newScore - increment <= _starScores[0]) {
+            if(newScore - increment < _starScores[0]) {
                 stars[0].Play();
             }
         }
         else if(newScore >= _starScores[0]) {
             _maskClippedSprites[1].clipTopRight = new Vector2((float)(newScore - _starScores[0]) / (_starScores[1] - _starScores[0]), 1);
             _maskClippedSprites[0].clipTopRight = Vector2.one;
-            if(newScore - increment <= _starScores[0]) {
+            if(newScore - increment < _starScores[0]) {
                 stars[0].Play();
             }
         }
