@@ -70,7 +70,8 @@ public abstract class BundleLoader : MonoBehaviour
         var manifestRequest = AssetBundleManager.Initialize();
         if (manifestRequest != null)
         {
-            yield return StartCoroutine(manifestRequest);
+            // Waited for here, not in a coroutine of this loader's: a scene load stops those (MainHUD).
+            yield return manifestRequest;
         }
 
         AssetBundleManifest manifest = manifestRequest == null ? null : manifestRequest.GetAsset<AssetBundleManifest>();

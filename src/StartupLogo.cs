@@ -30,7 +30,7 @@ public class StartupLogo : MonoBehaviour
             Loader.Instance.SkipBundleDownloads = true;
 
             if (Application.internetReachability != NetworkReachability.NotReachable)
-                 StartCoroutine(BundleLoader.Instance.DownloadBundles());
+                 Loader.Instance.StartCoroutine(BundleLoader.Instance.DownloadBundles());
 
             Loader.Instance.StartCoroutine(SendAnalytics());
             Loader.Instance.LoadLevel();
