@@ -300,6 +300,7 @@ public class Storyboard : MonoBehaviour
     public bool preventStartCountdown, preventBackgroundEffects, preventWaveStart, preventWithHero, preventSetCombo;
 
     private EHERO_TYPE _previouslySelectedHero;
+    private bool _heroForced;
     
     #endregion
 
@@ -392,6 +393,7 @@ public class Storyboard : MonoBehaviour
             if (forceUseHero)
             {
                 _previouslySelectedHero = PlayerData.CurrentHero;
+                _heroForced = true;
                 
                 PlayerData.CurrentHero = storyboardForceHero;
                 GameManager.Instance.LoadCurrentHero();
@@ -428,15 +430,17 @@ public class Storyboard : MonoBehaviour
         if (_balloon != null)
             _balloon.SetActive(false);
 
-        if (forceUseHero)
+        if (forceUseHero && _heroForced && !isActiveAndEnabled)
         {
             PlayerData.CurrentHero = _previouslySelectedHero;
+            _heroForced = false;
         }
     }
 
     private void OnDestroy()
     {
         Loader.EventStartLoading -= OnDestroy;
+        AnimalManager.EventAnimalSmashed -= AnimalSmashHandler;
 
         if (_balloon != null)
             Destroy(_balloon);
@@ -636,6 +640,7 @@ public class Storyboard : MonoBehaviour
             switch (currentStep.branchCondition)
             {
                 case ESTEP_BRANCHCONDITION.SMASH_ANIMAL:
+                    AnimalManager.EventAnimalSmashed -= AnimalSmashHandler;
                     AnimalManager.EventAnimalSmashed += AnimalSmashHandler;
 
                     _animalSmashStoryboard = currentStep.branchJumpStoryboard;

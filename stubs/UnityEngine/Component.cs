@@ -44,6 +44,9 @@ namespace UnityEngine
 		}
 
 		internal override bool IsEnabled => m_enabled;
+
+		// True between OnEnable and OnDisable: the engine clears it before it sends OnDisable.
+		public bool isActiveAndEnabled => m_enabledNotified;
 	}
 
 	public class MissingComponentException : Exception
