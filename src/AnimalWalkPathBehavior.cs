@@ -102,7 +102,7 @@ public class AnimalWalkPathBehavior : AnimalBehavior
 			else if (Mathf.Abs(animalPosition.x - targetPosition.x) < POSITION_TOLERANCE && Mathf.Abs(animalPosition.y - targetPosition.y) < POSITION_TOLERANCE)
 			{
 				_animal.WavePath.IncrementBezierPoint();
-				return;
+				continue;
 			}
 		}
 

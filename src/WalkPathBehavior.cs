@@ -103,7 +103,7 @@ public class WalkPathBehavior : EnemyBehavior {
             } else if (Mathf.Abs(pos.x - path.x) < POSITION_TOLERANCE &&
             Mathf.Abs(pos.y - path.y) < POSITION_TOLERANCE) {
                 _enemy.WavePath.IncrementBezierPoint();
-                return;
+                continue;
             }
         }
 
