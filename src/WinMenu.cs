@@ -113,6 +113,7 @@ public class WinMenu : AnimatedMenu
         }
         _maskInitSize = starsMask.size;
         _ribbonOriginalPos = redRibbon.transform.localPosition;
+        _dorraviaOriginalPos = dorravia.transform.localPosition;
         base.Awake();
     }
 
@@ -567,7 +568,7 @@ public class WinMenu : AnimatedMenu
             int energy = PlayerData.GetHeroEnergy(PlayerData.CurrentHero);
             LevelsData info = Resources.Load<LevelsData>("RuntimePrefabs/GameData/LevelsData");
             if (PlayerData.CurrentLevel == 30 || PlayerData.CurrentLevel == 3 || PlayerData.CurrentLevel % 15 == 0 ||
-                PlayerData.ShowTutorial || energy < info.commonLevelsData[PlayerData.CurrentLevel - 1].energy)
+                PlayerData.ShowTutorial || energy < info.commonLevelsData[PlayerData.CurrentLevel].energy)
             {
                 LevelUIManager.GetInstance().OpenMap();
             }
