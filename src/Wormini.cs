@@ -58,7 +58,7 @@ public class Wormini : BossEnemy
 
     public static Wormini GetNewInstance()
     {
-		Wormini wormini = Instantiate(PoolManager.Instance.EnemyPrefabsList[EENEMY_TYPE.WORMINI]) as Wormini;
+		Wormini wormini = PoolManager.Instance.EnemyPrefabsList.ContainsKey(EENEMY_TYPE.WORMINI) ? Instantiate(PoolManager.Instance.EnemyPrefabsList[EENEMY_TYPE.WORMINI]) as Wormini : null;
 
 		if(wormini == null)
 		{
@@ -95,7 +95,7 @@ public class Wormini : BossEnemy
 		PoolManager.Instance.PopulateEnemyPool(EENEMY_TYPE.PURPLE, 20);
 		PoolManager.Instance.PopulateEnemyPool(EENEMY_TYPE.BLUE, 20);
 		PoolManager.Instance.PopulateEnemyPool(EENEMY_TYPE.GREEN, 1);
-		PoolManager.Instance.PopulateEnemyPool(EENEMY_TYPE.GREEN, 1);
+		PoolManager.Instance.PopulateEnemyPool(EENEMY_TYPE.RED, 1);
 	}
 
 	protected override void AddBehavior(EENEMY_BEHAVIOR newBehavior)
