@@ -109,12 +109,17 @@ public class XMLReader
                 List<XMLAttribute> attributes = new List<XMLAttribute>();
                 for (int i = 1; i < tags.Length; i++)
                 {
-                    string[] attributeData = tags[i].Split('=');
-                    if (string.IsNullOrEmpty(tags[i]))
+                    string[] attributeData = tags[i].Split(new[] { '=' }, 2);
+                    if (string.IsNullOrEmpty(tags[i]) || attributeData.Length < 2)
                     {
                         continue;
                     }
                     string attributeValue = attributeData[1].Trim();
+                    char quote = attributeValue.Length > 0 ? attributeValue[0] : '\0';
+                    while ((quote == '"' || quote == '\'') && (attributeValue.Length < 2 || attributeValue[attributeValue.Length - 1] != quote) && i + 1 < tags.Length)
+                    {
+                        attributeValue += " " + tags[++i];
+                    }
                     attributes.Add(new XMLAttribute(attributeData[0], attributeValue.Substring(1, attributeValue.Length - 2)));
                 }
                 XMLTag child = new XMLTag(tagName, element, attributes.ToArray(), current, parentLevel);
