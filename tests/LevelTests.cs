@@ -207,6 +207,21 @@ public class LevelTests : GameTest
 		Assert.True(Sent("level_left"));
 	}
 
+	// A restart while the cup is down for a smashed enemy's returning ball: the new game starts with the cup idle.
+	[Fact]
+	public void RestartWhileTheCupIsDownStartsWithTheCupIdle()
+	{
+		ToMap();
+		Play();
+		var cup = Dorravia.Instance.GetComponent<tk2dSpriteAnimator>();
+		Until(() => { Do("click Purple Enemy"); return cup.CurrentClip.name == "Go Down"; });
+		Do("click Dorravia");
+		Do("click Restart");
+		Until(() => UI.levelMenu.gameObject.activeSelf);
+		Play();
+		Assert.True(Dorravia.Instance.IsDorraviaIdle());
+	}
+
 	// Level 2 again after each restart, its star scores set around the final score so that 0 to 3 are reached.
 	[Fact]
 	public void StarsAtEachStarScore()
