@@ -12,6 +12,9 @@ public class BootTests : GameTest
 		Assert.Equal("Level", SceneManager.GetActiveScene().name);
 		Assert.NotNull(LevelManager.GetInstance());
 		Assert.Equal(1, PlayerData.CurrentLevel);
+		// Meanwhile the bundles download in the background, in real time.
+		for (int i = 0; i < 1000 && !BundleLoader.Instance.AreBundlesDownloaded(); i++) { EngineHost.Frame(); System.Threading.Thread.Sleep(10); }
+		Assert.True(BundleLoader.Instance.AreBundlesDownloaded());
 
 		PlayerData.SetScore(1, 100, 1, PlayerData.INITIAL_HERO);
 		NewRun();
