@@ -195,6 +195,9 @@ public class ArenaTests : GameTest
 		Do("offline");
 		Play();
 		Assert.Equal("No connection", MainNotification.Instance.textNotification_Title.text);
+		Do("send ArenaMenu ConnectFacebook");   // the leaderboard's Facebook button, offline: the menu stays
+		Do("frames 10");
+		Assert.NotNull(Find<ArenaMenu>());
 		Do("online");
 		Play();
 		Assert.NotNull(Find<MapTutorialScreen>()); // the energy popup's first time
