@@ -233,6 +233,26 @@ public class ArenaTests : GameTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
+	// An event for a hero that the game doesn't have is left out of the list: the next event takes its slot.
+	[Fact]
+	public void EventForAHeroNotInTheGameIsLeftOut()
+	{
+		using var server = new GameServerProcess(DataDir, seed =>
+		{
+			seed["events"][0]["allowedHeroes"] = new System.Text.Json.Nodes.JsonArray(99);
+			seed["events"][1]["timeStart"] = -1;
+			seed["events"][1]["timeEnd"] = 24;
+		});
+		PlayerData.MaxLevel = 5;
+		PlayerData.NextReward_Timestamp = int.MaxValue;
+		Boot(700);
+		SignIn();
+		Do("click arenaButton");
+		Do("frames 60");
+		ArenaSlot slot = Assert.Single(UnityEngine.Object.FindObjectsOfType<ArenaSlot>());
+		Assert.Equal("Agnes Cup", slot.title.text);
+	}
+
 	[Fact]
 	public void GoldenBounciniTimeIsCappedAt99()
 	{
