@@ -60,6 +60,16 @@ public class ServerTests : GameTest
 		Assert.Equal(MapMenu.InitTimestamp, ServerManager.Instance.GlobalTimestamp);
 	}
 
+	// An installed version newer than the store's asks for no update, and the vars after it still count.
+	[Fact]
+	public void GameVarsShutDownWithNoUpdateToAskFor()
+	{
+		using var server = Server(seed => seed["gamevars"] = new JsonObject { ["Google Play"] = "0.0.1", ["ShutDown"] = "1" });
+		Menu();
+		Assert.False(MainNotification.Instance.textNotification.activeSelf);
+		Assert.True(EngineHost.QuitRequested);
+	}
+
 	[Fact]
 	public void ServerRefusingTheGame_NoUpdateNoQuitNoClock()
 	{
