@@ -119,6 +119,10 @@ public class ServerTests : GameTest
 			Do("click Close Failed Code");
 		}
 		Assert.Equal((coins + 500, crystals), (PlayerData.Coins, PlayerData.Crystals));
+		// Back online, the code that failed offline can be tried again.
+		Do("online");
+		Redeem("CRYSTALS10");
+		Assert.True(codes.redeemScreen.activeSelf);
 	}
 
 	[Fact]
