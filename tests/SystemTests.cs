@@ -355,6 +355,14 @@ public class SystemTests : GameTest
 		Do("frames 10");
 		Assert.False(MainHUD.Instance.storeMenu.gameObject.activeSelf);
 
+		// The store closes two popups at once, and their back handlers with them.
+		Do("send MainNotification ActivateEnergyNotification");
+		Do("send MainNotification ActivateStoreNotification true");
+		Do("send MainHUD OpenStore");
+		Do("frames 10");
+		Do("back");
+		Do("frames 10");
+
 		// The buy popup reopened from under the store popup leaves no stale back handler when it closes.
 		PlayerData.Crystals = 0;
 		foreach (string name in new[] { "heroButton(Clone)#3", "Buy Hero", "Buy Confirm", "Store Back", "Buy Back" })
