@@ -215,38 +215,38 @@ public class Level : MonoBehaviour
         else
         {
             float percent = 1f - FRIEND_EASE_PERCENT;
-            int index1 = Missions[0].OriginalGoal;
-            int result1 = Missions[0].OriginalGoal;
+            int previousGoal = Missions[0].OriginalGoal;
+            int reducedGoal = Missions[0].OriginalGoal;
 
             for (int i = 0; i < PlayerData.FriendsUsed; i++)
             {
-                result1 = Mathf.FloorToInt(index1 * percent);
-                if (result1 == index1)
+                reducedGoal = Mathf.FloorToInt(previousGoal * percent);
+                if (reducedGoal == previousGoal)
                 {
-                    result1--;
+                    reducedGoal--;
                 }
-                index1 = result1;
+                previousGoal = reducedGoal;
             }
             
-            firstMissionGoal = result1;
+            firstMissionGoal = reducedGoal;
             Missions[0].Goal = firstMissionGoal;
             
             if (missionCount > 1)
             {
-                index1 = Missions[1].OriginalGoal;
-                result1 = Missions[1].OriginalGoal;
+                previousGoal = Missions[1].OriginalGoal;
+                reducedGoal = Missions[1].OriginalGoal;
                 
                 for (int i = 0; i < PlayerData.FriendsUsed; i++)
                 {
-                    result1 = Mathf.FloorToInt(index1 * percent);
-                    if (result1 == index1)
+                    reducedGoal = Mathf.FloorToInt(previousGoal * percent);
+                    if (reducedGoal == previousGoal)
                     {
-                        result1--;
+                        reducedGoal--;
                     }
-                    index1 = result1;
+                    previousGoal = reducedGoal;
                 }
                 
-                secondMissionGoal = result1;
+                secondMissionGoal = reducedGoal;
                 Missions[1].Goal = secondMissionGoal;
             }
         }
@@ -279,11 +279,11 @@ public class Level : MonoBehaviour
         //Missions
         if (isBossLevel)
         {
-            BossMission barco = GameManager.Instance.gameObject.AddComponent<BossMission>();
+            BossMission bossMission = GameManager.Instance.gameObject.AddComponent<BossMission>();
             EBOSS_TYPE bossType = (EBOSS_TYPE)System.Enum.Parse(typeof(EBOSS_TYPE), missionBossType.ToString());
             
-            barco.SetMission(bossType, 1, missionBossLife);
-            Missions.Add(barco);
+            bossMission.SetMission(bossType, 1, missionBossLife);
+            Missions.Add(bossMission);
         }
         else
         {
@@ -448,28 +448,28 @@ public class Level : MonoBehaviour
         switch (missionType)
         {
             case EMISSION_TYPE.KILL:
-                KillMission barco = GameManager.Instance.gameObject.AddComponent<KillMission>();
+                KillMission killMission = GameManager.Instance.gameObject.AddComponent<KillMission>();
                 int missType = -1;
                 if (missionEnemyType != EENEMY_MISSION_TYPE.ALL)
                 {
                     missType = (int)missionEnemyType;
                 }
-                barco.SetMission(missType, missionGoal);
-                Missions.Add(barco);
+                killMission.SetMission(missType, missionGoal);
+                Missions.Add(killMission);
                 break;
                 
             case EMISSION_TYPE.BOSS:
-                BossMission barco1 = GameManager.Instance.gameObject.AddComponent<BossMission>();
+                BossMission bossMission = GameManager.Instance.gameObject.AddComponent<BossMission>();
                 
                 missType = (int)missionEnemyType;
-                barco1.SetMission((EBOSS_TYPE)missType, 1, missionGoal);
-                Missions.Add(barco1);
+                bossMission.SetMission((EBOSS_TYPE)missType, 1, missionGoal);
+                Missions.Add(bossMission);
                 break;
                 
             case EMISSION_TYPE.SCORE:
-                ScoreMission barco2 = GameManager.Instance.gameObject.AddComponent<ScoreMission>();
-                barco2.SetMission(missionGoal);
-                Missions.Add(barco2);
+                ScoreMission scoreMission = GameManager.Instance.gameObject.AddComponent<ScoreMission>();
+                scoreMission.SetMission(missionGoal);
+                Missions.Add(scoreMission);
                 break;
                 
             default:
