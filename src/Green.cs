@@ -16,11 +16,11 @@ public class Green : WalkerEnemy
 
 	public static Green CreateNewInstance()
 	{
-		GameObject gameObject = Resources.Load("RuntimePrefabs/Enemies/GreenEnemy", typeof(GameObject)) as GameObject;
-		Green component = UnityEngine.Object.Instantiate(gameObject).GetComponent<Green>();
-		component.transform.position = new Vector2(20f, 10f);
-		component.IsClone = false;
-		return component;
+		GameObject enemyPrefab = Resources.Load("RuntimePrefabs/Enemies/GreenEnemy", typeof(GameObject)) as GameObject;
+		Green newInstance = UnityEngine.Object.Instantiate(enemyPrefab).GetComponent<Green>();
+		newInstance.transform.position = new Vector2(20f, 10f);
+		newInstance.IsClone = false;
+		return newInstance;
 	}
 
 	public static Green GetNewInstance()
@@ -39,8 +39,8 @@ public class Green : WalkerEnemy
 	public override void PopulatePool()
 	{
 		base.PopulatePool();
-		PoolManager.Instance.PopulateEnemyPool(EENEMY_TYPE.PURPLE, 20);
-		PoolManager.Instance.PopulateEnemyPool(EENEMY_TYPE.BLUE, 20);
+		PoolManager.Instance.PopulateEnemyPool(EENEMY_TYPE.PURPLE, PoolManager.ENEMY_DEFAULT_POOL_CAPACITY);
+		PoolManager.Instance.PopulateEnemyPool(EENEMY_TYPE.BLUE, PoolManager.ENEMY_DEFAULT_POOL_CAPACITY);
 	}
 
 	public override void Spawn(Vector3 position, bool forced, EENEMY_BEHAVIOR startBehavior, float startScale)
@@ -53,65 +53,65 @@ public class Green : WalkerEnemy
 	{
 		if (UnityEngine.Random.Range(0, 100) < BehaviorsData.EnemySplitChance && GameManager.Instance.AttackPower == 1)
 		{
-			Vector2 vector = new Vector2(0f - BehaviorsData.RunDirection.y, BehaviorsData.RunDirection.x);
+			Vector2 leftNormal = new Vector2(0f - BehaviorsData.RunDirection.y, BehaviorsData.RunDirection.x);
 			Vector3 position = CachedTransform.position;
-			Vector2 vector2 = new Vector2(position.x, position.y) + vector.normalized * 1.5f;
-			Vector3 vector3 = new Vector3(vector2.x, vector2.y, vector2.y);
-			Vector3 vector4 = vector3 - position;
-			vector4 = new Vector3(vector4.x, vector4.y, 0f);
-			Vector2 vector5 = new Vector2(BehaviorsData.RunDirection.y, 0f - BehaviorsData.RunDirection.x);
-			Vector3 position2 = CachedTransform.position;
-			Vector2 vector6 = new Vector2(position2.x, position2.y) + vector5.normalized * 1.5f;
-			Vector3 vector7 = new Vector3(vector6.x, vector6.y, vector6.y);
-			Vector3 vector8 = vector7 - position2;
-			vector8 = new Vector3(vector8.x, vector8.y, 0f);
+			Vector2 leftPoint = new Vector2(position.x, position.y) + leftNormal.normalized * 1.5f;
+			Vector3 leftStart = new Vector3(leftPoint.x, leftPoint.y, leftPoint.y);
+			Vector3 leftDisplacement = leftStart - position;
+			leftDisplacement = new Vector3(leftDisplacement.x, leftDisplacement.y, 0f);
+			Vector2 rightNormal = new Vector2(BehaviorsData.RunDirection.y, 0f - BehaviorsData.RunDirection.x);
+			Vector3 rightOrigin = CachedTransform.position;
+			Vector2 rightPoint = new Vector2(rightOrigin.x, rightOrigin.y) + rightNormal.normalized * 1.5f;
+			Vector3 rightStart = new Vector3(rightPoint.x, rightPoint.y, rightPoint.y);
+			Vector3 rightDisplacement = rightStart - rightOrigin;
+			rightDisplacement = new Vector3(rightDisplacement.x, rightDisplacement.y, 0f);
 			List<EnemySpawn> nextEnemies = base.GetNextEnemies(false);
-			EnemySpawn enemySpawn = nextEnemies[0];
-			EnemySpawn enemySpawn2 = new EnemySpawn(nextEnemies[0]);
-			EnemySpawn enemySpawn3 = new EnemySpawn(nextEnemies[0]);
-			enemySpawn.EnemyType = EnemyData.DEVOLUTION_ENEMY_TYPES[EENEMY_TYPE.GREEN][0];
-			enemySpawn2.EnemyType = EnemyData.DEVOLUTION_ENEMY_TYPES[EENEMY_TYPE.GREEN][0];
-			enemySpawn3.EnemyType = EnemyData.DEVOLUTION_ENEMY_TYPES[EENEMY_TYPE.GREEN][0];
-			enemySpawn.Life = 1;
-			enemySpawn2.Life = 1;
-			enemySpawn3.Life = 1;
-			enemySpawn.SpawnPosition = CachedTransform.position;
-			enemySpawn2.SpawnPosition = CachedTransform.position;
-			enemySpawn3.SpawnPosition = CachedTransform.position;
-			enemySpawn.IsForcedSpawn = _wasForcedSpawned;
-			enemySpawn2.IsForcedSpawn = false;
-			enemySpawn3.IsForcedSpawn = false;
-			enemySpawn.IsSplitEnemy = true;
-			enemySpawn.ParentType = EENEMY_TYPE.GREEN;
-			enemySpawn.StartBehavior = EENEMY_BEHAVIOR.GROW;
-			enemySpawn2.StartBehavior = EENEMY_BEHAVIOR.SLIDE_GROW;
-			enemySpawn3.StartBehavior = EENEMY_BEHAVIOR.SLIDE_GROW;
-			enemySpawn.StartPosition = base.transform.position;
-			enemySpawn2.StartPosition = vector3;
-			enemySpawn3.StartPosition = vector7;
-			enemySpawn.StartDelay = 0f;
-			enemySpawn2.StartDelay = 0.1f;
-			enemySpawn3.StartDelay = 0.2f;
-			enemySpawn.RunDirection = BehaviorsData.RunDirection;
-			enemySpawn2.RunDirection = BehaviorsData.RunDirection;
-			enemySpawn3.RunDirection = BehaviorsData.RunDirection;
-			enemySpawn.RunSpeed = BehaviorsData.RunSpeed;
-			enemySpawn2.RunSpeed = BehaviorsData.RunSpeed;
-			enemySpawn3.RunSpeed = BehaviorsData.RunSpeed;
+			EnemySpawn centerSpawn = nextEnemies[0];
+			EnemySpawn leftSpawn = new EnemySpawn(nextEnemies[0]);
+			EnemySpawn rightSpawn = new EnemySpawn(nextEnemies[0]);
+			centerSpawn.EnemyType = EnemyData.DEVOLUTION_ENEMY_TYPES[EENEMY_TYPE.GREEN][0];
+			leftSpawn.EnemyType = EnemyData.DEVOLUTION_ENEMY_TYPES[EENEMY_TYPE.GREEN][0];
+			rightSpawn.EnemyType = EnemyData.DEVOLUTION_ENEMY_TYPES[EENEMY_TYPE.GREEN][0];
+			centerSpawn.Life = 1;
+			leftSpawn.Life = 1;
+			rightSpawn.Life = 1;
+			centerSpawn.SpawnPosition = CachedTransform.position;
+			leftSpawn.SpawnPosition = CachedTransform.position;
+			rightSpawn.SpawnPosition = CachedTransform.position;
+			centerSpawn.IsForcedSpawn = _wasForcedSpawned;
+			leftSpawn.IsForcedSpawn = false;
+			rightSpawn.IsForcedSpawn = false;
+			centerSpawn.IsSplitEnemy = true;
+			centerSpawn.ParentType = EENEMY_TYPE.GREEN;
+			centerSpawn.StartBehavior = EENEMY_BEHAVIOR.GROW;
+			leftSpawn.StartBehavior = EENEMY_BEHAVIOR.SLIDE_GROW;
+			rightSpawn.StartBehavior = EENEMY_BEHAVIOR.SLIDE_GROW;
+			centerSpawn.StartPosition = base.transform.position;
+			leftSpawn.StartPosition = leftStart;
+			rightSpawn.StartPosition = rightStart;
+			centerSpawn.StartDelay = 0f;
+			leftSpawn.StartDelay = 0.1f;
+			rightSpawn.StartDelay = 0.2f;
+			centerSpawn.RunDirection = BehaviorsData.RunDirection;
+			leftSpawn.RunDirection = BehaviorsData.RunDirection;
+			rightSpawn.RunDirection = BehaviorsData.RunDirection;
+			centerSpawn.RunSpeed = BehaviorsData.RunSpeed;
+			leftSpawn.RunSpeed = BehaviorsData.RunSpeed;
+			rightSpawn.RunSpeed = BehaviorsData.RunSpeed;
 			if (WavePath != null)
 			{
-				enemySpawn.WavePath.PathDisplacement = Vector3.zero;
-				enemySpawn2.WavePath.PathDisplacement = vector4;
-				enemySpawn3.WavePath.PathDisplacement = vector8;
-				enemySpawn2.WavePath.UpdatePath();
-				enemySpawn3.WavePath.UpdatePath();
+				centerSpawn.WavePath.PathDisplacement = Vector3.zero;
+				leftSpawn.WavePath.PathDisplacement = leftDisplacement;
+				rightSpawn.WavePath.PathDisplacement = rightDisplacement;
+				leftSpawn.WavePath.UpdatePath();
+				rightSpawn.WavePath.UpdatePath();
 			}
-			BehaviorsData.NextEnemies.Add(EnemyManager.Instance.SpawnEnemy(enemySpawn));
-			BehaviorsData.NextEnemies.Add(EnemyManager.Instance.SpawnEnemy(enemySpawn2));
-			BehaviorsData.NextEnemies.Add(EnemyManager.Instance.SpawnEnemy(enemySpawn3));
+			BehaviorsData.NextEnemies.Add(EnemyManager.Instance.SpawnEnemy(centerSpawn));
+			BehaviorsData.NextEnemies.Add(EnemyManager.Instance.SpawnEnemy(leftSpawn));
+			BehaviorsData.NextEnemies.Add(EnemyManager.Instance.SpawnEnemy(rightSpawn));
 			if (_wasForcedSpawned)
 			{
-				enemySpawn.SmashedList = new List<SmashedEnemyData>();
+				centerSpawn.SmashedList = new List<SmashedEnemyData>();
 			}
 			else
 			{

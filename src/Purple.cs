@@ -14,11 +14,11 @@ public class Purple : WalkerEnemy
 
 	public static Purple CreateNewInstance()
 	{
-		GameObject gameObject = Resources.Load("RuntimePrefabs/Enemies/PurpleEnemy", typeof(GameObject)) as GameObject;
-		Purple component = UnityEngine.Object.Instantiate(gameObject).GetComponent<Purple>();
-		component.transform.position = new Vector2(20f, 0f);
-		component.IsClone = false;
-		return component;
+		GameObject enemyPrefab = Resources.Load("RuntimePrefabs/Enemies/PurpleEnemy", typeof(GameObject)) as GameObject;
+		Purple newInstance = UnityEngine.Object.Instantiate(enemyPrefab).GetComponent<Purple>();
+		newInstance.transform.position = new Vector2(20f, 0f);
+		newInstance.IsClone = false;
+		return newInstance;
 	}
 
 	public static Purple GetNewInstance()

@@ -16,11 +16,11 @@ public class Red : WalkerEnemy
 
 	public static Red CreateNewInstance()
 	{
-		GameObject gameObject = Resources.Load("RuntimePrefabs/Enemies/RedEnemy", typeof(GameObject)) as GameObject;
-		Red component = UnityEngine.Object.Instantiate(gameObject).GetComponent<Red>();
-		component.transform.position = new Vector2(20f, 15f);
-		component.IsClone = false;
-		return component;
+		GameObject enemyPrefab = Resources.Load("RuntimePrefabs/Enemies/RedEnemy", typeof(GameObject)) as GameObject;
+		Red newInstance = UnityEngine.Object.Instantiate(enemyPrefab).GetComponent<Red>();
+		newInstance.transform.position = new Vector2(20f, 15f);
+		newInstance.IsClone = false;
+		return newInstance;
 	}
 
 	public static Red GetNewInstance()
@@ -39,9 +39,9 @@ public class Red : WalkerEnemy
 	public override void PopulatePool()
 	{
 		base.PopulatePool();
-		PoolManager.Instance.PopulateEnemyPool(EENEMY_TYPE.PURPLE, 20);
-		PoolManager.Instance.PopulateEnemyPool(EENEMY_TYPE.BLUE, 20);
-		PoolManager.Instance.PopulateEnemyPool(EENEMY_TYPE.GREEN, 20);
+		PoolManager.Instance.PopulateEnemyPool(EENEMY_TYPE.PURPLE, PoolManager.ENEMY_DEFAULT_POOL_CAPACITY);
+		PoolManager.Instance.PopulateEnemyPool(EENEMY_TYPE.BLUE, PoolManager.ENEMY_DEFAULT_POOL_CAPACITY);
+		PoolManager.Instance.PopulateEnemyPool(EENEMY_TYPE.GREEN, PoolManager.ENEMY_DEFAULT_POOL_CAPACITY);
 	}
 
 	public override bool CanEvolve()
