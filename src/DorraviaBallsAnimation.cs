@@ -46,8 +46,8 @@ public class DorraviaBallsAnimation : MonoBehaviour
 		base.transform.localRotation = Quaternion.identity;
 		// MoveFrom jumps to local x -12, then returns to the current position over 0.4 s after the
 		// 0.8 s delay.
-		iTween.MoveFrom(base.gameObject, iTween.Hash("x", -12f, "y", 0f, "time", 0.4f, "delay", 0.8f, "easetype", iTween.EaseType.easeOutCirc, "oncomplete", "StartAnimation", "islocal", true));
-		iTween.RotateFrom(base.gameObject, iTween.Hash("z", -15f, "time", 0.8f, "delay", 0.8f, "easetype", iTween.EaseType.easeOutCirc, "islocal", true));
+		iTween.MoveFrom(base.gameObject, iTween.Hash("x", _ANIMATION_OFFSET_X, "y", _ANIMATION_OFFSET_Y, "time", 0.4f, "delay", _ANIMATION_DELAY_TIME, "easetype", iTween.EaseType.easeOutCirc, "oncomplete", "StartAnimation", "islocal", true));
+		iTween.RotateFrom(base.gameObject, iTween.Hash("z", _ANIMATION_INIT_ANGLE, "time", 0.8f, "delay", _ANIMATION_DELAY_TIME, "easetype", iTween.EaseType.easeOutCirc, "islocal", true));
 		SystemManager.Instance.NextFramesExecution(2, delegate
 		{
 			_animator.enabled = false;
@@ -62,7 +62,7 @@ public class DorraviaBallsAnimation : MonoBehaviour
 	private void SpawnBalls()
 	{
 		_spawnCoroutine = SpawnBalls_Coroutine();
-		if (PlayerData.MaxLevel > 0)
+		if (PlayerData.MaxLevel > _UNLOCK_ANIMATION_LEVEL)
 		{
 			StartCoroutine(_spawnCoroutine);
 		}
@@ -86,8 +86,8 @@ public class DorraviaBallsAnimation : MonoBehaviour
 				// second point negates the angle at double radius. For example, 90° gives (0, 10)
 				// then (0, -20).
 				float randomAngle = UnityEngine.Random.Range(0f, 1f) * Mathf.PI / 2f + Mathf.PI / 4f;
-				Vector3 randomPoint = ball.transform.position + new Vector3(Mathf.Cos(randomAngle) * 10f, Mathf.Sin(randomAngle) * 10f, -0.03f);
-				Vector3 randomPoint2 = ball.transform.position + new Vector3(Mathf.Cos(0f - randomAngle) * 10f * 2f, Mathf.Sin(0f - randomAngle) * 10f * 2f, -0.05f);
+				Vector3 randomPoint = ball.transform.position + new Vector3(Mathf.Cos(randomAngle) * _OFFSET_PATH_RADIUS, Mathf.Sin(randomAngle) * _OFFSET_PATH_RADIUS, -0.03f);
+				Vector3 randomPoint2 = ball.transform.position + new Vector3(Mathf.Cos(0f - randomAngle) * _OFFSET_PATH_RADIUS * 2f, Mathf.Sin(0f - randomAngle) * _OFFSET_PATH_RADIUS * 2f, -0.05f);
 				Vector3[] path = new Vector3[3]
 				{
 					ball.transform.position,
@@ -96,22 +96,22 @@ public class DorraviaBallsAnimation : MonoBehaviour
 				};
 				// The pooled object is passed back so that DestroyBall on this emblem can return
 				// it.
-				iTween.MoveTo(ball.gameObject, iTween.Hash("path", path, "time", 1.5f, "easetype", iTween.EaseType.linear, "oncomplete", "DestroyBall", "oncompleteparams", origBall, "oncompletetarget", base.gameObject));
-				iTween.ScaleTo(ball.gameObject, iTween.Hash("x", 2.5f, "y", 2.5f, "time", 1.5f, "easetype", iTween.EaseType.easeOutSine));
+				iTween.MoveTo(ball.gameObject, iTween.Hash("path", path, "time", _BALLS_ANIMATION_TIME, "easetype", iTween.EaseType.linear, "oncomplete", "DestroyBall", "oncompleteparams", origBall, "oncompletetarget", base.gameObject));
+				iTween.ScaleTo(ball.gameObject, iTween.Hash("x", _BALLS_ANIMATION_SCALE, "y", _BALLS_ANIMATION_SCALE, "time", _BALLS_ANIMATION_TIME, "easetype", iTween.EaseType.easeOutSine));
 			}
-			yield return new WaitForSeconds(0.1f);
+			yield return new WaitForSeconds(_BALLS_SPAWN_TIME);
 		}
 	}
 
-	private void DestroyBall(Object eye)
+	private void DestroyBall(Object pooledBall)
 	{
-		MonoBehaviour monoBehaviour = eye as MonoBehaviour;
+		MonoBehaviour ball = pooledBall as MonoBehaviour;
 		// Scale and layer are reset before the push, so a reused ball starts at normal size
 		// outside the UI layer.
-		monoBehaviour.transform.localScale = Vector3.one;
-		iTween.Stop(monoBehaviour.gameObject);
-		SystemManager.SetLayerRecursive(monoBehaviour.transform, LayerMask.NameToLayer("Default"));
-		PoolManager.Instance.PushObject(EPOOL_TYPE.BALL, eye);
+		ball.transform.localScale = Vector3.one;
+		iTween.Stop(ball.gameObject);
+		SystemManager.SetLayerRecursive(ball.transform, LayerMask.NameToLayer("Default"));
+		PoolManager.Instance.PushObject(EPOOL_TYPE.BALL, pooledBall);
 	}
 
 	private void StopSpawn()
