@@ -40,10 +40,10 @@ public class InputManager : MonoBehaviour
 
 	protected virtual void Awake()
 	{
-		GameObject gameObject = new GameObject("InputDisabler");
-		gameObject.transform.parent = base.transform;
-		gameObject.transform.position = new Vector3(0f, 0f, -10f);
-		this._inputDisabler = gameObject.AddComponent<BoxCollider2D>();
+		GameObject disablerObject = new GameObject("InputDisabler");
+		disablerObject.transform.parent = base.transform;
+		disablerObject.transform.position = new Vector3(0f, 0f, -10f);
+		this._inputDisabler = disablerObject.AddComponent<BoxCollider2D>();
 		this._inputDisabler.size = new Vector2(1000f, 1000f);
 		this._inputDisabler.enabled = false;
 		this._input = new InputMobile();

@@ -94,12 +94,12 @@ public class ScoreMultiplier : MonoBehaviour {
     /// Static function to get a ScoreMultiplier instance
     /// </summary>
     public static ScoreMultiplier GetNewInstance() {
-        ScoreMultiplier __instance = Instantiate(GameManager.Instance.GameAssets.scoreMultiplier) as ScoreMultiplier;
+        ScoreMultiplier instance = Instantiate(GameManager.Instance.GameAssets.scoreMultiplier);
 
         // reset scale value (since it's a child of a sprite)
-        __instance.transform.localScale = Vector3.one;
+        instance.transform.localScale = Vector3.one;
 
-        return __instance;
+        return instance;
     }
 
     public void SetScore(int score, bool isTimeExtension) {
