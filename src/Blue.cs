@@ -20,7 +20,7 @@ public class Blue : WalkerEnemy
 	public static Blue CreateNewInstance()
 	{
 		GameObject enemyPrefab = Resources.Load("RuntimePrefabs/Enemies/BlueEnemy", typeof( GameObject ) ) as GameObject;
-		Blue newInstance = (Instantiate(enemyPrefab) as GameObject).GetComponent<Blue>() as Blue;
+		Blue newInstance = Instantiate(enemyPrefab).GetComponent<Blue>();
 		newInstance.transform.position = new Vector2( 20.0f, 5.0f );
 		newInstance.IsClone = false;
 		return newInstance;

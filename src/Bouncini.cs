@@ -26,7 +26,7 @@ public class Bouncini : BouncerEnemy
 	public static Bouncini CreateNewInstance()
 	{
 		GameObject enemyPrefab = Resources.Load("RuntimePrefabs/Enemies/BounciniEnemy", typeof( GameObject ) ) as GameObject;
-		Bouncini newInstance = (Instantiate(enemyPrefab) as GameObject).GetComponent<Bouncini>() as Bouncini;
+		Bouncini newInstance = Instantiate(enemyPrefab).GetComponent<Bouncini>();
 		newInstance.transform.position = new Vector2( 20.0f, 0.0f );
 		newInstance.IsClone = false;
 		return newInstance;

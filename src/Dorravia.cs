@@ -220,8 +220,7 @@ public class Dorravia : MonoBehaviour
     public bool IsDorraviaIdle()
     {
         // Idle only when nothing is in flight and the idle clip is playing.
-        bool isIdle = _incomingBalls.Count == 0 && _currentAnimation == _IDLE_ANIMATION;
-        return isIdle;
+        return _incomingBalls.Count == 0 && _currentAnimation == _IDLE_ANIMATION;
     }
 
     private void LevelStateChanged(ELEVEL_STATE previousState, ELEVEL_STATE newState)

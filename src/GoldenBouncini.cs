@@ -25,7 +25,7 @@ public class GoldenBouncini : BouncerEnemy
 	public static GoldenBouncini CreateNewInstance()
 	{
 		GameObject enemyPrefab = Resources.Load("RuntimePrefabs/Enemies/GoldenBounciniEnemy", typeof( GameObject ) ) as GameObject;
-		GoldenBouncini newInstance = (Instantiate(enemyPrefab) as GameObject).GetComponent<GoldenBouncini>() as GoldenBouncini;
+		GoldenBouncini newInstance = Instantiate(enemyPrefab).GetComponent<GoldenBouncini>();
 		newInstance.transform.position = new Vector2( 20.0f, 0.0f );
 		newInstance.IsClone = false;
 		return newInstance;

@@ -185,7 +185,7 @@ public class MainNotification : MonoBehaviour
 		textNotification.SetActive(false);
 		heroNotification.SetActive(false);
 		
-		EventEndNotification n = (Instantiate(Resources.Load(_EVENT_END_PATH) as GameObject) as GameObject).GetComponent<EventEndNotification>();
+		EventEndNotification n = Instantiate(Resources.Load(_EVENT_END_PATH) as GameObject).GetComponent<EventEndNotification>();
 		n.SetInfo(eventId, rank, hero);
 	}
 	public void ActivateHeroNotification(EHERO_TYPE hero)

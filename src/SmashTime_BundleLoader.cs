@@ -761,7 +761,7 @@ public class SmashTime_BundleLoader : BundleLoader
 						yield break;
 					}
 					
-					GameObject asset = Instantiate(assetRequest.asset as GameObject) as GameObject;
+					GameObject asset = Instantiate(assetRequest.asset as GameObject);
 					
 					if (asset != null)
 					{

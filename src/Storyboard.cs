@@ -718,7 +718,7 @@ public class Storyboard : MonoBehaviour
                     {
                         if (_balloon == null)
                         {
-                            _balloon = (GameObject)Instantiate(Resources.Load("RuntimePrefabs/Tutorial/StoryboardBalloon") as GameObject);
+                            _balloon = Instantiate(Resources.Load("RuntimePrefabs/Tutorial/StoryboardBalloon") as GameObject);
                         }
 
                         SystemManager.Instance.NextFramesExecution(1, delegate()
