@@ -63,7 +63,7 @@ public class ArenaManager : GameManager
 				}
 			}
 
-			if(TimeOutTimer < 5 && !CurrentArena.SpawnedFinalGoldenBouncini)
+			if(TimeOutTimer < Arena.GOLDEN_BOUNCINI_FINAL_SECONDS_SPAWN && !CurrentArena.SpawnedFinalGoldenBouncini)
 			{
 				CurrentArena.SpawnGoldenBouncini(EGOLDEN_BOUNCINI_BONUS_TYPE.LAST_5_SECONDS);
 			}

@@ -42,7 +42,7 @@ public class AutoMove : MonoBehaviour
 			iTween.Stop(base.gameObject);
 			// The target is measured from the start position. For example, three characters with
 			// reverse off give x = start + 0.4 × 3 = start + 1.2, reached in 0.3 s.
-			iTween.MoveTo(movableObject.gameObject, iTween.Hash("x", _initialPos.x + 0.4f * (float)_numChars * (float)((!reverse) ? 1 : (-1)), "time", 0.3f, "islocal", true, "easetype", iTween.EaseType.linear));
+			iTween.MoveTo(movableObject.gameObject, iTween.Hash("x", _initialPos.x + _CHAR_SPACING * _numChars * ((!reverse) ? 1 : (-1)), "time", _TWEEN_TIME, "islocal", true, "easetype", iTween.EaseType.linear));
 		}
 	}
 }

@@ -172,10 +172,10 @@ public class Blargh : BossEnemy
     //Populamos la pool con la cantidad correspondiente
     public override void PopulatePool()
     {
-        PoolManager.Instance.PopulateEnemyPool(EENEMY_TYPE.BLARGH, 3);
+        PoolManager.Instance.PopulateEnemyPool(EENEMY_TYPE.BLARGH, PoolManager.BOSS_POOL_CAPACITY);
         if (LevelManager.GetInstance().CurrentLevel.isBossLevel)
         {
-            PoolManager.Instance.PopulateEnemyPool(EENEMY_TYPE.PURPLE, 20);
+            PoolManager.Instance.PopulateEnemyPool(EENEMY_TYPE.PURPLE, PoolManager.ENEMY_DEFAULT_POOL_CAPACITY);
         }
     }
 

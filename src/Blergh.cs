@@ -94,14 +94,14 @@ public class Blergh: BossEnemy
 
     public override void PopulatePool()
     {
-        PoolManager.Instance.PopulateEnemyPool(EENEMY_TYPE.BLERGH, 3);
+        PoolManager.Instance.PopulateEnemyPool(EENEMY_TYPE.BLERGH, PoolManager.BOSS_POOL_CAPACITY);
 
 		if(!LevelManager.GetInstance().CurrentLevel.isBossLevel)
             return;
 
-        PoolManager.Instance.PopulateEnemyPool(EENEMY_TYPE.PURPLE, 20);
-        PoolManager.Instance.PopulateEnemyPool(EENEMY_TYPE.BLUE, 20);
-        PoolManager.Instance.PopulateEnemyPool(EENEMY_TYPE.GREEN, 20);
+        PoolManager.Instance.PopulateEnemyPool(EENEMY_TYPE.PURPLE, PoolManager.ENEMY_DEFAULT_POOL_CAPACITY);
+        PoolManager.Instance.PopulateEnemyPool(EENEMY_TYPE.BLUE, PoolManager.ENEMY_DEFAULT_POOL_CAPACITY);
+        PoolManager.Instance.PopulateEnemyPool(EENEMY_TYPE.GREEN, PoolManager.ENEMY_DEFAULT_POOL_CAPACITY);
     }
 
     protected override void AddBehavior(EENEMY_BEHAVIOR newBehavior)

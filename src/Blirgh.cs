@@ -128,7 +128,7 @@ public class Blirgh : BossEnemy
 
 	public override void PopulatePool()
 	{
-		PoolManager.Instance.PopulateEnemyPool(EENEMY_TYPE.BLIRGH, 3);
+		PoolManager.Instance.PopulateEnemyPool(EENEMY_TYPE.BLIRGH, PoolManager.BOSS_POOL_CAPACITY);
 		if (!LevelManager.GetInstance().CurrentLevel.isBossLevel)
 		{
 			return;

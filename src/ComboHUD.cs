@@ -87,7 +87,7 @@ public class ComboHUD : MonoBehaviour {
 	
 	// Rellena el color de la estrella 
 	private void RefillStar() {
-		float time = 1.0f - (_manager.ComboTimer / 6.0f);
+		float time = 1.0f - (_manager.ComboTimer / GameManager.COMBO_TIME);
 		
 		Rect rect = multiplierStar.ClipRect;
 		rect.height = time;

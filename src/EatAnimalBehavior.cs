@@ -26,8 +26,8 @@ public class EatAnimalBehavior : EnemyBehavior
 	{
 		// Scales 6 by the screen's aspect ratio: at 1920x1080 the limit is 6 / 1080 * 1920 ≈
 		// 10.67.
-		_sideLimit = (6.0f / (float) Screen.height) * (float) Screen.width;
-		_topLimit = 7f;
+		_sideLimit = (_SPECIAL_BEHAVIOR_SIDE_LIMIT / (float) Screen.height) * (float) Screen.width;
+		_topLimit = _SPECIAL_BEHAVIOR_TOP_LIMIT;
 	}
 
 	public override void Start()

@@ -48,9 +48,9 @@ public class InvisibilityPathBehavior : EnemyBehavior
         IsFading = false;
         // In level mode a level may override the default of 6. The value is then scaled by aspect
         // ratio, so 6 at 1920x1080 becomes about 10.67. The top limit is not scaled.
-        _sideLimit = (gameManager.GameMode == EGAME_MODE.LEVEL && LevelManager.GetInstance().CurrentLevel.overrideSideLimit ? LevelManager.GetInstance().CurrentLevel.splashScreenSideLimit : 6f);
+        _sideLimit = (gameManager.GameMode == EGAME_MODE.LEVEL && LevelManager.GetInstance().CurrentLevel.overrideSideLimit ? LevelManager.GetInstance().CurrentLevel.splashScreenSideLimit : _SPECIAL_BEHAVIOR_SIDE_LIMIT);
         _sideLimit = (_sideLimit / (float)Screen.height) * (float)Screen.width;
-        _topLimit = (gameManager.GameMode == EGAME_MODE.LEVEL && LevelManager.GetInstance().CurrentLevel.overrideTopLimit ? LevelManager.GetInstance().CurrentLevel.splashScreenTopLimit : 7f);
+        _topLimit = (gameManager.GameMode == EGAME_MODE.LEVEL && LevelManager.GetInstance().CurrentLevel.overrideTopLimit ? LevelManager.GetInstance().CurrentLevel.splashScreenTopLimit : _SPECIAL_BEHAVIOR_TOP_LIMIT);
         _baseFadeInDuration = fadeInDuration;
         _baseFadeOutDuration = fadeOutDuration;
         _enemySprite = _enemy.GetComponent<tk2dBaseSprite>();

@@ -31,12 +31,12 @@ public class InvisibilityWalkBehavior : EnemyBehavior
 		// Calculate the limits to check if the enemy is in the invisible area
 		_sideLimit = (gameManager.GameMode == EGAME_MODE.LEVEL && LevelManager.GetInstance().CurrentLevel.overrideSideLimit)
 					? LevelManager.GetInstance().CurrentLevel.splashScreenSideLimit 
-					: 6f;
+					: _SPECIAL_BEHAVIOR_SIDE_LIMIT;
 		// adjust to screen size
 		_sideLimit = _sideLimit / Screen.height * Screen.width;
 		_topLimit = (gameManager.GameMode == EGAME_MODE.LEVEL && LevelManager.GetInstance().CurrentLevel.overrideTopLimit) 
 					? LevelManager.GetInstance().CurrentLevel.splashScreenTopLimit 
-					: 7f;
+					: _SPECIAL_BEHAVIOR_TOP_LIMIT;
 		
 		_baseFadeInDuration = fadeInDuration;
 		_baseFadeOutDuration = fadeOutDuration;

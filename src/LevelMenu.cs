@@ -272,7 +272,7 @@ public class LevelMenu : AnimatedMenu, ILoadable
 			leaderboard.SetInfo();
 
 			// Show Leaderboards if it has the three stars
-			if (starsAmount == 3)
+			if (starsAmount == _MAX_STARS)
 			{
 				SystemManager.Instance.TimeExecution(_BUTTON_ENABLE_DELAY, ShowLeaderboards);
 			}
@@ -288,7 +288,7 @@ public class LevelMenu : AnimatedMenu, ILoadable
 			ServerManager.Instance.GetLeaderboardSync(PlayerData.CurrentLevel);
 
 			// Show Leaderboards if it has the three stars
-			if (starsAmount == 3)
+			if (starsAmount == _MAX_STARS)
 			{
 				SystemManager.Instance.TimeExecution(_BUTTON_ENABLE_DELAY, ShowLeaderboards);
 			}

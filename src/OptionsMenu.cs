@@ -498,7 +498,7 @@ public class OptionsMenu : MonoBehaviour {
 		Dictionary<string, string> attrDic = new Dictionary<string, string>();
 		Dictionary<string, double> metricsDic = new Dictionary<string, double>();
 		attrDic.Add("a_site", "map menu");
-		metricsDic.Add("m_coins_won", 500);
+		metricsDic.Add("m_coins_won", _VIDEOS_AD_PRIZE);
 		metricsDic.Add("m_gems_won", 0);
 		AnalyticsPlugin.Instance.RegisterEvent("ad_watched", attrDic, metricsDic);
 	}

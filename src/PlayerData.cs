@@ -267,7 +267,7 @@ public class PlayerData
         get {
             int value = EncryptedPlayerPrefs.GetInt("AB_Value", -1);
             if (value == -1) {
-                value = UnityEngine.Random.Range(0, 8);
+                value = UnityEngine.Random.Range(0, AB_VERSIONS);
                 EncryptedPlayerPrefs.SetInt("AB_Value", value);
             }
             return value;

@@ -35,9 +35,9 @@ public class SplashScreenBehavior : EnemyBehavior
 
         _overlapSplashScreen = manager.GameMode == EGAME_MODE.TUTORIAL || manager.GameMode == EGAME_MODE.LEVEL && LevelManager.GetInstance().CurrentLevel.overlapSplashScreen;
 
-        _sideLimit    = manager.GameMode == EGAME_MODE.LEVEL && LevelManager.GetInstance().CurrentLevel.overrideSideLimit ? LevelManager.GetInstance().CurrentLevel.splashScreenSideLimit : 6.0f;
+        _sideLimit    = manager.GameMode == EGAME_MODE.LEVEL && LevelManager.GetInstance().CurrentLevel.overrideSideLimit ? LevelManager.GetInstance().CurrentLevel.splashScreenSideLimit : _SPECIAL_BEHAVIOR_SIDE_LIMIT;
         _sideLimit    = _sideLimit / Screen.height * Screen.width;
-        _topLimit     = manager.GameMode == EGAME_MODE.LEVEL && LevelManager.GetInstance().CurrentLevel.overrideTopLimit ? LevelManager.GetInstance().CurrentLevel.splashScreenTopLimit : 7.0f;
+        _topLimit     = manager.GameMode == EGAME_MODE.LEVEL && LevelManager.GetInstance().CurrentLevel.overrideTopLimit ? LevelManager.GetInstance().CurrentLevel.splashScreenTopLimit : _SPECIAL_BEHAVIOR_TOP_LIMIT;
         _announceTimes = new List<float>( _announceTimeFlashTime.Keys );
     }
 

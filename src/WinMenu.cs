@@ -405,7 +405,7 @@ public class WinMenu : AnimatedMenu
             if(_newHighScore)
                 UnityEngine.Object.Instantiate(Resources.Load("RuntimePrefabs/UI/Highscore Popup"));
 
-            SystemManager.Instance.TimeExecution(1f, delegate
+            SystemManager.Instance.TimeExecution(_BUTTON_ENABLE_DELAY, delegate
             {
                 restartButton.gameObject.SetActive(true);
                 nextLevelButtonAnim.gameObject.SetActive(true);

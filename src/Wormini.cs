@@ -84,7 +84,7 @@ public class Wormini : BossEnemy
 
 	public override void PopulatePool()
 	{
-		PoolManager.Instance.PopulateEnemyPool(EENEMY_TYPE.WORMINI, 3);
+		PoolManager.Instance.PopulateEnemyPool(EENEMY_TYPE.WORMINI, PoolManager.BOSS_POOL_CAPACITY);
 
 		if(!LevelManager.GetInstance().CurrentLevel.isBossLevel)
 		{
@@ -92,8 +92,8 @@ public class Wormini : BossEnemy
 		}
 
 		//Boss attack enemies
-		PoolManager.Instance.PopulateEnemyPool(EENEMY_TYPE.PURPLE, 20);
-		PoolManager.Instance.PopulateEnemyPool(EENEMY_TYPE.BLUE, 20);
+		PoolManager.Instance.PopulateEnemyPool(EENEMY_TYPE.PURPLE, PoolManager.ENEMY_DEFAULT_POOL_CAPACITY);
+		PoolManager.Instance.PopulateEnemyPool(EENEMY_TYPE.BLUE, PoolManager.ENEMY_DEFAULT_POOL_CAPACITY);
 		PoolManager.Instance.PopulateEnemyPool(EENEMY_TYPE.GREEN, 1);
 		PoolManager.Instance.PopulateEnemyPool(EENEMY_TYPE.RED, 1);
 	}
