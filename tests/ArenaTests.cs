@@ -5,7 +5,7 @@ using UnityEngine.Analytics;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// J8, J9: timed arena events from the map (online from the server's events, offline against NPCs), their ends,
+// Timed arena events from the map (online from the server's events, offline against NPCs), their ends,
 // ranks and prizes.
 public class ArenaTests : GameTest
 {

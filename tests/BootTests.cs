@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// J1: the start through the player's scene list: a first run goes to level 1, a run with a saved score to the map.
+// The start through the player's scene list: a first run goes to level 1, a run with a saved score to the map.
 public class BootTests : GameTest
 {
 	[Fact]

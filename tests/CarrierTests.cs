@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J31: the carrier name query completes through the device and the debug display shows the name.
+// The carrier name query completes through the device and the debug display shows the name.
 public class CarrierTests : GameTest
 {
 	[Fact]

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// Issue 11: energy, heroes, skins, store, daily reward, achievements, hero board, crystal bowl.
+// Energy, heroes, skins, store, daily reward, achievements, hero board, crystal bowl.
 public class EconomyTests : GameTest
 {
 	const EHERO_TYPE Agnes = EHERO_TYPE.AGNES;
@@ -27,7 +27,7 @@ public class EconomyTests : GameTest
 
 	static int Energy => PlayerData.GetHeroEnergy(PlayerData.CurrentHero);
 
-	// J10: the energy tab; the first time a free full refill, then a refill for 4000 coins and +1 for a video.
+	// The energy tab: the first time a free full refill, then a refill for 4000 coins and +1 for a video.
 	[Fact]
 	public void EnergyTabRefillsFreeFirstThenForCoinsOrAVideo()
 	{
@@ -65,7 +65,7 @@ public class EconomyTests : GameTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// J10 rules: one point per 15 minutes up to the maximum; a level costs its energy and needs it.
+	// Energy rules: one point per 15 minutes up to the maximum; a level costs its energy and needs it.
 	[Fact]
 	public void EnergyRegeneratesToItsCapAndALevelNeedsItsCost()
 	{
@@ -92,7 +92,7 @@ public class EconomyTests : GameTest
 		Assert.Equal(2, Energy);
 	}
 
-	// J11: select an owned hero; buy a locked one with crystals; too few crystals open the buy-more flow.
+	// Heroes: select an owned hero; buy a locked one with crystals; too few crystals open the buy-more flow.
 	[Fact]
 	public void HeroesAreSelectedOrBoughtWithCrystals()
 	{
@@ -158,7 +158,7 @@ public class EconomyTests : GameTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// J12: a skin whose achievement is complete is unlocked from the skins menu; locked skins cannot be
+	// A skin whose achievement is complete is unlocked from the skins menu; locked skins cannot be
 	// picked; the skin's ability lowers a level's energy cost and raises the game's chest coins.
 	[Fact]
 	public void SkinsUnlockByAchievementAndTheirAbilitiesApply()
@@ -193,7 +193,7 @@ public class EconomyTests : GameTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// J13: a real-money pack fails unpaid and credits nothing; the free offers pay once (the video each
+	// The store: a real-money pack fails unpaid and credits nothing; the free offers pay once (the video each
 	// time); a coin pack is bought with crystals, and with too few crystals the buy-more flow opens.
 	[Fact]
 	public void StorePacksAndFreeOffers()
@@ -218,7 +218,7 @@ public class EconomyTests : GameTest
 		Click("Video Slot");
 		Assert.True(PlayerData.FacebookLike && PlayerData.TwitterFollow);
 		Assert.Equal(10, PlayerData.Crystals);
-		// 500 a video (the options menu on the map pays its own video prize too, J17).
+		// 500 a video (the options menu on the map pays its own video prize too).
 		int options = Object.FindObjectOfType<OptionsMenu>() != null ? 500 : 0;
 		Assert.Equal(2 * (500 + options), PlayerData.Coins);
 
@@ -238,7 +238,7 @@ public class EconomyTests : GameTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// J14: by the server's clock the map opens the daily reward; it is collected once a day, the next one
+	// By the server's clock the map opens the daily reward; it is collected once a day, the next one
 	// comes at the next midnight.
 	[Fact]
 	public void DailyRewardIsCollectedOnceADay()
@@ -264,7 +264,7 @@ public class EconomyTests : GameTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// J14 rules: a missed day takes the streak back to the start of its row of five, and rewards taken
+	// Daily reward rules: a missed day takes the streak back to the start of its row of five, and rewards taken
 	// before come again as coins; the fifteenth is the big prize, after which none is offered.
 	[Fact]
 	public void DailyStreakResetsAfterAMissedDayAndEndsWithTheBigPrize()
@@ -307,7 +307,7 @@ public class EconomyTests : GameTest
 		return percent;
 	}
 
-	// J18: kills in a level and the coins it pays count towards the hero's achievements, kept and reported
+	// Kills in a level and the coins it pays count towards the hero's achievements, kept and reported
 	// to Google Play Games when the map loads.
 	[Fact]
 	public void PlayingALevelAdvancesTheHerosAchievements()
@@ -335,7 +335,7 @@ public class EconomyTests : GameTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// J18 rules: an achievement counts only for its hero and completes at its goal (notified, reported at
+	// Achievement rules: an achievement counts only for its hero and completes at its goal (notified, reported at
 	// 100 %); days played count from the last day seen; a level's result and the arenas entered count too.
 	[Fact]
 	public void AchievementsCountForTheirHeroUpToTheirGoal()
@@ -364,7 +364,7 @@ public class EconomyTests : GameTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// J24 (no menu of the code opens the board; it is set up here as a scene holds it): moving the hero's
+	// The hero board (no menu of the code opens the board; it is set up here as a scene holds it): moving the hero's
 	// piece opens the tiles' chests, raises and saves the hero's level, and past the last tile starts over.
 	[Fact]
 	public void BoardMovesRaiseTheHerosLevelAndPayTheTiles()
@@ -406,7 +406,7 @@ public class EconomyTests : GameTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// J32 (no spawner of the code drops crystals; the bowl is set up as a scene holds it and the physics'
+	// The crystal bowl (no spawner of the code drops crystals; the bowl is set up as a scene holds it and the physics'
 	// trigger message sent): a falling crystal adds the bowl's multiplier once.
 	[Fact]
 	public void CrystalBowlAddsItsMultiplierPerCrystal()

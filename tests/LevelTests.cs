@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// J6 story levels from the map and their ends, J7 the level 1 tutorial, J22 friends' help, J23 mystics, J28 A/B variants.
+// Story levels from the map and their ends, the level 1 tutorial, friends' help, mystics, A/B variants.
 public class LevelTests : GameTest
 {
 	static LevelManager Game => LevelManager.GetInstance();

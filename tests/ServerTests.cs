@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// The game's server jobs (JOBS.md J3, J15, J16, J19, J20, J21) against the server and sign-in stand-ins.
+// The game's server jobs against the server and sign-in stand-ins.
 public class ServerTests : GameTest
 {
 	const string User = "10000000000001";   // the sign-in stand-in's test user
@@ -231,7 +231,7 @@ public class ServerTests : GameTest
 		Assert.Equal("Test User", PlayerData.UserProfile.Name);
 	}
 
-	// J22: the level menu's friends button signs in first, then slides in the friends' panel; its hide button slides it out.
+	// The level menu's friends button signs in first, then slides in the friends' panel; its hide button slides it out.
 	[Fact]
 	public void LevelMenuFriendsButton_SignsInThenShowsAndHidesTheFriendsPanel()
 	{
@@ -278,7 +278,7 @@ public class ServerTests : GameTest
 		Assert.Empty(manager.Messages);
 	}
 
-	// Issue 7: the one server manager answers what the callers of both old copies asked of it.
+	// The one server manager answers what its callers ask of it.
 	[Fact]
 	public void OneServerManager_SortsEventsSyncsOnSignInSavesHeroesKeepsTheClock()
 	{

@@ -1,7 +1,7 @@
 using System.IO;
 using Xunit;
 
-// J30: the store set-up rewrites the settings files of the project it is pointed at.
+// The store set-up rewrites the settings files of the project it is pointed at.
 public class SetupObjectTests : GameTest
 {
 	[Fact]

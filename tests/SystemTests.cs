@@ -6,8 +6,8 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// System jobs: loading and bundles (J2), the genuine check (J4), the map (J5), rewarded videos (J17), options (J25),
-// notifications (J26), analytics (J27), debug options (J29), languages (J33), the back button (J34).
+// System jobs: loading and bundles, the genuine check, the map, rewarded videos, options, notifications, analytics,
+// debug options, languages, the back button.
 public class SystemTests : GameTest
 {
 	// A returning player's start: the game opens the map.
