@@ -68,14 +68,7 @@ public class RestClient
             "&st=" + Uri.EscapeDataString(signedStart) +
             "&se=" + Uri.EscapeDataString(signedExpiry) +
             "&sp=" + Uri.EscapeDataString(signedPermissions) +
-            (string.IsNullOrEmpty(signedIdentifier) ? "" : "&si=" + Uri.EscapeDataString(signedIdentifier)) +
-            (string.IsNullOrEmpty(signedIP) ? "" : "&sip=" + Uri.EscapeDataString(signedIP)) +
-            (string.IsNullOrEmpty(signedProtocol) ? "" : "&spr=" + Uri.EscapeDataString(signedProtocol)) +
-            (string.IsNullOrEmpty(rscc) ? "" : "&rscc=" + Uri.EscapeDataString(rscc)) +
-            (string.IsNullOrEmpty(rscd) ? "" : "&rscd=" + Uri.EscapeDataString(rscd)) +
-            (string.IsNullOrEmpty(rsce) ? "" : "&rsce=" + Uri.EscapeDataString(rsce)) +
-            (string.IsNullOrEmpty(rscl) ? "" : "&rscl=" + Uri.EscapeDataString(rscl)) +
-            (string.IsNullOrEmpty(rsct) ? "" : "&rsct=" + Uri.EscapeDataString(rsct));
+            OptionalFieldsQuery(signedIdentifier, signedIP, signedProtocol, rscc, rscd, rsce, rscl, rsct);
         return sasUri;
     }
 
@@ -129,15 +122,18 @@ public class RestClient
             "&st=" + Uri.EscapeDataString(signedStart) +
             "&se=" + Uri.EscapeDataString(signedExpiry) +
             "&sp=" + Uri.EscapeDataString(signedPermissions) +
-            (string.IsNullOrEmpty(signedIdentifier) ? "" : "&si=" + Uri.EscapeDataString(signedIdentifier)) +
-            (string.IsNullOrEmpty(signedIP) ? "" : "&sip=" + Uri.EscapeDataString(signedIP)) +
-            (string.IsNullOrEmpty(signedProtocol) ? "" : "&spr=" + Uri.EscapeDataString(signedProtocol)) +
-            (string.IsNullOrEmpty(rscc) ? "" : "&rscc=" + Uri.EscapeDataString(rscc)) +
-            (string.IsNullOrEmpty(rscd) ? "" : "&rscd=" + Uri.EscapeDataString(rscd)) +
-            (string.IsNullOrEmpty(rsce) ? "" : "&rsce=" + Uri.EscapeDataString(rsce)) +
-            (string.IsNullOrEmpty(rscl) ? "" : "&rscl=" + Uri.EscapeDataString(rscl)) +
-            (string.IsNullOrEmpty(rsct) ? "" : "&rsct=" + Uri.EscapeDataString(rsct));
+            OptionalFieldsQuery(signedIdentifier, signedIP, signedProtocol, rscc, rscd, rsce, rscl, rsct);
         return sasUri;
+    }
+
+    // The optional signed fields that are set: a field that is signed must also stand in the query.
+    private static string OptionalFieldsQuery(string signedIdentifier, string signedIP, string signedProtocol,
+                                              string rscc, string rscd, string rsce, string rscl, string rsct)
+    {
+        string Field(string name, string value) => string.IsNullOrEmpty(value) ? "" : "&" + name + "=" + Uri.EscapeDataString(value);
+
+        return Field("si", signedIdentifier) + Field("sip", signedIP) + Field("spr", signedProtocol) + Field("rscc", rscc) +
+            Field("rscd", rscd) + Field("rsce", rsce) + Field("rscl", rscl) + Field("rsct", rsct);
     }
 
     public static string HMACSHA256(string secretKey, string secretValue)

@@ -106,10 +106,7 @@ public class ScoreMultiplier : MonoBehaviour {
         Vector3 lastDigitPos = digits[0].transform.position;
         _updateType = EUPDATE_TYPE.HIT;
 
-        // hide digits left over from a previous use
-        for(int digit = 1; digit < digits.Length; digit++) {
-            digits[digit].gameObject.SetActive(false);
-        }
+        HideExtraDigits();
 
         if(isTimeExtension) {
             digits[0].SetSprite(_TIME_EXTENSION_SPRITE);
@@ -176,10 +173,7 @@ public class ScoreMultiplier : MonoBehaviour {
         Vector3 lastDigitPos = digits[0].transform.position;
         _updateType = EUPDATE_TYPE.RESET;
 
-        // hide digits left over from a previous use
-        for(int digit = 1; digit < digits.Length; digit++) {
-            digits[digit].gameObject.SetActive(false);
-        }
+        HideExtraDigits();
 
         // update the first digit
         digits[0].SetSprite((previous % 10).ToString());
@@ -229,6 +223,13 @@ public class ScoreMultiplier : MonoBehaviour {
             "onupdate", "UpdateAlpha"));
 
         SmashTime_SoundManager.GetInstance().Play(ESOUND.FX_CHAMP_MISSHIT, ESOUND_TYPE.FX);
+    }
+
+    // hide digits left over from a previous use
+    private void HideExtraDigits() {
+        for(int digit = 1; digit < digits.Length; digit++) {
+            digits[digit].gameObject.SetActive(false);
+        }
     }
 
     private void UpdateAlpha(float newAlpha) {
