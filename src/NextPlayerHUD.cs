@@ -108,14 +108,14 @@ public class NextPlayerHUD : MonoBehaviour
 
   private void UpdateNextPlayer(int newIndex)
   {
-    if ((_scores.Count == 1 && _scores[0].PlayerID == PlayerData.UserProfile.ID) || _faces.Count == 0)
+    if ((_scores.Count == 1 && _scores[0].PlayerID == (PlayerData.UserProfile != null ? PlayerData.UserProfile.ID : "FaceIcon")) || _faces.Count == 0)
     {
       return;
     }
 
     if (newIndex == _scores.Count)
     {
-      int playerIndex = _scores.FindIndex(a => a.PlayerID == (PlayerData.CurrentArena != null && PlayerData.CurrentArena.EventId > 0 ? PlayerData.UserProfile.ID : "FaceIcon"));
+      int playerIndex = _scores.FindIndex(a => a.PlayerID == (PlayerData.UserProfile != null ? PlayerData.UserProfile.ID : "FaceIcon"));
       _faces[_index].enabled = false;
       _index = newIndex;
       _faces[playerIndex].enabled = true;
@@ -131,7 +131,7 @@ public class NextPlayerHUD : MonoBehaviour
 
   private void UpdateScore(int newScore, int increment)
   {
-    if ((_scores.Count == 1 && _scores[0].PlayerID == PlayerData.UserProfile.ID) || _faces.Count == 0)
+    if ((_scores.Count == 1 && _scores[0].PlayerID == (PlayerData.UserProfile != null ? PlayerData.UserProfile.ID : "FaceIcon")) || _faces.Count == 0)
     {
       nextScoreLeft.text = newScore.ToString("#,0").Replace(',',' ');
       return;

@@ -377,7 +377,7 @@ public class SoundManager : MonoBehaviour
 		if (sound == null) yield break;
 
 		float volume = GetVolume(sound);
-		float goal = isFadeOut ? 0 : volume;
+		float goal = isFadeOut ? 0 : 1;
 		float start = isFadeOut ? volume : 0;
 		float current = 0;
 

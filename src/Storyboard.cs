@@ -558,9 +558,12 @@ public class Storyboard : MonoBehaviour
 
         if (++_stepIndex >= numSteps)
         {
-            if (_balloon != null)
+            if (numSteps > 0)
             {
-                Destroy(_balloon);
+                if (_balloon != null)
+                {
+                    Destroy(_balloon);
+                }
 
                 if (GameManager.Instance.GameMode == EGAME_MODE.LEVEL)
                 {

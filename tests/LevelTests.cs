@@ -259,6 +259,21 @@ public class LevelTests : GameTest
 		Assert.Equal(ELEVEL_STATE.PLAYING, State);
 	}
 
+	// The same tutorial with no balloon in its steps still ends, marks itself done and hands the level back.
+	[Fact]
+	public void TutorialWithNoBalloonStillMarksItselfDone()
+	{
+		Boot(0);
+		Until(() => Game?.CurrentLevel?.Storyboard != null);
+		Storyboard tutorial = Game.CurrentLevel.Storyboard;
+		foreach (Storyboard.StoryboardStep step in tutorial.storyboardSteps)
+			step.animationTriggers = step.animationTriggers.Where(a => a != Storyboard.ESTEP_ENTERACTION.SHOW_BALLOON).ToArray();
+
+		Until(() => { Do("click Purple Enemy"); return tutorial.IsFinished; });
+		Assert.Equal(1, PlayerPrefs.GetInt("StoryboardLevelDone_1_0"));
+		Assert.Equal(ELEVEL_STATE.PLAYING, State);
+	}
+
 	[Fact]
 	public void MysticBoughtActsForItsTime()
 	{
